@@ -1,0 +1,46 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Stack of input-blocking overlays: each Show adds one on Awake, and each Remove destroys only the
+/// most recently added one.
+/// </summary>
+public class BlockLayer : MonoBehaviour {
+
+	void Awake()
+	{
+		blocks.Add(this);
+	}
+
+	public BlockLayer()
+	{
+	}
+
+    public static void Show(string name = "BlockLayer2")
+    {
+        GameObject.Instantiate(Resources.Load<BlockLayer>(name));
+    }
+
+    public static void Remove(float delay = 0f)
+    {
+        // Remove with nothing shown does nothing.
+        if (blocks.Count >0)
+        {
+            var one = blocks[blocks.Count - 1];
+            // Popped from the list at once, so a delayed destroy is not popped twice by a later
+            // Remove.
+            blocks.RemoveAt(blocks.Count - 1);
+            if (delay > 0f)
+            {
+                Object.Destroy(one.gameObject, delay);
+            }
+            else
+            {
+                Object.Destroy(one.gameObject);
+            }
+
+        }
+    }
+
+	private static List<BlockLayer> blocks = new List<BlockLayer>();
+}

@@ -1,0 +1,93 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.UI;
+using DG.Tweening;
+
+public class Captrue : MonoBehaviour {
+    public RawImage pic;
+    public GameObject eatPic;
+
+    public RectTransform photoIn;
+    public Camera captruCamers;
+    private byte[] m_bytes;
+    Rect m_rect;
+
+	// Use this for initialization
+	IEnumerator Start () {
+        m_rect = new Rect(0,0,768, 1136);
+
+
+        Canvas canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
+        RectTransform rt = canvas.GetComponent<RectTransform>();
+
+        pic.GetComponent<AspectRatioFitter>().aspectRatio = 0;
+        pic.rectTransform.sizeDelta = new Vector2(768, 1136);
+
+        float plane = canvas.planeDistance;
+        // The original plane distance is kept so it can be restored after the capture.
+        canvas.planeDistance = 10000;
+
+        canvas.SendMessage("OnCameraStart", SendMessageOptions.DontRequireReceiver);
+        // Waiting for the end of the frame lets the current frame finish rendering before
+        // capturing.
+        yield return new WaitForEndOfFrame();
+        var t = CaptureCamera(captruCamers, new Rect(0, 0, 768, 1136));
+
+        pic.texture = t;
+
+
+        eatPic.SetActive(true);
+        eatPic.GetComponent<RenderTexturePainter>().canvasHeight 
+             = (int)rt.sizeDelta.y;
+        eatPic.GetComponent<RenderTexturePainter>().canvasWidth
+            = (int)rt.sizeDelta.x;
+        eatPic.GetComponent<RenderTexturePainter>().sourceTexture = t;
+
+
+        canvas.planeDistance = plane;
+        canvas.SendMessage("OnCameraOver", SendMessageOptions.DontRequireReceiver);
+        photoIn.sizeDelta += new Vector2(768, 1136 );
+
+        yield return new WaitForSeconds(0.1f);
+    }
+
+    Texture2D CaptureCamera(Camera camera, Rect rect)
+    {
+
+        Canvas canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
+        RectTransform rt = canvas.GetComponent<RectTransform>();
+
+        // Sized to the canvas. The capture rect is 768x1136, so the canvas must be at least that
+        // large.
+        RenderTexture rt1 = new RenderTexture((int)rt.sizeDelta.x, (int)rt.sizeDelta.y, -3);
+
+        Graphics.SetRenderTarget(rt1);
+        // Cleared to transparent so areas the camera leaves empty keep alpha 0.
+        GL.Clear(true, true, new Color(1, 1, 1, 0f));
+        RenderTexture.active = null;
+
+
+        camera.targetTexture = rt1;
+        camera.Render();
+        
+        // ReadPixels reads from the active render texture, so it must be set first.
+        RenderTexture.active = rt1;
+        Texture2D screenShot = new Texture2D((int)rt.sizeDelta.x, (int)rt.sizeDelta.y, TextureFormat.RGBA32, false);
+        screenShot.ReadPixels(rect, 0, 0, false);
+        screenShot.Compress(false);
+        screenShot.Apply();
+        // Detach the texture everywhere before destroying it.
+        camera.targetTexture = null;
+        RenderTexture.active = null;
+
+        DestroyImmediate(rt1);
+        return screenShot;
+    }
+
+    void OnDestroy()
+    {
+        // The snapshot was created here, so it is destroyed with this component.
+        Destroy(pic.texture);
+        m_bytes = null;
+    }
+}

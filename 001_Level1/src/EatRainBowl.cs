@@ -1,0 +1,96 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class EatRainBowl : MonoBehaviour
+{
+    private float time;
+    public ParticleSystem fire;
+    private int num;
+
+
+    public GameObject rainBow;
+    public GameObject rainBow1;
+    public GameObject rainBow2;
+    public GameObject rainBow3;
+    public GameObject rainBow4;
+
+    // Update is called once per frame
+    void Update()
+    {
+        time += Time.deltaTime;
+
+        if (Input.GetMouseButtonDown(0))
+        {
+            num++;
+            Debug.Log(num);
+        }
+
+        // Same combo ladder as EatCotton, but it decays every 0.3 seconds and counts taps even
+        // when they land on UI.
+        if (time >= 0.3f)
+        {
+
+            time = 0;
+            num--;
+            if (num <= 0)
+            {
+                num = 0;
+                closeRainBow(rainBow);
+            }
+            if (num >= 2 && num <= 4)
+            {
+                openRainBow(rainBow);
+                closeRainBow(rainBow1);
+            }
+            if (num >= 5 && num <= 7)
+            {
+                openRainBow(rainBow);
+                openRainBow(rainBow1);
+                closeRainBow(rainBow2);
+
+            }
+            if (num >= 8 && num <= 10)
+            {
+                openRainBow(rainBow);
+                openRainBow(rainBow1);
+                openRainBow(rainBow2);
+                closeRainBow(rainBow3);
+            }
+            if (num >= 11 && num <= 13)
+            {
+                // Play is called again on every tick while the combo stays at 11 or above.
+                fire.Play();
+                openRainBow(rainBow);
+                openRainBow(rainBow1);
+                openRainBow(rainBow2);
+                openRainBow(rainBow3);
+                closeRainBow(rainBow4);
+
+            }
+            if (num >= 14)
+            {
+                fire.Play();
+                openRainBow(rainBow);
+                openRainBow(rainBow1);
+                openRainBow(rainBow2);
+                openRainBow(rainBow3);
+                openRainBow(rainBow4);
+                num = 14;
+            }
+        }
+    }
+
+    void openRainBow(GameObject rainbow)
+    {
+        rainbow.GetComponent<SpriteRenderer>().DOFade(1, 0.5f).OnComplete(() =>
+        {
+        });
+    }
+
+    void closeRainBow(GameObject rainbow)
+    {
+        rainbow.GetComponent<SpriteRenderer>().DOFade(0, 0.5f).OnComplete(() =>
+        {
+        });
+    }
+}

@@ -1,0 +1,55 @@
+using UnityEngine;
+
+//眼睛跟随鼠标
+public class EyeFollowMouse : MonoBehaviour
+{
+    public float radiusX = 1;
+    public float radiusY = 1;
+    public float followDamp = 2;
+    public float backDamp = 10;
+
+    private Vector3 m_Pos;
+    private float m_MinX;
+    private float m_MinY;
+    private float m_MaxX;
+    private float m_MaxY;
+    private void Start()
+    {
+        // The start position is the rest point and the centre of the allowed box.
+        m_Pos = transform.localPosition;
+        UpdateData();
+    }
+
+    private void UpdateData()
+    {
+        // Recomputed every frame so radius changes in the inspector apply at once; the centre
+        // stays at the start position.
+        m_MaxX = m_Pos.x + radiusX;
+        m_MaxY = m_Pos.y + radiusY;
+        m_MinX = m_Pos.x - radiusX;
+        m_MinY = m_Pos.y - radiusY;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        UpdateData();
+        if (Input.GetMouseButton(0))
+        {
+            // Moves one world unit toward the touch, then the box clamp limits it, e.g. a radius
+            // of 0.2 caps the offset at 0.2.
+            Vector3 p = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.localPosition).normalized;
+            Vector3 v = transform.localPosition + p;
+            v.x = Mathf.Clamp(v.x, m_MinX, m_MaxX);
+            v.y = Mathf.Clamp(v.y, m_MinY, m_MaxY);
+            v.z = transform.localPosition.z;
+            // Frame-rate dependent easing; a damp times deltaTime above 1 overshoots the target.
+            transform.localPosition = Vector3.Lerp(transform.localPosition, v, followDamp * Time.deltaTime);
+        }
+        else
+        {
+            // Eases back to the rest point once the button is released.
+            transform.localPosition = Vector3.Lerp(transform.localPosition, m_Pos, backDamp * Time.deltaTime);
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.EventSystems; // this library is needed to use our events
+using DG.Tweening;
+
+public class LogoController : MonoBehaviour, IPointerClickHandler
+{
+    float m_sc;
+	// Use this for initialization
+	void Start ()
+    {
+        m_sc = 1;
+	}
+
+    /// <summary>
+    /// The bounce squashes, stretches, then returns to m_sc over 0.5s. Disabling the component
+    /// stops further clicks until it finishes, so tweens never stack.
+    /// </summary>
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        enabled = false;
+        var s = DOTween.Sequence();
+        s.Append(transform.DOScale(new Vector3(m_sc + 0.05f, m_sc - 0.05f, 1), 0.15f));
+        s.Append(transform.DOScale(new Vector3(m_sc - 0.05f, m_sc + 0.05f, 1), 0.2f));
+        s.Append(transform.DOScale(new Vector3(m_sc, m_sc, 1), 0.15f));
+        s.Play();
+        s.OnComplete(() => {
+            enabled = true;
+        });
+        AudioManager.Instance.PlaySoundEffect("button");
+    }
+}

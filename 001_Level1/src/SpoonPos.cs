@@ -1,0 +1,59 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Clamps pointer world coordinates to x -73..97 and y -180..272 while the button is held.
+/// </summary>
+public class SpoonPos : MonoBehaviour
+{
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (Input.GetMouseButtonDown(0) || Input.GetMouseButton(0))
+        {
+            // Raycasts from this object's position in the pointer's world direction, 10 units,
+            // hitting only the "Ray" layer.
+            RaycastHit2D hit = Physics2D.Raycast(transform.position, new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), 10f, 1 << LayerMask.NameToLayer("Ray"));
+
+            float tempx = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
+            float tempy = Camera.main.ScreenToWorldPoint(Input.mousePosition).y;
+
+                if (tempx <= -73f)
+                {
+                    tempx = -73f;
+                }
+                if (tempx >= 97f)
+                {
+                    tempx = 97f;
+
+                }
+                if (tempy <= -180f)
+                {
+                    tempy = -180f;
+                }
+                if (tempy >= 272f)
+                {
+                    tempy = 272f;
+
+                }
+        }
+    }
+
+    /// <summary>
+    /// Waits to the end of the frame before re-enabling dragging and this component.
+    /// </summary>
+    IEnumerator wait()
+    {
+        yield return new WaitForEndOfFrame();
+        GetComponent<ScribbleTool>().SetDragEnable(true);
+        gameObject.GetComponent<SpoonPos>().enabled = true;
+    }
+}
