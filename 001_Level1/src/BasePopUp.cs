@@ -223,7 +223,7 @@ public class BasePopUp : MonoBehaviour
 
                             // Applies to both readable and non-readable textures; readable ones
                             // keep their CPU copy for later pixel access.
-                            texture.wrapMode = asset.warpMode == BasePageManager.AssetWrapMode.Repeat ? TextureWrapMode.Repeat : TextureWrapMode.Clamp;
+                            texture.wrapMode = asset.warpMode == BasePageManager.AssetWarpMode.Repeat ? TextureWrapMode.Repeat : TextureWrapMode.Clamp;
                             texture.filterMode = FilterMode.Bilinear;
 
                             loadedTexture2D[asset.path] = texture;

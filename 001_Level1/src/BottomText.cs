@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Apis.Local;
 
 /// <summary>
 /// Caption box that types out dialogue, splits long text into chunks, and shows an optional next
@@ -122,8 +121,9 @@ public class BottomText: MonoBehaviour {
                 if (_cacheText.Length != 0) {
                     // Remaining time goes to the leftover text. If the leftover is over 130
                     // characters, it splits again.
-                    ShowText (_cacheText, time - animationTime);
+                    string rest = _cacheText;
                     _cacheText = "";
+                    ShowText (rest, time - animationTime);
                 } else {
                     //显示 "NEXT" 按钮
                     if (autoShowNext) {

@@ -28,7 +28,7 @@ public class CornInScoop : MonoBehaviour
             {
                 return;
             }
-            transform.parent.Find("Piece").GetComponent<Image>().DOFade(255,0.5f);
+            transform.parent.Find("Piece").GetComponent<Image>().DOFade(1,0.5f);
         }
         if(coll.gameObject.tag == "Machine")
         {
@@ -36,7 +36,7 @@ public class CornInScoop : MonoBehaviour
             // a child name under "Piece", or Find returns null and the next line throws.
             string motorName = coll.transform.Find("Full_Body").GetChild(0).GetComponent<Image>().sprite.name.Remove(0, 8);
             transform.parent.Find("Piece").Find(motorName).SetAsLastSibling();
-            transform.parent.Find("Piece").Find(motorName).GetComponent<Image>().DOFade(255, 0.5f);
+            transform.parent.Find("Piece").Find(motorName).GetComponent<Image>().DOFade(1, 0.5f);
         }
     }
 

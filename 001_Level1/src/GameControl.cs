@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Level2;
 using System;
-using Book;
 using Bone2D;
 using DG.Tweening.Core.Easing;
 

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 using DG.Tweening;
 using Bone2D;
-using BlurEffect;
 
 public class HomePageManager : GamePageManager {
 

@@ -1,4 +1,3 @@
-using Kit;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -76,9 +76,7 @@ public class MapPageViewController : MonoBehaviour {
                 bling.DOFade(0, 1).SetLoops(-1, LoopType.Yoyo);
                 AudioManager.Instance.PlaySoundEffect("voice/3", 1f, 0.5f);
 
-                // DOFade takes an alpha in the 0 to 1 range, so 255 drives it straight to fully
-                // opaque over the 2 seconds.
-                dropCorn.GetComponent<UnityEngine.UI.Image>().DOFade(255, 2);
+                dropCorn.GetComponent<UnityEngine.UI.Image>().DOFade(1, 2);
             });
         });
         

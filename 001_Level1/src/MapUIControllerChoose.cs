@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SanAngeles.Tween;
 using DG.Tweening;
 using UnityEngine.UI;
 

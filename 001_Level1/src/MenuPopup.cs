@@ -6,6 +6,7 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System.IO;
+using static BasePageManager;
 
 /// <summary>
 /// Pause-menu popup that shows a background, plays music, and saves or shares a screenshot of the

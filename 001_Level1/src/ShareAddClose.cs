@@ -282,7 +282,7 @@ public class shareAddClose : MonoBehaviour
         if (enabled)
         {
             if (!string.IsNullOrEmpty(m_tempPath))
-                PluginManager.Instance.sharePlugin.ShareToInstagram(facebookContent, m_tempPath);
+                PluginManager.Instance.sharePlugin.ShareToInstagram(insContent, m_tempPath);
         }
     }
 

@@ -272,7 +272,7 @@ public class shareAddClose1 : MonoBehaviour
 	{
 		if (base.enabled && !string.IsNullOrEmpty(m_tempPath))
 		{
-			PluginManager.Instance.sharePlugin.ShareToInstagram(facebookContent, m_tempPath);
+			PluginManager.Instance.sharePlugin.ShareToInstagram(insContent, m_tempPath);
 		}
 	}
 

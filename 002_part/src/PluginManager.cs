@@ -411,10 +411,10 @@ public class PluginManager : MonoBehaviour {
 
 	void OnPurchaseSuccess (string message) 
 	{
-		// SimpleJSON's ToString gives the node's JSON text, so a string id arrives wrapped in
-		// quotes. The string cast used for restore queries gives the bare value instead.
+		// The string cast gives the bare id (as for restore queries); ToString would give the
+		// quoted JSON text, which matches no product id.
 		JSONNode rootNode = JSON.Parse (message).AsObject;
-		string product_id = rootNode["product_id"].ToString();
+		string product_id = (string)rootNode["product_id"];
 
 		if (OnPurchaseSuccessEvent != null) {
 			OnPurchaseSuccessEvent (product_id);

@@ -1,11 +1,8 @@
 using System;
 using DG.Tweening;
 using UnityEngine;
-using OTU.UI;
 using UnityEngine.UI;
-using DisplaySpriteFrames = FrameSequenceAnimator.SpriteFrameAnimator;
 using UnityEngine.SceneManagement;
-using FrameSequenceAnimator;
 using Bone2D;
 
 namespace Level2

@@ -9,7 +9,7 @@ using UnityEngine.Events;
 /// these components are required.
 /// </summary>
 [RequireComponent(typeof(SpriteRenderer), typeof(BoxCollider2D))]
-public class MoreGameButton : MonoBehaviour, IMoreGameInterface
+public class MoreGamePluginButton : MonoBehaviour, IMoreGameInterface
 {
 
     [Tooltip("如果为null，则使用mainCamera.")] public Camera rayCastCamera = null;
@@ -240,11 +240,6 @@ public class MoreGameButton : MonoBehaviour, IMoreGameInterface
                     Debug.Log("box collider size(" + _boxCollider2D.size.x + ", " + _boxCollider2D.size.y + ")");
                 }));
 
-
-            // The repeat is cancelled before it is restarted, so repeated image refreshes never
-            // stack duplicate timers.
-            CancelInvoke("ShowParticleNoSound");
-            InvokeRepeating("ShowParticleNoSound", 7, 7);
         }
         else//首页的
         {

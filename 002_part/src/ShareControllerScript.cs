@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// Saving and e-mail go through the internal adapter. The adapters have no native call for
+/// Facebook, Twitter or Instagram, so those do nothing on every platform.
+/// </summary>
+public class ShareControllerScript {
+
+  public ShareControllerScript() {}
+
+  public void SetGameObjectNameForShare(string gameObjectName) {
+    if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
+      PelriLorInternalAdapter.getInstance().setGameObjName(gameObjectName);
+    }
+  }
+
+  /// <summary>
+  /// albumName is the folder under the sd card path. dataLength is not needed by the adapter.
+  /// </summary>
+  public void SaveImage(string albumName, byte[] imageBytes, int dataLength) {
+    if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
+      PelriLorInternalAdapter.getInstance().saveImageToAlbum(albumName, imageBytes);
+    }
+  }
+
+  public void ShareToFacebook(string content, string imagePath) {}
+
+  public void ShareToTwitter(string content, string imagePath) {}
+
+  public void ShareToInstagram(string content, string imagePath) {}
+
+  public void ShareToEmail(string subject, string content, string imagePath) {
+    if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
+      PelriLorInternalAdapter.getInstance().sendEmailAndFilePic(subject, content, imagePath);
+    }
+  }
+}
