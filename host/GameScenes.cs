@@ -19,6 +19,7 @@ namespace Host
             RegisterLevel1();
             RegisterLevel2();
             RegisterPopups();
+            RegisterStore();
         }
 
         // Each part registers its scenes and prefabs in its own file (host/Scenes, host/Prefabs).
@@ -28,6 +29,7 @@ namespace Host
         static partial void RegisterLevel1();
         static partial void RegisterLevel2();
         static partial void RegisterPopups();
+        static partial void RegisterStore();
 
         /// <summary>Launch: LaunchPageManager and the global managers the code finds by name.</summary>
         static void Launch()
