@@ -12,6 +12,9 @@ namespace Host
         {
             if (registered) return;
             registered = true;
+            // The project's own layers (Unity's tag manager).
+            string[] layers = { "captrue", "loliip", "other", "rainBow", "Ray" };
+            for (int i = 0; i < layers.Length; i++) Engine.DefineLayer(layers[i], 8 + i);
             SceneManager.RegisterScene("Launch", Launch);
             RegisterHome();
             RegisterMaps();
