@@ -11,7 +11,7 @@ namespace Host
     ///   wait S                 run S simulated seconds
     ///   until NAME S           run until an active object NAME exists (at most S seconds)
     ///   click NAME             pointer click on the UI object NAME (a name or a /path)
-    ///   drag NAME TARGET       drag the UI object NAME onto the object TARGET
+    ///   drag NAME TARGET [N]   drag the UI object NAME onto the object TARGET in N steps (default 5)
     ///   tap NAME               mouse press and release on the world object NAME (through the camera)
     ///   swipe NAME TARGET      mouse press on world object NAME, move to TARGET in steps, release
     ///   mouse X Y down|up|move mouse at screen point X Y
@@ -54,7 +54,7 @@ namespace Host
                 case "drag":
                     {
                         GameObject go = Need(p[1]);
-                        Pointer.DragTo(go, go.transform.position, Need(p[2]).transform.position);
+                        Pointer.DragTo(go, Screen(go), Screen(Need(p[2])), p.Length > 3 ? int.Parse(p[3]) : 5);
                         Engine.Step();
                         return true;
                     }
@@ -93,6 +93,12 @@ namespace Host
             if (action == "down") Input.PressMouse(0);
             else if (action == "up") Input.ReleaseMouse(0);
             Engine.Step();
+        }
+
+        /// <summary>A UI object's position is already in screen pixels; a world object's goes through the main camera.</summary>
+        static Vector3 Screen(GameObject go)
+        {
+            return go.transform is RectTransform ? go.transform.position : Camera.main.WorldToScreenPoint(go.transform.position);
         }
 
         static GameObject Need(string name)

@@ -514,9 +514,10 @@ public class AdsManager : MonoBehaviour
         switch (type)
         {
             case AdType.BannerAd:
-                // Remembered so that a banner loading later is shown rather than hidden.
+                // Remembered so that a banner loading later is shown rather than hidden; until
+                // then (or with no banner id) there is no banner to show.
                 _isNeedBannerShow = true;
-                _bannerView.Show();
+                if (_bannerView != null) _bannerView.Show();
                 return true;
             case AdType.ScreenAds:
                 // default
@@ -606,7 +607,7 @@ public class AdsManager : MonoBehaviour
         switch (type)
         {
             case AdType.BannerAd:
-                _bannerView.Destroy();
+                if (_bannerView != null) _bannerView.Destroy();
                 break;
             case AdType.ScreenAds:
                 if (_interstitials.Count > 0)

@@ -100,6 +100,12 @@ public class AudioManager : MonoBehaviour
 
     public float PlaySoundEffectWithCallBack(AudioClip clip, float volume, float delay, Action callBack)
     {
+        // An unset clip (e.g. UIEffect.showSound left empty) plays nothing, as a missing path.
+        if (clip == null)
+        {
+            if (callBack != null) callBack();
+            return 0;
+        }
         Play(clip.name, clip, volume, delay, false, callBack);
         return clip.length;
     }

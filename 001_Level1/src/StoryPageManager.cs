@@ -24,6 +24,7 @@ public class StoryPageManager : GamePageManager
 
 	protected override void Awake()
 	{
+		base.Awake();
 		Instance = this;
 	}
 

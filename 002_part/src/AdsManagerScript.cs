@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Showing and removing ads goes to the C# AdsManager (the adapter's own showAd is deprecated);
-/// only the receiver name and the ad ids come from native code. Off device every call is skipped.
+/// Showing and removing ads goes to the C# AdsManager on every platform (the adapter's own showAd
+/// is deprecated); only the receiver name and the ad ids come from native code, on device.
 /// </summary>
 public class AdsManagerScript {
 
@@ -15,13 +15,10 @@ public class AdsManagerScript {
   }
 
   /// <summary>
-  /// True when an ad was shown. Off device this is false.
+  /// True when an ad was shown.
   /// </summary>
   public bool ShowAd(AdType adType) {
-    if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
-      return AdsManager.Instance.ShowAds(adType);
-    }
-    return false;
+    return AdsManager.Instance.ShowAds(adType);
   }
 
   /// <summary>
@@ -32,16 +29,11 @@ public class AdsManagerScript {
   }
 
   public bool ShowInterstitialWithLoading() {
-    if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
-      return AdsManager.Instance.ShowInterstitialWithLoading();
-    }
-    return false;
+    return AdsManager.Instance.ShowInterstitialWithLoading();
   }
 
   public void RemoveAd(AdType adType) {
-    if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
-      AdsManager.Instance.RemoveAd(adType);
-    }
+    AdsManager.Instance.RemoveAd(adType);
   }
 
   /// <summary>

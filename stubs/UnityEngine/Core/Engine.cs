@@ -30,8 +30,10 @@ namespace UnityEngine
 
         public static void Reset(string persistentDataPath = null)
         {
-            foreach (GameObject go in s_objects.ToArray())
-                if (!go.m_destroyed && ReferenceEquals(go.transform.m_parent, null)) Lifecycle.DestroyNow(go);
+            // Repeated: an OnDestroy may create an object (a lazy singleton's Instance), which goes too.
+            for (int pass = 0; pass < 10 && s_objects.Exists(go => !go.m_destroyed); pass++)
+                foreach (GameObject go in s_objects.ToArray())
+                    if (!go.m_destroyed && ReferenceEquals(go.transform.m_parent, null)) Lifecycle.DestroyNow(go);
             s_objects.Clear();
             s_behaviours.Clear();
             s_destroys.Clear();

@@ -104,6 +104,9 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
         {
+            // As Unity: the object itself is always searched, its children only while active (or includeInactive).
+            T self = GetComponent<T>();
+            if (self != null) return self;
             foreach (GameObject g in Lifecycle.Tree(this, includeInactive))
             {
                 T t = g.GetComponent<T>();
@@ -113,6 +116,8 @@ namespace UnityEngine
         }
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
         {
+            Component self = GetComponent(type);
+            if (self != null) return self;
             foreach (GameObject g in Lifecycle.Tree(this, includeInactive))
             {
                 Component t = g.GetComponent(type);

@@ -36,7 +36,8 @@ namespace UnityEngine
             var r = new List<Collider2D>();
             foreach (Collider2D c in Colliders(layerMask))
                 if (c.OverlapPoint(point)) r.Add(c);
-            return r.ToArray();
+            // As Unity: sorted by increasing Z (nearest the camera first); stable for equal Z.
+            return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(r, c => c.transform.position.z));
         }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)

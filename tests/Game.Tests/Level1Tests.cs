@@ -1,0 +1,128 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The popcorn level (scenes Level1 and Level3), each job from the level's start with input.</summary>
+    public class Level1Tests : TestBase
+    {
+        static Level1.GameViewController View => Level1.LevelPageManager.Instance.gameViewController;
+        static Transform Step(int i) => GameObject.Find("Make").transform.GetChild(i);
+
+        static void Click(string name)
+        {
+            Pointer.Click(GameObject.Find(name));
+            Engine.Step();
+        }
+
+        /// <summary>Loads the level and waits until the basket takes a tap (preload, loading removed, StartGame).</summary>
+        static void StartLevel(string scene = "Level1")
+        {
+            Load(scene);
+            Assert.True(Engine.RunUntil(() => Traced("sound: voice/5"), 10), "basket never came down");
+        }
+
+        /// <summary>Job 1 by input: basket, six peels and the tap to the plate, three times.</summary>
+        static void PeelThreeCorns()
+        {
+            for (int c = 1; c <= 3; c++)
+            {
+                if (c > 1) Assert.True(Engine.RunUntil(() => View.corns.Count == 4 - c && GameObject.Find("HandClickTip") != null, 10));
+                Click("Basket");
+                Engine.RunFor(1.1f);
+                for (int i = 0; i < 6; i++) Click("Corn" + c);
+                Engine.RunFor(0.9f);
+                Click("Corn" + c);
+            }
+        }
+
+
+        static Vector3 Screen(Transform t) => Camera.main.WorldToScreenPoint(t.position);
+        static Transform Allgrain => GameObject.FindGameObjectWithTag("Bowl").transform.Find("Allgrain");
+
+        /// <summary>Job 2 by input: the top button, then the mouse held and swept along each layer of kernels.</summary>
+        static void PullKernels()
+        {
+            for (int layer = 1; layer <= 3; layer++)
+            {
+                Assert.True(Engine.RunUntil(() => GameObject.Find("TopBtn")?.GetComponent<UnityEngine.UI.Button>().enabled == true, 10), "no top button for layer " + layer);
+                Click("TopBtn");
+                Transform kernels = Step(1).Find("Layer" + layer + "/Kernels");
+                Vector3 a = Screen(kernels.GetChild(1).GetChild(0)), b = Screen(kernels.GetChild(39).GetChild(0));
+                Host.InputScript.Mouse(a - new Vector3(3, 0, 0), "down");
+                for (float x = a.x - 3; x <= b.x + 15; x += 1.5f) Host.InputScript.Mouse(new Vector3(x, a.y, 0), "move");
+                Host.InputScript.Mouse(b + new Vector3(15, 0, 0), "up");
+                Assert.True(Engine.RunUntil(() => Allgrain.childCount == 39 * layer, 3), "layer " + layer + ": " + Allgrain.childCount);
+            }
+        }
+
+        static void Drag(Transform tool, Transform target)
+        {
+            Pointer.DragTo(tool.gameObject, Screen(tool), Screen(target));
+            Engine.Step();
+        }
+
+        /// <summary>Job 3 (Level1) by input: the green bottle onto the bowl, then the stick stirred in the bowl.</summary>
+        static void ColourAndStir()
+        {
+            Transform bowl = GameObject.FindGameObjectWithTag("Bowl").transform;
+            Assert.True(Engine.RunUntil(() => bowl.GetComponent<BoxCollider2D>().enabled, 5));
+            Drag(GameObject.Find("ColorBoard/Green").transform, bowl);
+            Assert.True(Engine.RunUntil(() => Traced("sound: voice/10"), 10));
+            Drag(GameObject.Find("MixStick").transform, bowl);
+            Assert.True(Engine.RunUntil(() => GameObject.Find("GameNextBtn") != null, 15));
+        }
+
+        [Fact]
+        public void Job1_PickAndPeelThreeCorns()
+        {
+            StartLevel();
+            PeelThreeCorns();
+            Assert.True(Engine.RunUntil(() => Traced("sound: voice/8"), 10));
+            Transform plate = Step(0).Find("Plate");
+            Assert.Equal(new[] { "Corn3", "Corn2", "Corn1" }, Enumerable.Range(0, 3).Select(i => plate.GetChild(i).name));
+            Assert.True(Traced("sound: vo/great") && Traced("sound: vo/wonderful") && Traced("sound: vo/welldone"));
+            Assert.False(Step(0).Find("Basket").gameObject.activeSelf);
+        }
+    
+        [Fact]
+        public void Job2_PullKernelsIntoTheBowlLayerByLayer()
+        {
+            StartLevel();
+            PeelThreeCorns();
+            PullKernels();
+            // the last layer hands on to the colour board, which arms the bowl for a bottle
+            Assert.True(Engine.RunUntil(() => Traced("sound: voice/9"), 5));
+            Assert.True(Traced("sound: va/cool1") && Traced("sound: va/surprise") && Traced("sound: va/awsome"));
+            Assert.Null(GameObject.Find("SearchGrain"));
+        }
+
+        [Fact]
+        public void Job3_Level1_ColourPouredAndStirred()
+        {
+            StartLevel();
+            PeelThreeCorns();
+            PullKernels();
+            ColourAndStir();
+            Assert.All(Enumerable.Range(0, 117), i => Assert.Equal("corn_green", Allgrain.GetChild(i).GetComponent<UnityEngine.UI.Image>().sprite.name));
+            Assert.Equal("popcorn_green", GameObject.Find("MachineBtn").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Assert.True(Traced("sound: Sounds/add_color") && Traced("sound: va/greatjob"));
+        }
+
+        [Fact]
+        public void Job3_Level3_RainbowKernelsGoStraightToTheMachine()
+        {
+            StartLevel("Level3");
+            PeelThreeCorns();
+            PullKernels();
+            Assert.Contains(Allgrain.GetChild(0).GetComponent<UnityEngine.UI.Image>().sprite.name, new[] { "rainbow_grain_38", "rainbow_grain_0" });
+            Assert.All(Enumerable.Range(0, 117), i => Assert.StartsWith("rainbow_grain_", Allgrain.GetChild(i).GetComponent<UnityEngine.UI.Image>().sprite.name));
+            // no colour step: the machine comes in and its cover takes a tap
+            Assert.True(Engine.RunUntil(() => GameObject.Find("Cover")?.GetComponent<UnityEngine.UI.Button>() != null, 10));
+            Assert.False(Traced("sound: voice/9"));
+        }
+    }
+}
