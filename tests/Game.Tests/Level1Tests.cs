@@ -124,5 +124,43 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => GameObject.Find("Cover")?.GetComponent<UnityEngine.UI.Button>() != null, 10));
             Assert.False(Traced("sound: voice/9"));
         }
+    
+        static bool Tappable(string name) => GameObject.Find(name)?.GetComponent<UnityEngine.UI.Button>() is UnityEngine.UI.Button b && b.enabled;
+
+        /// <summary>Job 4 by input: cover, bowl, oil, sugar, machine button, then the scoop into the box four times.</summary>
+        static void MakePopcorn()
+        {
+            Click("GameNextBtn");
+            foreach (string step in new[] { "Cover", "Bowl", "OilBottle", "Sugar", "MachineBtn" })
+            {
+                Assert.True(Engine.RunUntil(() => Tappable(step), 15), step + " never took a tap");
+                Click(step);
+            }
+            Assert.True(Engine.RunUntil(() => GameObject.Find("MachineBtn") != null, 20), "machine never finished popping");
+            Click("MachineBtn");
+            Transform scoop = GameObject.Find("Scoop").transform;
+            for (int i = 0; i < 4; i++)
+            {
+                Assert.True(Engine.RunUntil(() => scoop.GetComponent<UGUIDrag>().enabled && scoop.GetComponent<UGUIDrag>().canDrag, 10), "scoop " + i);
+                Engine.RunFor(1.1f);
+                Drag(scoop, GameObject.Find("Pot").transform);
+            }
+            Assert.True(Engine.RunUntil(() => GameObject.Find("GameNextBtn") != null, 10), "no next after scooping");
+        }
+
+        [Fact]
+        public void Job4_PopcornMachineAndScoop()
+        {
+            StartLevel();
+            PeelThreeCorns();
+            PullKernels();
+            ColourAndStir();
+            MakePopcorn();
+            Assert.True(Traced("sound: Sounds/add_oil") && Traced("sound: Sounds/add_salt") && Traced("sound: voice/14"));
+            Assert.Equal(0, GameObject.Find("Full_Body") == null ? 0 : GameObject.Find("Full_Body").transform.childCount);
+            Click("GameNextBtn");
+            Assert.True(Traced("sound: voice/17"));
+            Assert.True(Engine.RunUntil(() => GameObject.Find("BoxIcons") != null, 5), "decoration bar not shown");
+        }
     }
 }

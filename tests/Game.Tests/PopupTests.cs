@@ -157,6 +157,74 @@ namespace Game.Tests
             Assert.Null(GameObject.Find("GameTipAlertPop(Clone)"));
         }
 
+        [Fact]
+        public void RestartPopUp_AsksAndNoCallsBackFalse()
+        {
+            Rig();
+            bool? result = null;
+            ConfirmPopUpController pop = ConfirmPopUpController.CreateRestart();
+            pop.Show("Restart the level?", r => result = r);
+            Engine.RunFor(1.5f);
+            Assert.True(Traced("instantiate: RestartPopUp"));
+            Assert.Equal("Restart the level?", pop.txtInfo.text);
+            Pointer.Click(Btn(pop.gameObject, "btnNo").gameObject);
+            Engine.RunFor(2f);
+            Assert.False(result);
+            Assert.Null(GameObject.Find("RestartPopUp(Clone)"));
+        }
+
+        [Fact]
+        public void PresentPopup_ABoxOpensOnAReward_SavesItAndGoesToTheMap()
+        {
+            Rig();
+            PresentPopupController p = BasePopUp.Show<PresentPopupController>("PresentPopup");
+            Engine.RunFor(3f);
+            string saved = System.Array.Find(p.datas, d => UnlockManager.instance.GetIDUnlockStatus(d.id))?.id;
+            Assert.NotNull(saved);
+            UITouchScale box = p.animArmature.GetComponentsInChildren<UITouchScale>()[1];
+            Assert.True(box.enabled);
+
+            Pointer.Click(box.gameObject);
+            Assert.Equal(Vector3.zero, p.chooseTitle.localScale);
+            Assert.Equal("1open", box.GetComponentInChildren<Bone2D.Armature>().currentAnimation);
+            Engine.RunFor(2f);
+            Assert.True(Traced("sound: UI/reward"));
+            Assert.Equal(Color.white, p.rewardDisplay.color);
+            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MapPage", 8f));
+        }
+
+        [Fact]
+        public void FinishRewardSpin_StopsOnARewardAndShowsIt()
+        {
+            GameObject canvas = Rig();
+            GameObject root = B.Ui("FinishReward", canvas, 512, 384, 1024, 768);
+            root.SetActive(false);
+            FinishRewardPopUp f = root.AddComponent<FinishRewardPopUp>();
+            f.mask = B.Ui("Mask", root, 0, 0, 1024, 768, typeof(Image)).GetComponent<Image>();
+            f.container = (RectTransform)B.Ui("Container", root, 0, 0, 800, 600).transform;
+            f.spinContent = B.Ui("Wheel", f.container.gameObject, 0, 0, 400, 400, typeof(Image)).GetComponent<Image>();
+            f.content = f.spinContent.transform;
+            for (int i = 0; i < 6; i++) B.Ui("Reward" + i, f.spinContent.gameObject, 0, 150, 80, 80, typeof(Image));
+            f.btnSpin = B.Button("Spin", f.container.gameObject, f, "OnClickSpin", 0, -250).GetComponent<Image>();
+            f.finishMask = B.Ui("FinishMask", root, 0, 0, 1024, 768).transform;
+            f.finishMask.gameObject.SetActive(false);
+            f.lightImage = B.Ui("Light", f.finishMask.gameObject, 0, 100).transform;
+            f.particles = new[] { B.Particle("Confetti", root) };
+            f.spineCurveEase = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+            root.SetActive(true);
+            Engine.RunFor(2.5f);
+
+            Pointer.Click(f.btnSpin.gameObject);
+            Assert.False(f.btnSpin.raycastTarget);
+            Assert.True(f.particles[0].isPlaying);
+            Engine.RunFor(10f);
+            Assert.True(f.finishMask.gameObject.activeSelf);
+            Transform reward = f.finishMask.GetChild(1);
+            Assert.StartsWith("Reward", reward.name);
+            Assert.Equal((Vector2)f.lightImage.position, (Vector2)reward.position);
+            Assert.Equal(5, f.content.childCount);
+        }
+
         /// <summary>A jigsaw popup as a level would carry it: parts with drag tools, their slots, counters.</summary>
         class JigsawDone : BaseGameViewController
         {

@@ -12,27 +12,25 @@ namespace Game.Tests
     /// <summary>The store, the scene lock and the ads: purchases and rewards reach the game only through its own callbacks.</summary>
     public class StoreTests : TestBase, IDisposable
     {
-        public StoreTests()
+        /// <summary>
+        /// The real start: Launch, with the product ids its inspector would give LaunchPageManager, then the
+        /// home page. Nothing in the game sets all_level (LaunchPageManager has no field for it): the test does.
+        /// </summary>
+        static void Home()
         {
-            Engine.TraceToConsole = true; // DEBUGTMP
-            // The product ids the Launch scene's inspector would give LaunchPageManager.
-            UnlockManager.full_version = "full";
-            UnlockManager.all_content = "content";
+            SceneManager.LoadScene("Launch");
+            LaunchPageManager launch = UnityEngine.Object.FindObjectOfType<LaunchPageManager>();
+            launch.ios_full_version = "full";
+            launch.ios_all_content = "content";
+            launch.ios_no_ads = "noads";
             UnlockManager.all_level = "level";
-            UnlockManager.no_ads = "noads";
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomePage", 5));
+            Engine.RunFor(0.5f);
         }
 
         public void Dispose()
         {
             UnlockManager.full_version = UnlockManager.all_content = UnlockManager.all_level = UnlockManager.no_ads = "";
-        }
-
-        /// <summary>The real start: Launch, then the home page.</summary>
-        static void Home()
-        {
-            Load("Launch");
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomePage", 5));
-            Engine.RunFor(0.5f);
         }
 
         /// <summary>Home page, then its store button; runs until the popup's intro is over.</summary>
@@ -250,11 +248,9 @@ namespace Game.Tests
         {
             if (removedByPurchase) PlayerPrefs.SetInt("IsAdRemovedByIAP", 1);
             Load("Launch");
-            Engine.RunFor(1.6f);
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
-            Assert.False(Traced("ShowAds: AdTypeBannerAds"));
-
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomePage", 5));
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 1, 5));
+            Assert.False(Traced("ShowAds: AdTypeBannerAds"));      // the first check was made in Launch
             Engine.RunFor(1.6f);
             Assert.Equal(!removedByPurchase, Traced("ShowAds: AdTypeBannerAds"));
             Assert.False(Traced("exception"));

@@ -50,6 +50,8 @@ namespace UnityEngine
             Application.Clear(persistentDataPath);
             Screen.SetResolution(1024, 768, false);
             PlayerPrefs.Reload();
+            AudioListener.volume = 1f;
+            AudioListener.pause = false;
             TraceLog.Clear();
         }
 
