@@ -21,22 +21,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LoadingRaisesLoadStartThenLoadsAndRaisesRemovedLast()
+        public void LoadingRaisesLoadStartThenLoadsAndIsRemovedByTheNewPage()
         {
-            Load("Launch", 1);
             var order = new List<string>();
             Loading loading = Loading.Create("HomePage", 0.5f);
-            loading.OnLoadStart += l => order.Add("start:" + SceneManager.GetActiveScene().name);
-            loading.OnRemoved += l => order.Add("removed");
+            loading.OnLoadStart += l => order.Add("start, page up: " + (Object.FindObjectOfType<HomePageManager>() != null));
+            loading.OnRemoved += l => order.Add("removed, page up: " + (Object.FindObjectOfType<HomePageManager>() != null));
             Assert.Same(loading, Loading.current);
 
-            Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomePage", 3);
-            Assert.Equal(new[] { "start:Launch" }, order);
-            Assert.True(loading);   // the overlay survives the scene load
-
-            loading.Remove();
-            Engine.RunFor(2);
-            Assert.Equal(new[] { "start:Launch", "removed" }, order);
+            Engine.RunFor(0.4f);                                    // the delay has not passed
+            Assert.Empty(order);
+            Assert.True(Engine.RunUntil(() => order.Count == 2, 10));
+            Assert.Equal(new[] { "start, page up: False", "removed, page up: True" }, order);
+            Assert.Equal("HomePage", SceneManager.GetActiveScene().name);
             Assert.Null(Loading.current);
             Assert.False(loading);
         }

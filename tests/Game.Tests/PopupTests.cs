@@ -46,7 +46,6 @@ namespace Game.Tests
             Texture2D saved = Saved();
             Assert.Equal(Screen.width, saved.width);
             Assert.Equal(Screen.height, saved.height);
-            Assert.Same(popup.pic.texture, popup.pic.texture as Texture2D);
             Assert.Equal(Screen.width, popup.pic.texture.width);
 
             Assert.True(Pointer.Click(Btn(popup.gameObject, "FB").gameObject));
@@ -67,7 +66,7 @@ namespace Game.Tests
             BasePopUp.Show<SharePopUp>("SharePopUp");
             Engine.Step();
             Pointer.Click(Btn(Object.FindObjectOfType<SharePopUp>().gameObject, "FB").gameObject);
-            Assert.True(Traced("m_tempPath: "));
+            Assert.Contains("log: m_tempPath: ", Engine.TraceLog);
             Assert.False(File.Exists(Shot));
         }
 
@@ -89,6 +88,31 @@ namespace Game.Tests
             Engine.RunFor(1f);
             Assert.True(eatChild.activeSelf);
             Assert.Null(Object.FindObjectOfType<shareAddClose>());
+        }
+
+        [Fact]
+        public void CaptureCamera_HandsThePhotoToThePreviewAndTheEatingPainter()
+        {
+            GameObject canvas = Rig();
+            ((RectTransform)canvas.transform).sizeDelta = new Vector2(768, 1136);
+            GameObject eat = B.Go("EatPic", null, typeof(RenderTexturePainter));
+            eat.SetActive(false);
+            GameObject popup = B.Ui("Photo", canvas);
+            popup.SetActive(false);
+            Captrue cap = popup.AddComponent<Captrue>();
+            cap.photoIn = (RectTransform)B.Ui("PhotoIn", popup, 0, 0, 20, 20).transform;
+            cap.pic = B.Ui("Pic", cap.photoIn.gameObject, 0, 0, 100, 100, typeof(RawImage), typeof(AspectRatioFitter)).GetComponent<RawImage>();
+            cap.eatPic = eat;
+            cap.captruCamers = Camera.main;
+            popup.SetActive(true);
+            Engine.RunFor(0.3f);
+
+            Texture2D shot = (Texture2D)cap.pic.texture;
+            Assert.Equal(768, shot.width);
+            Assert.Equal(1136, shot.height);
+            Assert.True(eat.activeSelf);
+            Assert.Same(shot, eat.GetComponent<RenderTexturePainter>().sourceTexture);
+            Assert.Equal(new Vector2(788, 1156), cap.photoIn.sizeDelta);
         }
 
         [Fact]
@@ -378,7 +402,9 @@ namespace Game.Tests
             Assert.Equal("2", ui.countText.text);
             Assert.True(allFound);
             float y = ((RectTransform)panel.transform).anchoredPosition.y;
-            Engine.RunFor(2f);
+            Engine.RunFor(1.3f);
+            Assert.True(((RectTransform)panel.transform).anchoredPosition.y < y - 100);
+            Engine.RunFor(1f);
             Assert.True(ui == null);
         }
 

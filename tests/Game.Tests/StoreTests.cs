@@ -103,6 +103,8 @@ namespace Game.Tests
             NativeSays("OnPurchaseSuccess", "{\"product_id\":\"" + productId + "\",\"order\":\"1\"}");
             Engine.RunFor(2);
 
+            foreach (var l in Engine.TraceLog) System.Console.WriteLine("T " + l); // DEBUGTMP
+            foreach (var kv in (System.Collections.Generic.Dictionary<string, System.Delegate>)typeof(Messenger).GetField("m_events", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)) System.Console.WriteLine("M " + kv.Key + " " + kv.Value.GetType().Name + " " + kv.Value.GetInvocationList().Length); // DEBUGTMP
             Assert.True(Saved(savedKey));
             Assert.Equal(savedKey == "unlock_full_version" || savedKey == "IsAdRemovedByIAP", PluginManager.Instance.IsAdRemovedByIAP);
             Assert.Equal(events.Split(',', StringSplitOptions.RemoveEmptyEntries), heard);

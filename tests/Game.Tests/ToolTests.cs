@@ -82,17 +82,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LockedToolStartsOpenWhenSavedOrWhenAllContentIsBought()
+        public void LockedToolStartsOpenWhenItsUnlockIsSavedOrAllContentIsBought()
         {
             PlayerPrefs.SetInt("unlock_id_tool_SavedTool", 1);
-            UnlockManager.instance.SaveUnlockAllContent();
-            UnlockManager.instance.Init();
             GameObject canvas = ToolRig.Canvas();
             Sprite video = Host.B.Blank("ad_lock");
             CollisionTriggerTool saved = ToolRig.UiTool<CollisionTriggerTool>("SavedTool", canvas, 100, 100, t => { t.lockType = BaseTool.LockType.Video; t.adUnlockSprite = video; });
+            CollisionTriggerTool other = ToolRig.UiTool<CollisionTriggerTool>("OtherTool", canvas, 100, 300, t => { t.lockType = BaseTool.LockType.Video; t.adUnlockSprite = video; });
             Engine.Step();
             Assert.Null(saved.lockImg);
             Assert.True(saved.drager.enabled);
+            Assert.NotNull(other.lockImg);
+
+            UnlockManager.instance.SaveUnlockAllContent();
+            CollisionTriggerTool later = ToolRig.UiTool<CollisionTriggerTool>("LaterTool", canvas, 100, 500, t => { t.lockType = BaseTool.LockType.Video; t.adUnlockSprite = video; });
+            Engine.Step();
+            Assert.Null(later.lockImg);
+            Assert.True(later.drager.enabled);
         }
 
         [Fact]
