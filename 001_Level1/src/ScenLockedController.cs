@@ -103,4 +103,8 @@ public class ScenLockedController : MonoBehaviour {
             Instance = null;
         });
 	}
+
+	void OnDestroy() {
+		Messenger.RemoveListener ("event_unlock_level", Remove);
+	}
 }

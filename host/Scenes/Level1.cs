@@ -284,6 +284,14 @@ namespace Host
                     GameObject it = B.Ui(item, bar, 0, 0, 100, 100, typeof(Image), typeof(Toggle), typeof(ToolIconButton));
                     it.GetComponent<Image>().sprite = B.Blank(prefix[b] + item);
                     it.GetComponent<Toggle>().group = bar.GetComponent<ToggleGroup>();
+                    if (item == "2")
+                    {
+                        // the second item of each bar is sold with the decorations (IAP lock)
+                        ToolIconButton lockBtn = it.GetComponent<ToolIconButton>();
+                        lockBtn.lockType = ToolIconButton.LockType.Iap;
+                        lockBtn.id = (level3 ? "Level3_" : "Level1_") + b + "_2";
+                        lockBtn.iapUnlockSprite = B.Blank("lock_iap");
+                    }
                 }
             }
             g.boxBar = barOf["Box"]; g.flagBar = barOf["Flag"]; g.pasterBar = barOf["Paster"]; g.sodaBar = barOf["Soda"];

@@ -91,6 +91,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SharePopUp1InLevel2_SavesThePhotoAndPutsTheHorseBack()
+        {
+            Load("Level2", 0.5f);
+            BasePopUp.Show<SharePopUp>("SharePopUp1");
+            Engine.RunFor(1f);
+            GameControl game = Level2.LevelPageManager.Instance.gameController;
+            Assert.False(game.eatPic.transform.GetChild(0).gameObject.activeSelf);
+            Assert.Equal(Screen.width, Saved().width);
+            Assert.Equal(new Vector3(-0.67f, 0.29f, 0f), game.horse.localPosition);
+
+            Pointer.Click(GameObject.Find("SharePopUp1(Clone)/Container/Close"));
+            Engine.RunFor(1.5f);
+            Assert.True(game.eatPic.transform.GetChild(0).gameObject.activeSelf);
+            Assert.Null(Object.FindObjectOfType<shareAddClose1>());
+        }
+
+        [Fact]
         public void CaptureCamera_HandsThePhotoToThePreviewAndTheEatingPainter()
         {
             GameObject canvas = Rig();
@@ -163,6 +180,25 @@ namespace Game.Tests
             Pointer.Click(GameObject.Find("No"));
             Engine.RunFor(2f);
             Assert.False(result);
+        }
+
+        [Fact]
+        public void CheckListPopup_HidesItsStepsAndShowsTheOpenBookFromStreamingAssets()
+        {
+            GameObject canvas = Rig();
+            GameObject pop = B.Ui("CheckListPopup", canvas);
+            GameObject container = B.Ui("Container", pop);
+            CheckListPopup list = pop.AddComponent<CheckListPopup>();
+            list.container = (RectTransform)container.transform;
+            list.mask = B.Ui("Mask", pop, 0, 0, 100, 100, typeof(Image)).GetComponent<Image>();
+            list.bg = B.Ui("bg", container, 0, 0, 100, 100, typeof(Image)).GetComponent<Image>();
+            list.step1 = B.Ui("step1", container, 0, 0, 100, 100, typeof(Image)).GetComponent<Image>();
+            Engine.RunFor(2.5f);
+
+            Assert.Equal(Vector3.zero, list.step1.transform.localScale);
+            Assert.NotNull(list.bg.sprite);
+            Assert.Equal(4, list.bg.sprite.texture.width);          // the 4 x 4 placeholder file
+            Assert.Equal(Vector3.one, list.container.localScale);
         }
 
         [Fact]

@@ -103,8 +103,6 @@ namespace Game.Tests
             NativeSays("OnPurchaseSuccess", "{\"product_id\":\"" + productId + "\",\"order\":\"1\"}");
             Engine.RunFor(2);
 
-            foreach (var l in Engine.TraceLog) System.Console.WriteLine("T " + l); // DEBUGTMP
-            foreach (var kv in (System.Collections.Generic.Dictionary<string, System.Delegate>)typeof(Messenger).GetField("m_events", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)) System.Console.WriteLine("M " + kv.Key + " " + kv.Value.GetType().Name + " " + kv.Value.GetInvocationList().Length); // DEBUGTMP
             Assert.True(Saved(savedKey));
             Assert.Equal(savedKey == "unlock_full_version" || savedKey == "IsAdRemovedByIAP", PluginManager.Instance.IsAdRemovedByIAP);
             Assert.Equal(events.Split(',', StringSplitOptions.RemoveEmptyEntries), heard);
@@ -283,6 +281,26 @@ namespace Game.Tests
             Assert.True(ads.ShowAds(AdType.AdTypeCrosspromoAds));
             Assert.False(ads.ShowAds(AdType.AdTypeCrosspromoAds));
             Assert.False(Traced("exception"));
+        }
+
+
+        [Fact]
+        public void UnlockLevelIconListUnlocksItsLockedIconsOnTheUnlockLevelEvent()
+        {
+            GameObject canvas = Host.B.Canvas();
+            GameObject list = Host.B.Ui("LevelIcons", canvas, 0, 0, 100, 100, typeof(UnlockLevelIconList));
+            GameObject iconGo = Host.B.Ui("Level3Icon", list, 0, 0, 100, 100, typeof(Image), typeof(Toggle));
+            ToolIconButton icon = iconGo.AddComponent<ToolIconButton>();
+            icon.id = "level3";
+            icon.lockType = ToolIconButton.LockType.Iap;
+            Engine.RunFor(0.1f);
+            Assert.False(iconGo.GetComponent<Toggle>().interactable);
+            Assert.NotNull(iconGo.transform.Find("lockImg"));
+
+            Messenger.DispatchEvent("event_unlock_level");
+            Engine.RunFor(0.1f);
+            Assert.True(iconGo.GetComponent<Toggle>().interactable);
+            Assert.Null(iconGo.transform.Find("lockImg"));
         }
     }
 }
