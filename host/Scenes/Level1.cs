@@ -283,6 +283,7 @@ namespace Host
                 {
                     GameObject it = B.Ui(item, bar, 0, 0, 100, 100, typeof(Image), typeof(Toggle), typeof(ToolIconButton));
                     it.GetComponent<Image>().sprite = B.Blank(prefix[b] + item);
+                    it.GetComponent<Toggle>().isOn = false;
                     it.GetComponent<Toggle>().group = bar.GetComponent<ToggleGroup>();
                     if (item == "2")
                     {

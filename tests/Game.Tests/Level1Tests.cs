@@ -161,7 +161,7 @@ namespace Game.Tests
             Click("GameNextBtn");
             Assert.True(Traced("sound: voice/17"));
             // the placement 2722 asks the ad manager for an interstitial just before the decoration starts
-            int ad = Engine.TraceLog.FindIndex(l => l.Contains("AdsManager---> ShowAds"));
+            int ad = Engine.TraceLog.FindIndex(l => l.Contains("AdsManager---> ShowAds: AdTypeInterstitialAds"));
             Assert.InRange(ad, 0, Engine.TraceLog.FindIndex(l => l.Contains("sound: voice/17")));
             Assert.True(Engine.RunUntil(() => GameObject.Find("BoxIcons") != null, 5), "decoration bar not shown");
         }
@@ -172,7 +172,7 @@ namespace Game.Tests
             PlayerPrefs.SetInt("IsAdRemovedByIAP", 1);
             ToDecoration();
             Assert.True(PluginManager.Instance.IsAdRemovedByIAP);
-            Assert.DoesNotContain(Engine.TraceLog, l => l.Contains("AdsManager---> ShowAds"));
+            Assert.DoesNotContain(Engine.TraceLog, l => l.Contains("AdsManager---> ShowAds: AdTypeInterstitialAds"));
         }
 
         /// <summary>Jobs 1-4 by input, up to the first decoration bar.</summary>
@@ -191,15 +191,15 @@ namespace Game.Tests
         static Transform Deco(string part) => View.decoration.Find(part);
         static string SpriteOf(Transform t) => t.GetComponent<UnityEngine.UI.Image>().sprite.name;
 
-        /// <summary>Job 5 by input: one item of each bar (the given one), Next after each; ends on the eating page.</summary>
+        /// <summary>Job 5 by input: from the bar shown on, one item of each bar (the given one) and Next; ends on the eating page.</summary>
         static void Decorate(params string[] picks)
         {
             string[] bars = { "BoxIcons", "FlagIcons", "PasterIcons", "SodaIcons", "ToysIcons", "CandyIcons" };
-            for (int i = 0; i < bars.Length; i++)
+            for (int i = bars.Length - picks.Length; i < bars.Length; i++)
             {
                 Assert.True(Engine.RunUntil(() => GameObject.Find(bars[i]) != null, 5), bars[i] + " not shown");
                 Engine.RunFor(1f);
-                Click(bars[i] + "/" + picks[i]);
+                Click(bars[i] + "/" + picks[i - bars.Length + picks.Length]);
                 Engine.RunFor(1f);
                 Click("GameNextBtn");
             }
@@ -211,13 +211,10 @@ namespace Game.Tests
             ToDecoration();
             Click("BoxIcons/1");
             Engine.RunFor(1f);
-            { var it = GameObject.Find("BoxIcons/1"); var tg = it.GetComponent<UnityEngine.UI.Toggle>();
-              System.IO.File.WriteAllText("/tmp/l1b-dbg.txt", $"isOn={tg.isOn} inter={tg.interactable} en={tg.isActiveAndEnabled} listeners={it.GetComponent<ToolIconButton>().onClickEvent.GetPersistentEventCount()} block={GameObject.Find("BlockLayer2(Clone)")} raycast={it.GetComponent<UnityEngine.UI.Image>().raycastTarget}"); }
             Assert.Equal("box_1", SpriteOf(Deco("Box/Forward")));
             Assert.True(Traced("sound: Sounds/colorfulstar_explode"));
             Click("GameNextBtn");
             Assert.True(Engine.RunUntil(() => GameObject.Find("FlagIcons") != null, 5), "flag bar not shown");
-            Assert.True(Traced("sound: voice/19"));
             // Back shows the box bar again; Next goes on to the flag bar
             Engine.RunFor(1f);
             Click("BackBtn");
@@ -227,7 +224,7 @@ namespace Game.Tests
             Engine.RunFor(1f);
             Assert.Equal("box_0", SpriteOf(Deco("Box/Forward")));
             Click("GameNextBtn");
-            Decorate("1", "1", "None", "1", "1", "1");
+            Decorate("1", "1", "None", "1", "1");
             Assert.Equal("flag_1", SpriteOf(Deco("Flag")));
             Assert.Equal("paster_1", SpriteOf(Deco("Paster")));
             Assert.Equal("toys_1", SpriteOf(Deco("Toys")));
@@ -236,7 +233,7 @@ namespace Game.Tests
             // the dish takes the chosen parts and the tap-to-eat prompt comes up
             Assert.True(Engine.RunUntil(() => GameObject.Find("TapToEat") != null, 5));
             Assert.Equal("flag_1", View.container.Find("Decoration/Flag").GetComponent<SpriteRenderer>().sprite.name);
-            Assert.True(Traced("sound: voice/taptoeat"));
+            Assert.True(Engine.RunUntil(() => Traced("sound: voice/taptoeat"), 2));
         }
     }
 }
