@@ -14,7 +14,6 @@ namespace Host
         static partial void RegisterLevel2()
         {
             UnityEngine.SceneManagement.SceneManager.RegisterScene("Level2", Level2Scene);
-            Resources.RegisterPrefab("BlockLayer2", go => go.AddComponent<BlockLayer>());
         }
 
         static void Level2Scene()

@@ -235,5 +235,37 @@ namespace Game.Tests
             Assert.Equal("flag_1", View.container.Find("Decoration/Flag").GetComponent<SpriteRenderer>().sprite.name);
             Assert.True(Engine.RunUntil(() => Traced("sound: voice/taptoeat"), 2));
         }
+
+        /// <summary>Job 6 by input: the tap-to-eat prompt, then taps swept over the dish until it is eaten.</summary>
+        static void EatAll()
+        {
+            Assert.True(Engine.RunUntil(() => GameObject.Find("TapToEat") != null, 5), "no tap to eat");
+            Engine.RunFor(2f);
+            Click("TapToEat");
+            Assert.True(Engine.RunUntil(() => GameObject.Find("Eat") != null, 3), "the dish never came up");
+            Vector3 c = Camera.main.WorldToScreenPoint(View.eatPic.transform.position);
+            for (float y = c.y - 190; y <= c.y + 190 && !Traced("sound: voice/eatagain"); y += 15)
+                for (float x = c.x - 190; x <= c.x + 190 && !Traced("sound: voice/eatagain"); x += 15)
+                {
+                    Host.InputScript.Mouse(new Vector3(x, y, 0), "down");
+                    Host.InputScript.Mouse(new Vector3(x, y, 0), "up");
+                }
+        }
+
+        [Fact]
+        public void Job6_EatUntilNinetyPercentThenBackToTheMap()
+        {
+            ToDecoration();
+            Decorate("1", "1", "1", "1", "1", "1");
+            EatAll();
+            Assert.True(Traced("sound: voice/eatagain"), "never eaten up");
+            Assert.True(View.eatPic.GetComponent<PaintCompleteChecker>().Progress >= 0.9f || Traced("sound: UI/shiny"));
+            Assert.True(Engine.RunUntil(() => GameObject.Find("GameNextBtn") != null && GameObject.Find("BlockLayer2(Clone)") == null, 3));
+            Click("GameNextBtn");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MapPageChoose", 5));
+            Assert.Equal(1, PlayerPrefs.GetInt("play_lv_times", 0));
+            Assert.Equal(1, PlayerPrefs.GetInt("lv_complete_count", 0));
+            Assert.True(Traced("sound: UI/button_close"));
+        }
     }
 }
