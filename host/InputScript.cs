@@ -95,10 +95,12 @@ namespace Host
             Engine.Step();
         }
 
-        /// <summary>A UI object's position is already in screen pixels; a world object's goes through the main camera.</summary>
+        /// <summary>An object on an overlay canvas is already in screen pixels; any other goes through the main camera.</summary>
         static Vector3 Screen(GameObject go)
         {
-            return go.transform is RectTransform ? go.transform.position : Camera.main.WorldToScreenPoint(go.transform.position);
+            Canvas c = go.GetComponentInParent<Canvas>();
+            bool overlay = go.transform is RectTransform && (c == null || c.renderMode == RenderMode.ScreenSpaceOverlay);
+            return overlay ? go.transform.position : Camera.main.WorldToScreenPoint(go.transform.position);
         }
 
         static GameObject Need(string name)

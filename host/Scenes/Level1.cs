@@ -22,7 +22,6 @@ namespace Host
                 go.AddComponent<Rigidbody2D>();
             });
             // Fallback for the input blocker the level shows; the popups helper's registration (later) replaces it.
-            Resources.RegisterPrefab("BlockLayer2", go => go.AddComponent<BlockLayer>());
         }
 
         static void SceneManager_Register(string name, System.Action build) =>
@@ -65,6 +64,7 @@ namespace Host
             // ---- the game view (a camera canvas)
             GameObject view = B.Go("GameView", null, typeof(RectTransform), typeof(Canvas));
             view.transform.localScale = Vector3.one * 0.01f;
+            view.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
             Level1.GameViewController g = view.AddComponent<Level1.GameViewController>();
             g.bg = Img("Bg", view).transform;
             if (level3) g.level3fu = B.Go("FU", view, typeof(FU)).GetComponent<FU>();

@@ -12,8 +12,10 @@ namespace Game.Tests
         static Level1.GameViewController View => Level1.LevelPageManager.Instance.gameViewController;
         static Transform Step(int i) => GameObject.Find("Make").transform.GetChild(i);
 
+        /// <summary>A frame first, so a button just shown has started (as a player's tap comes a frame later at the earliest).</summary>
         static void Click(string name)
         {
+            Engine.Step();
             Pointer.Click(GameObject.Find(name));
             Engine.Step();
         }
@@ -259,13 +261,49 @@ namespace Game.Tests
             Decorate("1", "1", "1", "1", "1", "1");
             EatAll();
             Assert.True(Traced("sound: voice/eatagain"), "never eaten up");
-            Assert.True(View.eatPic.GetComponent<PaintCompleteChecker>().Progress >= 0.9f || Traced("sound: UI/shiny"));
+            Assert.Null(GameObject.Find("Eat"));
             Assert.True(Engine.RunUntil(() => GameObject.Find("GameNextBtn") != null && GameObject.Find("BlockLayer2(Clone)") == null, 3));
             Click("GameNextBtn");
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MapPageChoose", 5));
             Assert.Equal(1, PlayerPrefs.GetInt("play_lv_times", 0));
             Assert.Equal(1, PlayerPrefs.GetInt("lv_complete_count", 0));
             Assert.True(Traced("sound: UI/button_close"));
+            Assert.DoesNotContain(Engine.TraceLog, l => l.StartsWith("exception:"));
+        }
+
+        [Fact]
+        public void Job7_HudButtonsDropInAndOpenStoreShareAndHome()
+        {
+            StartLevel();
+            Engine.RunFor(1f);
+            Assert.Equal(-70f, GameObject.Find("HomeBtn").GetComponent<RectTransform>().anchoredPosition.y, 1);
+            Assert.Equal(-70f, GameObject.Find("StoreBtn").GetComponent<RectTransform>().anchoredPosition.y, 1);
+            Assert.True(Traced("sound: UI/RopeSwing"));
+            Assert.Null(GameObject.Find("NextBtn"));
+            Assert.Equal(Vector3.zero, GameObject.Find("ShareBtn").transform.localScale);
+            Click("StoreBtn");
+            Assert.NotNull(Object.FindObjectOfType<IapPopUp>());
+            Click("ShareBtn");
+            Assert.True(Traced("instantiate: SharePopUp_1") && Traced("sound: Vo/camera"));
+            Click("HomeBtn");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomePage", 5));
+        }
+
+        [Fact]
+        public void Job7_UnlockEventOpensTheLockedDecorations()
+        {
+            ToDecoration();
+            UnityEngine.UI.Toggle locked = GameObject.Find("BoxIcons/2").GetComponent<UnityEngine.UI.Toggle>();
+            Assert.False(locked.interactable);
+            Assert.NotNull(locked.transform.Find("lockImg"));
+            Click("BoxIcons/2");
+            Assert.True(Traced("instantiate: IapPopUp"));
+            Assert.Equal("Forward", SpriteOf(Deco("Box/Forward")));
+            Messenger.DispatchEvent(GameManager.EVENT_UNLOCK_CONTENT);
+            Engine.Step();
+            Assert.True(locked.interactable);
+            Assert.Null(locked.transform.Find("lockImg"));
+            Assert.True(Traced("log: inunlock"));
         }
     }
 }
