@@ -49,13 +49,6 @@ namespace Spine
             return entry;
         }
 
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            TrackEntry entry;
-            _tracks.TryGetValue(trackIndex, out entry);
-            return entry;
-        }
-
         /// <summary>Advances every track by delta seconds.</summary>
         public void Update(float delta)
         {

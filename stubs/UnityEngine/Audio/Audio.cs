@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
@@ -42,13 +41,6 @@ namespace UnityEngine
             m_pausedAt = -1f;
             m_startTime = Time.unscaledTime;
             Engine.Trace("sound: " + clip.name);
-        }
-
-        public void PlayDelayed(float delay)
-        {
-            if (clip == null) return;
-            Play();
-            m_startTime += delay;
         }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)

@@ -48,11 +48,6 @@ namespace UnityEngine
             Engine.Trace("url: " + url);
         }
 
-        public static void Quit()
-        {
-            PlayerPrefs.Save();
-            Engine.Trace("quit");
-        }
 
         internal static void Clear(string persistentDataPath)
         {

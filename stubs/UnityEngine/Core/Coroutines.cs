@@ -57,20 +57,8 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_done;
-        Action<AsyncOperation> m_completed;
         public bool isDone => m_done;
-        public float progress => m_done ? 1f : 0f;
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_done) value(this); else m_completed += value; }
-            remove { m_completed -= value; }
-        }
-        internal void Complete()
-        {
-            m_done = true;
-            m_completed?.Invoke(this);
-            m_completed = null;
-        }
+        internal void Complete() => m_done = true;
     }
 
     internal static class Coroutines

@@ -9,10 +9,7 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -48,7 +45,6 @@ namespace UnityEngine
         public static void PressMouse(int button) { s_down[button] = true; s_held[button] = true; }
         public static void ReleaseMouse(int button) { s_up[button] = true; s_held[button] = false; }
         public static void PressKey(KeyCode key) => s_keysDown.Add(key);
-        public static void SetTouches(params Touch[] touches) => s_touches = touches ?? new Touch[0];
         public static void SetAcceleration(Vector3 a) => acceleration = a;
 
         internal static void EndFrame()

@@ -16,7 +16,6 @@ namespace UnityEngine.SceneManagement
         static readonly List<KeyValuePair<string, Action>> s_scenes = new List<KeyValuePair<string, Action>>();
         static Scene s_active = new Scene(null, -1);
         static int s_pending = -1;
-        static readonly List<AsyncOperation> s_pendingOps = new List<AsyncOperation>();
 
         public static void RegisterScene(string name, Action build)
         {
@@ -27,27 +26,20 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => s_active;
 
-        public static void LoadScene(string sceneName) => Request(IndexOf(sceneName), sceneName, null);
-        public static void LoadScene(int sceneBuildIndex) => Request(sceneBuildIndex, "#" + sceneBuildIndex, null);
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            var op = new AsyncOperation();
-            return Request(IndexOf(sceneName), sceneName, op) ? op : null;
-        }
+        public static void LoadScene(string sceneName) => Request(IndexOf(sceneName), sceneName);
+        public static void LoadScene(int sceneBuildIndex) => Request(sceneBuildIndex, "#" + sceneBuildIndex);
 
         static int IndexOf(string name) => s_scenes.FindIndex(kv => kv.Key == name);
 
-        static bool Request(int index, string label, AsyncOperation op)
+        static void Request(int index, string label)
         {
             if (index < 0 || index >= s_scenes.Count)
             {
                 Debug.LogError("Scene '" + label + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
-                return false;
+                return;
             }
-            if (op != null) s_pendingOps.Add(op);
             if (Engine.s_inFrame) s_pending = index;
             else Load(index);
-            return true;
         }
 
         internal static void ProcessPendingLoad()
@@ -69,16 +61,12 @@ namespace UnityEngine.SceneManagement
             Engine.BeginDefer();
             try { s_scenes[index].Value(); }
             finally { Engine.EndDefer(); }
-            AsyncOperation[] ops = s_pendingOps.ToArray();
-            s_pendingOps.Clear();
-            foreach (AsyncOperation op in ops) op.Complete();
         }
 
         internal static void Clear()
         {
             s_active = new Scene(null, -1);
             s_pending = -1;
-            s_pendingOps.Clear();
         }
     }
 }

@@ -126,8 +126,6 @@ namespace UnityEngine
 
         internal RectTransform() { }
 
-        public Vector2 anchorMin { get => m_anchorMin; set => m_anchorMin = value; }
-        public Vector2 anchorMax { get => m_anchorMax; set => m_anchorMax = value; }
         public Vector2 pivot { get => m_pivot; set => m_pivot = value; }
         public Vector2 sizeDelta { get => m_sizeDelta; set => m_sizeDelta = value; }
         public Vector2 anchoredPosition

@@ -22,7 +22,6 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject;
         public Vector3 worldPosition;
         public Vector2 screenPosition;
-        public bool isValid => gameObject != null;
     }
 
     public class PointerEventData : BaseEventData

@@ -30,7 +30,6 @@ namespace UnityEngine.Events
             m_persistent.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
-        public int GetPersistentEventCount() => m_persistent.Count;
 
         public void RemoveAllListeners() => m_calls.Clear();
 

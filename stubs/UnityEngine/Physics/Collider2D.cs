@@ -69,11 +69,8 @@ namespace UnityEngine
 
     public sealed class Rigidbody2D : Component
     {
-        public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
         public float gravityScale { get; set; } = 1f;
         public RigidbodyType2D bodyType { get; set; }
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public bool simulated { get; set; } = true;
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
 
         /// <summary>World bounds: the sprite's bounds scaled and moved by the transform (rotation ignored).</summary>
         public override Bounds bounds
@@ -72,7 +71,6 @@ namespace UnityEngine
 
         /// <summary>Playing from Play until Stop, or until duration has passed for a non-looping system.</summary>
         public bool isPlaying => m_playing && (m_loop || Time.time - m_startTime < m_duration);
-        public bool isStopped => !isPlaying;
 
         public void Play() { m_playing = true; m_startTime = Time.time; }
         public void Stop() => m_playing = false;

@@ -110,7 +110,6 @@ namespace UnityEngine
         public void Compress(bool highQuality) { }
 
         // Encoded images: an own container ("UTEX", width, height, RGBA bytes) that LoadImage reads back.
-        public byte[] EncodeToPNG() => Encode();
         public byte[] EncodeToJPG(int quality = 75) => Encode();
 
         byte[] Encode()
@@ -173,7 +172,5 @@ namespace UnityEngine
         public bool Create() { m_pixels = null; return true; }
         public void Release() { m_pixels = null; }
 
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) => new RenderTexture(width, height, depthBuffer);
-        public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.Release(); }
     }
 }

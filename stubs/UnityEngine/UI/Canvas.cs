@@ -11,10 +11,8 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
         public float planeDistance { get; set; } = 100f;
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
     }
 
     public sealed class CanvasGroup : Behaviour

@@ -51,11 +51,6 @@ namespace UnityEngine.UI
 
         public float horizontalNormalizedPosition { get => GetNormalized(0); set => SetNormalized(value, 0); }
         public float verticalNormalizedPosition { get => GetNormalized(1); set => SetNormalized(value, 1); }
-        public Vector2 normalizedPosition
-        {
-            get => new Vector2(GetNormalized(0), GetNormalized(1));
-            set { SetNormalized(value.x, 0); SetNormalized(value.y, 1); }
-        }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
