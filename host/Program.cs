@@ -16,7 +16,7 @@ namespace Host
             "  --seconds  simulated seconds to run after the input script (default 20)\n" +
             "  --input    input script, one command a line (see README.md)\n" +
             "  --data     folder for PlayerPrefs and saved files (default: a new temp folder)\n" +
-            "  --quiet    print only the trace lines of the input script's 'expect' checks";
+            "  --quiet    no trace on the console (input failures and 'expect' results still print)";
 
         public static int Main(string[] args)
         {
