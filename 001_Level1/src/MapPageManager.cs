@@ -31,10 +31,7 @@ public class MapPageManager : GamePageManager
 
     protected override void OnLoadingRemoved()
 	{
-		// Entry point once loading is removed. Intro and UI animations start here, and rateus
-		// below starts both again, so each runs twice.
-		viewController.StartCoroutine(viewController.ShowAnim());
-         uiController.StartCoroutine(uiController.ShowUI());
+		// Entry point once loading is removed. rateus below starts the intro and UI animations.
         rateus();
 
     }

@@ -85,11 +85,13 @@ namespace Host
             p.btnClose = B.Button("btnClose", p.container.gameObject, p, "Close", 260, 210).GetComponent<Image>();
         }
 
-        /// <summary>BlockLayer / BlockLayer2: a full-screen raycast blocker on its own canvas.</summary>
+        /// <summary>BlockLayer / BlockLayer2: a full-screen raycast blocker on its own canvas, over the others.</summary>
         static void HomeBlockLayerPrefab(GameObject root)
         {
-            root.AddComponent<RectTransform>();
-            root.AddComponent<Canvas>();
+            RectTransform rt = root.AddComponent<RectTransform>();
+            rt.sizeDelta = new Vector2(4096, 4096);   // the whole canvas, past the screen's edges where the host lays out off-screen items
+            rt.anchoredPosition = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            root.AddComponent<Canvas>().sortingOrder = 100;
             root.AddComponent<Image>().color = new Color(0, 0, 0, 0);
             root.AddComponent<BlockLayer>();
         }

@@ -21,6 +21,12 @@ namespace Host
                 go.AddComponent<Image>().sprite = B.Blank("grain");
                 go.AddComponent<Rigidbody2D>();
             });
+            // The gem prefab EatCotton (Level1, Level3) and EatCottons (Level2) reference: ten gems and a coin.
+            Resources.RegisterPrefab("Gem", go =>
+            {
+                go.AddComponent<SpriteRenderer>().sprite = B.Blank("gem_0");
+                go.AddComponent<DisplaySpriteFrames>().displaySpriteList = Blanks("gem_0", "gem_1", "gem_2", "gem_3", "gem_4", "gem_5", "gem_6", "gem_7", "gem_8", "gem_9", "coin");
+            });
             // Fallback for the input blocker the level shows; the popups helper's registration (later) replaces it.
         }
 
@@ -145,11 +151,11 @@ namespace Host
                 BoxCollider2D ec = Img(e, machine).AddComponent<BoxCollider2D>();
                 ec.enabled = false;
             }
-            Img("MachineBtn", machine, 0, -200);
             Img("Cover", machine, 0, 200);
             B.Ui("Full", machine);
             B.Ui("Full_Body", machine);
             Img("Glass", machine);
+            Img("MachineBtn", machine, 0, -200);   // after the popcorn: the code brings it to the machine's centre over it
             GameObject pot = Img("Pot", machine, 0, -300);
             pot.AddComponent<BoxCollider2D>().size = new Vector2(300, 300);
             B.Ui("back", machine);
@@ -173,7 +179,11 @@ namespace Host
             g.decoration = deco.transform;
             GameObject box = Img("Box", deco, -1500, 0);
             Img("Forward", box);
-            foreach (string p in new[] { "Flag", "Paster", "Soda", "Toys", "Candy" }) Img(p, deco, 0, -1500);
+            // Flag and Toys come in along y; Paster, Soda and Candy only along x, so they wait at table height
+            foreach (string p in new[] { "Flag", "Toys" }) Img(p, deco, 0, -1500);
+            Img("Paster", deco, 1500, 0);
+            Img("Soda", deco, 1500, -100);
+            Img("Candy", deco, 1500, 100);
             GameObject rainbowDec = B.Ui("RainbowDec", view);
             g.RainbowDec = rainbowDec.transform;
             foreach (string p in new[] { "Ears", "Eyes", "Horn" }) Img(p, rainbowDec, 0, -1500);
@@ -192,6 +202,7 @@ namespace Host
             g.BtnChose = Img("BtnChose", view, 0, -1000).transform;
             g.GreenBtn = Img("GreenBtn", view, 0, -1000).transform;
             g.shopBtn = Img("ShopBtn", view, 0, -1000).transform;
+            foreach (Transform mark in new[] { g.flagFront, g.BtnChose, g.GreenBtn, g.shopBtn }) mark.GetComponent<Image>().raycastTarget = false;
 
             // the next and back buttons of the view's own steps
             g.nextBtn = Img("GameNextBtn", view, 400, -300, false);
@@ -220,7 +231,10 @@ namespace Host
             }
 
             g.e_Botton = Img("EatBottom", view, 0, -300, false).transform;
-            GameObject tap = Img("TapToEat", view, 0, 0, false);
+            // the code scales Tap to eat up 80 to 110 times: it sits in a holder scaled down as much
+            GameObject tapHolder = B.Ui("TapToEatHolder", view);
+            tapHolder.transform.localScale = Vector3.one * 0.01f;
+            GameObject tap = Img("TapToEat", tapHolder, 0, 0, false);
             tap.AddComponent<DisplaySpriteFrames>().displaySpriteList = Blanks("tap_0", "tap_1");
             Img("Glow", tap);
             tap.AddComponent<Button>().onClick.AddPersistentCall(g, "tapToEatButton");
@@ -244,10 +258,7 @@ namespace Host
             ec2.rainBow2 = B.Sprite("RainBow2", eater, 0, 0, 1, 1, false);
             ec2.rainBow3 = B.Sprite("RainBow3", eater, 0, 0, 1, 1, false);
             ec2.rainBow4 = B.Sprite("RainBow4", eater, 0, 0, 1, 1, false);
-            GameObject gem = B.Sprite("Gem", eater, 0, 0, 1, 1, false);
-            gem.AddComponent<DisplaySpriteFrames>().displaySpriteList = Blanks("gem_0", "gem_1", "gem_2", "gem_3", "gem_4", "gem_5", "gem_6", "gem_7", "gem_8", "gem_9", "coin");
-            gem.SetActive(false);
-            ec2.gem = gem;
+            ec2.gem = Resources.Load<GameObject>("Gem");
 
             // ---- the level HUD
             GameObject canvas = B.Canvas("Canvas", typeof(Level1.GameUIController), typeof(CommUIButtonController));
@@ -255,7 +266,7 @@ namespace Host
             CommUIButtonController comm = canvas.GetComponent<CommUIButtonController>();
             B.Button("HomeBtn", canvas, comm, "OnClickHomeButton", -400, 400);
             B.Button("StoreBtn", canvas, comm, "OnClickStore", -300, 400);
-            B.Button("MoreBtnInGame", canvas, null, null, 300, 400);
+            B.Button("MoreBtnInGame", canvas, null, null, 300, 400).gameObject.AddComponent<MoreGameButton>();
             B.Button("ShareBtn", canvas, comm, "OnClickShareButton", 400, 400).gameObject.AddComponent<UITouchScale>();
             B.Button("NextBtn", canvas, null, null, 400, -300).gameObject.AddComponent<UITouchScale>();
             GameObject hand = B.Ui("HandUITip", canvas);
@@ -279,9 +290,11 @@ namespace Host
             {
                 GameObject bar = B.Ui(b + "Icons", icons, 0, 0, 600, 100, typeof(HorizontalLayoutGroup), typeof(ToggleGroup));
                 barOf[b] = bar.transform;
-                foreach (string item in new[] { "None", "1", "2" })
+                string[] items = { "None", "1", "2" };
+                for (int n = 0; n < items.Length; n++)
                 {
-                    GameObject it = B.Ui(item, bar, 0, 0, 100, 100, typeof(Image), typeof(Toggle), typeof(ToolIconButton));
+                    string item = items[n];
+                    GameObject it = B.Ui(item, bar, -150 + 150 * n, 0, 100, 100, typeof(Image), typeof(Toggle), typeof(ToolIconButton));
                     it.GetComponent<Image>().sprite = B.Blank(prefix[b] + item);
                     it.GetComponent<Toggle>().isOn = false;
                     it.GetComponent<Toggle>().group = bar.GetComponent<ToggleGroup>();

@@ -39,7 +39,7 @@ namespace Host
             // ---- top buttons, Next, hand tips (BaseGameUIController) ----
             B.Button("HomeBtn", canvas, comm, "OnClickMapButton", -400, 300);
             B.Button("StoreBtn", canvas, comm, "OnClickStore", 400, 300);
-            B.Ui("MoreBtnInGame", canvas, 300, 300, 100, 100, typeof(Image));
+            B.Button("MoreBtnInGame", canvas, null, null, 300, 300).gameObject.AddComponent<MoreGameButton>();
             Button share = B.Button("ShareBtn", canvas, comm, "OnClickShareButton", 200, 300);
             share.gameObject.AddComponent<UITouchScale>();
             B.Ui("NextBtn", canvas, 400, -300, 100, 100, typeof(Image), typeof(UITouchScale));
@@ -133,6 +133,7 @@ namespace Host
             Button start = B.Button("StartButton", canvas, gc, "StartButton", 0, -100);
             gc.startButton = Inactive(start.gameObject);
             gc.clickHandTip = Inactive(B.Ui("ClickHandTip", canvas, 0, 0, 50, 50, typeof(Image)));
+            gc.clickHandTip.GetComponent<Image>().raycastTarget = false;
             gc.rotateHandTip = Inactive(B.Ui("RotateHandTip", canvas, 0, 0, 50, 50, typeof(Image)));
 
             // ---- putting the parts on the pony ----
@@ -164,7 +165,10 @@ namespace Host
             gc.SecondDecorationUI = TabPanel(canvas, "SecondDecorationUI", gc, "ClearAll1", ("RainBowTab", gc.rainBowBar), ("StickerTab", stickerBar), ("BowTab", bowBar));
 
             // ---- photo and eating ----
-            GameObject tap = B.Button("TapToEat", canvas, gc, "tapToEatButton", 0, -250).gameObject;
+            // the code scales Tap to eat up 90 to 110 times: it sits in a holder scaled down as much
+            GameObject tapHolder = B.Ui("TapToEatHolder", canvas, 0, -250);
+            tapHolder.transform.localScale = Vector3.one * 0.01f;
+            GameObject tap = B.Button("TapToEat", tapHolder, gc, "tapToEatButton").gameObject;
             tap.AddComponent<DisplaySpriteFrames>();
             B.Ui("TapToEatHand", tap, 0, 0, 50, 50);
             gc.tapToEat = Inactive(tap);
@@ -186,7 +190,7 @@ namespace Host
             ec.painterCanvas = new[] { eatPic.GetComponent<RenderTexturePainter>() };
             ec.click = B.Particle("EatClick", eat);
             ec.parent = B.Go("Gems", eat).transform;
-            ec.gem = Inactive(Frames(B.Sprite("Gem", eat, 0, 0, 1, 1, false))).gameObject;
+            ec.gem = Resources.Load<GameObject>("Gem");
             ec.botton = eat.transform;
             ec.boom = B.Particle("GemBoom", eat);
             ec.lizi = B.Go("EatSparks", eat);

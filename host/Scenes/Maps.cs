@@ -159,10 +159,12 @@ namespace Host
             buttons.SetActive(false);
             view.buttonsParent = buttons.transform;
 
+            // x where the intro leaves them: horse1, 4 jump or move to x -207, horse2 drops at 202, horse3 stays, horse5 moves to 202
+            float[] xs = { -400, 202, 0, -400, 400 };
             view.horse = new GameObject[5];
             for (int i = 0; i < 5; i++)
             {
-                GameObject h = B.Ui("horse" + (i + 1), canvas, -400 + 200 * i, 0, 150, 150, typeof(Image), typeof(UITouchScale));
+                GameObject h = B.Ui("horse" + (i + 1), canvas, xs[i], 0, 150, 150, typeof(Image), typeof(UITouchScale));
                 UITouchScale t = h.GetComponent<UITouchScale>();
                 t.enabled = false;
                 t.onTouchClick.AddPersistentCall(view, "Choose", h);

@@ -41,8 +41,9 @@ namespace Host
             MonoBehaviour c = (MonoBehaviour)root.AddComponent(controller);
             RectTransform photoIn = (RectTransform)B.Ui("PhotoIn", container.gameObject, 0, 0, 40, 40, typeof(Image)).transform;
             RawImage pic = B.Ui("Pic", photoIn.gameObject, 0, 0, 100, 100, typeof(RawImage), typeof(AspectRatioFitter)).GetComponent<RawImage>();
-            foreach (string m in new[] { "OnClickClose", "OnClickDown", "OnClickFB", "OnClickTwitter", "OnClickEmail", "OnClickIns" })
-                B.Button(m.Substring(7), container.gameObject, c, m);
+            string[] methods = { "OnClickClose", "OnClickDown", "OnClickFB", "OnClickTwitter", "OnClickEmail", "OnClickIns" };
+            for (int i = 0; i < methods.Length; i++)
+                B.Button(methods[i].Substring(7), container.gameObject, c, methods[i], -250 + 100 * i, -200);
             controller.GetField("mask").SetValue(c, mask);
             controller.GetField("container").SetValue(c, container);
             controller.GetField("pic").SetValue(c, pic);
@@ -63,11 +64,11 @@ namespace Host
             p.screenCaptureRect = B.Go("ScreenCapture", root, typeof(ScreenCaptureRect)).GetComponent<ScreenCaptureRect>();
             p.screenCaptureRect.renderCamera = cam;
             p.screenCaptureRect.captureSize = new Vector2(Screen.width, Screen.height) / 100f;
-            B.Button("Close", container.gameObject, p, "OnClickClose");
-            B.Button("Down", container.gameObject, p, "OnClickDown");
-            B.Button("FB", container.gameObject, p, "OnClickFB");
-            B.Button("Twitter", container.gameObject, p, "OnClickTwitter");
-            B.Button("Email", container.gameObject, p, "OnClickEmail");
+            B.Button("Close", container.gameObject, p, "OnClickClose", 250, 200);
+            B.Button("Down", container.gameObject, p, "OnClickDown", -200, -200);
+            B.Button("FB", container.gameObject, p, "OnClickFB", -100, -200);
+            B.Button("Twitter", container.gameObject, p, "OnClickTwitter", 0, -200);
+            B.Button("Email", container.gameObject, p, "OnClickEmail", 100, -200);
         }
 
         static void CongratulationPopUp(GameObject root)
@@ -120,6 +121,7 @@ namespace Host
                 B.Go("Anim", box, typeof(Bone2D.Armature)).GetComponent<Bone2D.Armature>().anims = new[] { "1open" };
             }
             p.rewardDisplay = B.Ui("Reward", c, 0, 0, 200, 200, typeof(Image)).GetComponent<Image>();
+            p.rewardDisplay.raycastTarget = false;
             p.chooseTitle = (RectTransform)B.Ui("ChooseTitle", c, 0, 200).transform;
             p.getTitle = (RectTransform)B.Ui("GetTitle", c, 0, 200).transform;
             p.datas = new[]

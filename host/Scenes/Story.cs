@@ -28,7 +28,7 @@ namespace Host
             canvas.tag = "Canvas";
             B.Ui("HomeBtn", canvas, -450, 330);
             B.Ui("StoreBtn", canvas, 450, -330);
-            B.Ui("MoreBtnInGame", canvas, 330, -330);
+            B.Button("MoreBtnInGame", canvas, null, null, 330, -330).gameObject.AddComponent<MoreGameButton>();
             B.Ui("HandUITip", canvas, 0, 0, 100, 100, typeof(Image)).SetActive(false);
             B.Ui("HandClickTip", canvas, 0, 0, 100, 100, typeof(Image)).SetActive(false);
             GameObject anchor = B.Ui("Right_Top_Anchor", canvas, 450, 330);
@@ -43,9 +43,10 @@ namespace Host
             B.Ui("Text", bg, 0, -200, 600, 150, typeof(Text));
             B.Ui("TextBG", bg, 0, -200, 598, 191, typeof(Image));
             GameObject display = B.Ui("Display", B.Ui("DisplayMask", bg, 0, 50, 700, 400), 0, 0, 2800, 400);
-            for (int i = 0; i < 3; i++) B.Ui("picture" + (i + 1), display, 700 * i, 0, 700, 400, typeof(Image));
+            // the strip slides one picture on before every caption: one picture more than captions
+            for (int i = 0; i < 4; i++) B.Ui("picture" + (i + 1), display, 700 * i, 0, 700, 400, typeof(Image));
             B.Ui("FrontBG", sd, 0, 0, 1024, 768, typeof(Image));
-            B.Ui("SkipNextBtn", sd, 450, -330, 100, 100, typeof(Image), typeof(UITouchScale));
+            B.Ui("SkipNextBtn", sd, 460, -330, 100, 100, typeof(Image), typeof(UITouchScale));
             SummaryDisplayUI summary = sd.AddComponent<SummaryDisplayUI>();
             summary.displayStrings.AddRange(new[] { "A pony lived by the river.", "One day she found a recipe.", "Now it is time to cook!" });
             summary.startSoundPath = "Sounds/story_start";

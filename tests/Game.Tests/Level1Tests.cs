@@ -12,10 +12,12 @@ namespace Game.Tests
         static Level1.GameViewController View => Level1.LevelPageManager.Instance.gameViewController;
         static Transform Step(int i) => GameObject.Find("Make").transform.GetChild(i);
 
-        /// <summary>A frame first, so a button just shown has started (as a player's tap comes a frame later at the earliest).</summary>
+        /// <summary>A frame first, so a button just shown has started (as a player's tap comes a frame later at the earliest),
+        /// and no block layer over it.</summary>
         static void Click(string name)
         {
             Engine.Step();
+            Unblocked();
             Pointer.Click(GameObject.Find(name));
             Engine.Step();
         }
@@ -281,10 +283,12 @@ namespace Game.Tests
             Assert.True(Traced("sound: UI/RopeSwing"));
             Assert.Null(GameObject.Find("NextBtn"));
             Assert.Equal(Vector3.zero, GameObject.Find("ShareBtn").transform.localScale);
+            Click("ShareBtn");   // still at scale 0: it shows with Tap to eat
+            Assert.False(Traced("instantiate: SharePopUp_1"));
             Click("StoreBtn");
             Assert.NotNull(Object.FindObjectOfType<IapPopUp>());
-            Click("ShareBtn");
-            Assert.True(Traced("instantiate: SharePopUp_1") && Traced("sound: Vo/camera"));
+            Object.FindObjectOfType<IapPopUp>().Close();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<IapPopUp>() == null, 5));
             Click("HomeBtn");
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "HomePage", 5));
         }

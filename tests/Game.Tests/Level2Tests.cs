@@ -262,7 +262,7 @@ namespace Game.Tests
             PutPartsOn();
             Decorate();
             Click("NextBtn");
-            Engine.RunFor(2f);
+            Engine.RunFor(3f);   // the popup's capture flash is over
             Click("Close");
             Engine.RunFor(3f);
             Click("TapToEat");

@@ -93,6 +93,7 @@ namespace Game.Tests
         {
             AudioListener.volume = 1;
             Load("MapPageChoose", 0.5f);
+            Assert.True(Unblocked());
             Click("btnSound");
             Assert.Equal(0, PlayerPrefs.GetInt("audio", 1));
             Assert.Equal(0f, AudioListener.volume);
@@ -108,7 +109,8 @@ namespace Game.Tests
         [InlineData("Rainbow", "Level3")]
         public void Map_ChoiceStoresChooseTypeAndLoadsItsLevelWithTheAd(string choice, string level)
         {
-            Load("MapPage", 2f);
+            Load("MapPage", 0.5f);
+            Assert.True(Unblocked());
             Click(choice);
             Assert.Equal(choice, PlayerPrefs.GetString("ChooseType"));
             Engine.RunFor(2f);
@@ -122,7 +124,8 @@ namespace Game.Tests
         public void Map_NoAdWhenAdsWereRemovedByPurchase()
         {
             PluginManager.Instance.IsAdRemovedByIAP = true;
-            Load("MapPage", 2f);
+            Load("MapPage", 0.5f);
+            Assert.True(Unblocked());
             Click("Common");
             Engine.RunFor(3.5f);
             Assert.True(Asked("Level1"));

@@ -39,7 +39,7 @@ namespace Game.Tests
         {
             Rig();
             BasePopUp.Show<SharePopUp>("SharePopUp");
-            Engine.RunFor(1f);
+            Engine.RunFor(2f);   // captured, and the flash over it is gone
 
             SharePopUp popup = Object.FindObjectOfType<SharePopUp>();
             Assert.True(Traced("instantiate: SharePopUp"));
@@ -65,7 +65,7 @@ namespace Game.Tests
             Rig();
             BasePopUp.Show<SharePopUp>("SharePopUp");
             Engine.Step();
-            Pointer.Click(Btn(Object.FindObjectOfType<SharePopUp>().gameObject, "FB").gameObject);
+            Btn(Object.FindObjectOfType<SharePopUp>().gameObject, "FB").onClick.Invoke();   // under the capture flash: no tap reaches it
             Assert.Contains("log: m_tempPath: ", Engine.TraceLog);
             Assert.False(File.Exists(Shot));
         }
@@ -75,7 +75,7 @@ namespace Game.Tests
         {
             Load("Level1", 0.5f);
             new GameObject("Share", typeof(CommUIButtonController)).GetComponent<CommUIButtonController>().OnClickShareButton();
-            Engine.RunFor(1f);
+            Engine.RunFor(2f);
 
             shareAddClose popup = Object.FindObjectOfType<shareAddClose>();
             Assert.NotNull(popup);
@@ -95,7 +95,7 @@ namespace Game.Tests
         {
             Load("Level2", 0.5f);
             BasePopUp.Show<SharePopUp>("SharePopUp1");
-            Engine.RunFor(1f);
+            Engine.RunFor(2f);
             GameControl game = Level2.LevelPageManager.Instance.gameController;
             Assert.False(game.eatPic.transform.GetChild(0).gameObject.activeSelf);
             Assert.Equal(Screen.width, Saved().width);
@@ -141,7 +141,7 @@ namespace Game.Tests
             Assert.Equal("Menu/bg", menu.bg.GetComponent<SpriteRenderer>().sprite.name);
 
             Pointer.Click(Btn(menu.gameObject, "Down").gameObject);
-            Engine.RunFor(1f);
+            Engine.RunFor(1.5f);
             Assert.True(Traced("sound: UI/button_camera"));
             Assert.Equal(Screen.width, Saved().width);
 
@@ -309,13 +309,13 @@ namespace Game.Tests
             jig.mask = B.Ui("Mask", root, 0, 0, 1024, 768, typeof(Image)).GetComponent<Image>();
             jig.container = (RectTransform)B.Ui("Container", root, 0, 0, 800, 600).transform;
             GameObject c = jig.container.gameObject;
+            jig.doneImage = B.Ui("Done", c, 0, 0, 400, 400, typeof(Image)).GetComponent<Image>();
             jig.topPartsPoints = B.Ui("TopPoints", c).transform;
             B.Ui("P", jig.topPartsPoints.gameObject, 0, 200);
             jig.bottomPartsPoints = B.Ui("Points", c).transform;
             jig.topParts = B.Ui("Parts", c).transform;
             jig.currentText = B.Ui("Current", c, 0, 0, 50, 50, typeof(Text)).GetComponent<Text>();
             jig.totalText = B.Ui("Total", c, 0, 0, 50, 50, typeof(Text)).GetComponent<Text>();
-            jig.doneImage = B.Ui("Done", c, 0, 0, 400, 400, typeof(Image)).GetComponent<Image>();
             jig.doneParticle = B.Particle("DoneParticle", c);
             GameObject slots = B.Ui("Slots", c);
             for (int i = 0; i < 2; i++)

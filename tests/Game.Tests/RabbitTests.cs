@@ -41,9 +41,9 @@ namespace Game.Tests
         }
 
         /// <summary>A toolbar part dragged onto its place on the rabbit (MakeEar).</summary>
-        static Transform Part(GameObject bar, string name, GameObject target, bool touch, Level2.GameViewController v)
+        static Transform Part(GameObject bar, string name, float y, GameObject target, bool touch, Level2.GameViewController v)
         {
-            Transform t = Tool(bar, name, 0);
+            Transform t = Tool(bar, name, y);
             t.GetComponent<UIToolCompleteCheck>().touchEnable = touch;
             CollisionTriggerTool tool = t.GetComponent<CollisionTriggerTool>();
             tool.colliders = new Collider2D[] { target.GetComponent<BoxCollider2D>() };
@@ -145,9 +145,9 @@ namespace Game.Tests
             GameObject toolBar = B.Ui("ToolBar", canvas, 350, 0, 300, 600);
             toolBar.transform.localScale = Vector3.zero;
             B.Ui("ToolBarBg", toolBar); B.Ui("ToolBarTitle", toolBar);
-            Part(toolBar, "Boddy", BodyTarget.gameObject, true, v);
-            Transform e1 = Part(toolBar, "Ear1", Ear1Target.gameObject, false, v);
-            Transform e2 = Part(toolBar, "Ear2", Ear2Target.gameObject, false, v);
+            Part(toolBar, "Boddy", 150, BodyTarget.gameObject, true, v);
+            Transform e1 = Part(toolBar, "Ear1", 0, Ear1Target.gameObject, false, v);
+            Transform e2 = Part(toolBar, "Ear2", -150, Ear2Target.gameObject, false, v);
             foreach (Transform e in new[] { e1, e2 })
             {
                 B.Ui("EarIcon", e.gameObject, 0, 0, 100, 100, typeof(Image));

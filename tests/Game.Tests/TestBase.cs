@@ -28,6 +28,9 @@ namespace Game.Tests
             Engine.RunFor(seconds);
         }
 
+        /// <summary>Runs until no BlockLayer covers the screen (an intro or a transition is over).</summary>
+        protected static bool Unblocked(float seconds = 10f) => Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<BlockLayer>() == null, seconds);
+
         protected static bool Traced(string text) => Engine.TraceLog.Exists(l => l.Contains(text));
     }
 }

@@ -73,7 +73,8 @@ namespace Game.Tests
 
             // The unlock (the popup's reward callback or the unlock event) saves it and opens the drag.
             tool.Unlock();
-            Engine.Step();
+            Object.FindObjectOfType<IapPopUp>().Close();
+            Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<IapPopUp>() == null, 5));
             Assert.Equal(1, PlayerPrefs.GetInt("unlock_id_tool_BrushTool", 0));
             Assert.Null(tool.lockImg);
             Assert.True(tool.drager.enabled);

@@ -33,7 +33,7 @@ namespace UnityEngine.EventSystems
                 eligibleForClick = true, clickCount = 1,
             };
             s_overUI = false;
-            if (!Hittable(target, screenPos)) return false;
+            if (!Hittable(target, screenPos) || (target.transform is RectTransform && Covered(target, screenPos))) return false;
             s_overUI = target.GetComponent<RectTransform>() != null;
             var hit = new RaycastResult { gameObject = target, worldPosition = target.transform.position, screenPosition = screenPos };
             s_data.pointerCurrentRaycast = hit;
@@ -123,19 +123,82 @@ namespace UnityEngine.EventSystems
 
         static void Move(Vector2 p) => Input.SetMousePosition(new Vector3(p.x, p.y, 0f));
 
-        static Vector2 ScreenPos(GameObject go)
+        static Vector2 ScreenPos(GameObject go) => ToScreen(go, go.transform.position);
+
+        // An object on an overlay canvas is in screen pixels already; any other goes through the main camera.
+        static Vector2 ToScreen(GameObject go, Vector3 w)
         {
-            Vector3 w = go.transform.position;
-            if (go.GetComponent<RectTransform>() != null || Camera.main == null) return new Vector2(w.x, w.y);
+            Canvas c = RootCanvas(go);
+            if ((go.transform is RectTransform && (c == null || c.renderMode == RenderMode.ScreenSpaceOverlay)) || Camera.main == null)
+                return new Vector2(w.x, w.y);
             Vector3 s = Camera.main.WorldToScreenPoint(w);
             return new Vector2(s.x, s.y);
         }
 
-        // A raycast reaches the target unless it is inactive, its Graphic is off or not a raycast target,
+        static Canvas RootCanvas(GameObject go)
+        {
+            Canvas root = null;
+            for (Transform t = go.transform; t != null; t = t.parent)
+                root = t.GetComponent<Canvas>() ?? root;
+            return root;
+        }
+
+        // As the EventSystem sorts its raycast: overlay canvases over camera canvases, then sortingOrder, then
+        // hierarchy order. A UI target is covered when a raycast-target graphic outside it is drawn above it there.
+        static bool Covered(GameObject target, Vector2 p)
+        {
+            var order = new List<Transform>();
+            foreach (GameObject go in Engine.SceneObjects())
+                if (go.transform.parent == null) Walk(go.transform, order);
+            int targetAt = order.IndexOf(target.transform);
+            for (int i = 0; i < order.Count; i++)
+            {
+                GameObject go = order[i].gameObject;
+                if (go.GetComponent<Graphic>() == null || Inside(order[i], target.transform)) continue;
+                if (Above(order[i], i, order[targetAt], targetAt) && Hittable(go, p) && Contains(go, p)) return true;
+            }
+            return false;
+        }
+
+        static bool Inside(Transform t, Transform root)
+        {
+            for (; t != null; t = t.parent) if (t == root) return true;
+            return false;
+        }
+
+        static void Walk(Transform t, List<Transform> order)
+        {
+            order.Add(t);
+            for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), order);
+        }
+
+        static bool Above(Transform a, int ai, Transform b, int bi)
+        {
+            Canvas ca = RootCanvas(a.gameObject), cb = RootCanvas(b.gameObject);
+            int oa = ca != null && ca.renderMode == RenderMode.ScreenSpaceOverlay ? 1 : 0;
+            int ob = cb != null && cb.renderMode == RenderMode.ScreenSpaceOverlay ? 1 : 0;
+            if (oa != ob) return oa > ob;
+            int sa = ca != null ? ca.sortingOrder : 0, sb = cb != null ? cb.sortingOrder : 0;
+            return sa != sb ? sa > sb : ai > bi;
+        }
+
+        static bool Contains(GameObject go, Vector2 p)
+        {
+            if (!(go.transform is RectTransform rt)) return false;
+            Rect r = rt.rect;
+            Vector3 s = rt.lossyScale, w = rt.position;
+            Vector2 a = ToScreen(go, w + new Vector3(r.xMin * s.x, r.yMin * s.y, 0f));
+            Vector2 b = ToScreen(go, w + new Vector3(r.xMax * s.x, r.yMax * s.y, 0f));
+            return p.x >= Mathf.Min(a.x, b.x) && p.x <= Mathf.Max(a.x, b.x) && p.y >= Mathf.Min(a.y, b.y) && p.y <= Mathf.Max(a.y, b.y);
+        }
+
+        // A raycast reaches the target unless it is inactive, a UI object scaled to zero, its Graphic is off or not a raycast target,
         // a CanvasGroup above blocks raycasts, or an ICanvasRaycastFilter on it or above rejects the point.
         static bool Hittable(GameObject target, Vector2 screenPos)
         {
             if (target == null || !target.activeInHierarchy) return false;
+            Vector3 scale = target.transform.lossyScale;
+            if (target.transform is RectTransform && (scale.x == 0f || scale.y == 0f)) return false;
             Graphic g = target.GetComponent<Graphic>();
             if (g != null && (!g.raycastTarget || !g.isActiveAndEnabled)) return false;
             Camera cam = Camera.main;
