@@ -27,6 +27,7 @@ public class shareAddClose : MonoBehaviour
     private string m_tempPath;
     private Rect m_rect;
     private GameObject m_camereZone;
+    private bool m_eaterShown;
 
     IEnumerator Start()
     {
@@ -34,13 +35,15 @@ public class shareAddClose : MonoBehaviour
         Messenger.DispatchEvent("event_popup");
 
         // The Level1 and Level3 scenes use Level1's manager, and every other scene uses Level2's.
-        // The child of eatPic stays hidden from here until OnClickClose.
+        // The child of eatPic stays hidden from here until OnClickClose, which puts back what was found here.
         if (Application.loadedLevelName == "Level1" || Application.loadedLevelName == "Level3")
         {
+            m_eaterShown = Level1.LevelPageManager.Instance.gameViewController.eatPic.transform.GetChild(0).gameObject.activeSelf;
             Level1.LevelPageManager.Instance.gameViewController.eatPic.transform.GetChild(0).gameObject.SetActive(false);
         }
         else
         {
+            m_eaterShown = Level2.LevelPageManager.Instance.gameController.eatPic.transform.GetChild(0).gameObject.activeSelf;
             Level2.LevelPageManager.Instance.gameController.eatPic.transform.GetChild(0).gameObject.SetActive(false);
         }
 
@@ -185,11 +188,11 @@ public class shareAddClose : MonoBehaviour
     {
         if (Application.loadedLevelName == "Level1" || Application.loadedLevelName == "Level3")
         {
-            Level1.LevelPageManager.Instance.gameViewController.eatPic.transform.GetChild(0).gameObject.SetActive(true);
+            Level1.LevelPageManager.Instance.gameViewController.eatPic.transform.GetChild(0).gameObject.SetActive(m_eaterShown);
         }
         else
         {
-            Level2.LevelPageManager.Instance.gameController.eatPic.transform.GetChild(0).gameObject.SetActive(true);
+            Level2.LevelPageManager.Instance.gameController.eatPic.transform.GetChild(0).gameObject.SetActive(m_eaterShown);
         }
 
         // enabled guards against a second close. Clearing it also runs OnDisable, and the share

@@ -145,10 +145,15 @@ public class UnlockManager
 
     #region progress
     /// <summary>
-    /// How many roles (map levels) are open beyond the first; 0 until a level is completed.
+    /// How many roles (map levels) are open beyond the first; 0 until a level is completed. With the
+    /// all-level or the full-version purchase saved, every role is open.
     /// </summary>
     public int GetUnlockRoleIndex()
     {
+        if (GetUnlockAllLevel() || GetUnlockFullVersion())
+        {
+            return System.Enum.GetValues(typeof(RoleManager.Role)).Length;
+        }
         return PlayerPrefs.GetInt(KEY_ROLE_INDEX, 0);
     }
 

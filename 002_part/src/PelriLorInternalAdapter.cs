@@ -21,6 +21,9 @@ public class PelriLorInternalAdapter {
   private static string _methodPopAlertDialog       = "popAlertDialog";
   private static string _methodSendEmail            = "sendMailByIntent";
   private static string _methodSendEmailAndPic      = "sendEmailAndFilePic";
+  private static string _methodShareToFacebook      = "shareToFacebook";
+  private static string _methodShareToTwitter       = "shareToTwitter";
+  private static string _methodShareToInstagram     = "shareToInstagram";
   private static string _methodShowMoreGames        = "showMoreGame";
   private static string _methodMakeToast            = "makeToast";
   private static string _methodCheckNetworkAvailable = "checkNetworkAvailable";
@@ -133,6 +136,21 @@ public class PelriLorInternalAdapter {
   public void sendEmailAndFilePic(string subject, string message, string imageFilePath)
   {
     AndroidHelper.getInternalAndroidObject().Call(_methodSendEmailAndPic, subject, message, imageFilePath);
+  }
+
+  public void shareToFacebook(string message, string imageFilePath)
+  {
+    AndroidHelper.getInternalAndroidObject().Call(_methodShareToFacebook, message, imageFilePath);
+  }
+
+  public void shareToTwitter(string message, string imageFilePath)
+  {
+    AndroidHelper.getInternalAndroidObject().Call(_methodShareToTwitter, message, imageFilePath);
+  }
+
+  public void shareToInstagram(string message, string imageFilePath)
+  {
+    AndroidHelper.getInternalAndroidObject().Call(_methodShareToInstagram, message, imageFilePath);
   }
 
   public void showMoreGames()

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Saving and e-mail go through the internal adapter. The adapters have no native call for
-/// Facebook, Twitter or Instagram, so those do nothing on every platform.
+/// Saving, e-mail and the Facebook, Twitter and Instagram shares go through the internal adapter on
+/// device; off device nothing is sent.
 /// </summary>
 public class ShareControllerScript {
 
@@ -23,11 +23,23 @@ public class ShareControllerScript {
     }
   }
 
-  public void ShareToFacebook(string content, string imagePath) {}
+  public void ShareToFacebook(string content, string imagePath) {
+    if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
+      PelriLorInternalAdapter.getInstance().shareToFacebook(content, imagePath);
+    }
+  }
 
-  public void ShareToTwitter(string content, string imagePath) {}
+  public void ShareToTwitter(string content, string imagePath) {
+    if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
+      PelriLorInternalAdapter.getInstance().shareToTwitter(content, imagePath);
+    }
+  }
 
-  public void ShareToInstagram(string content, string imagePath) {}
+  public void ShareToInstagram(string content, string imagePath) {
+    if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {
+      PelriLorInternalAdapter.getInstance().shareToInstagram(content, imagePath);
+    }
+  }
 
   public void ShareToEmail(string subject, string content, string imagePath) {
     if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) {

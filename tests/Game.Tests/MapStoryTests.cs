@@ -132,6 +132,17 @@ namespace Game.Tests
             Assert.False(Traced("AdsManager---> ShowAds"));
         }
 
+        [Fact]
+        public void Map_IntroRunsOnce()
+        {
+            Load("MapPage", 0.5f);
+            Assert.True(Unblocked());
+            Engine.RunFor(2f);
+            Assert.Single(Engine.TraceLog, l => l == "instantiate: BlockLayer2");
+            Assert.Single(Engine.TraceLog, l => l == "sound: Sounds/drop");
+            Assert.Single(Engine.TraceLog, l => l == "sound: voice/3");
+        }
+
         [Theory]
         [InlineData(5, true)]
         [InlineData(4, false)]
@@ -187,6 +198,21 @@ namespace Game.Tests
             Engine.RunFor(4f);
             Assert.False(Asked("Level2"));
             Assert.Equal(2, RoleManager.Instance.currentRoleIndex);
+        }
+
+        [Fact]
+        public void Horses_AllLevelPurchaseOpensEveryPony_AtOnceAndOnTheNextLoad()
+        {
+            Load("MapPage3016", 0.5f);
+            UnlockManager.instance.SaveUnlockAllLevel();
+            Messenger.DispatchEvent("event_unlock_level");
+            for (int i = 1; i <= 5; i++) Assert.True(GameObject.Find("role" + i).transform.GetChild(1).gameObject.activeSelf, "role" + i);
+
+            Load("MapPage3016", 0.5f);
+            Assert.True(GameObject.Find("role5").transform.GetChild(1).gameObject.activeSelf);
+            PickRole("role3");
+            Assert.False(Traced("sound: Vo/16"));
+            Assert.Equal(3, RoleManager.Instance.currentRoleIndex);
         }
 
         // ---- StoryPage ----

@@ -71,7 +71,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShareButtonInLevel1_OpensSharePopUp1_HidesTheEatenPictureUntilClosed()
+        public void ShareButtonInLevel1_OpensSharePopUp1_HidesTheEaterAndCloseLeavesItAsItWas()
         {
             Load("Level1", 0.5f);
             new GameObject("Share", typeof(CommUIButtonController)).GetComponent<CommUIButtonController>().OnClickShareButton();
@@ -86,7 +86,7 @@ namespace Game.Tests
 
             Pointer.Click(Btn(popup.gameObject, "Close").gameObject);
             Engine.RunFor(1f);
-            Assert.True(eatChild.activeSelf);
+            Assert.False(eatChild.activeSelf);   // before Tap to eat the dish is not edible
             Assert.Null(Object.FindObjectOfType<shareAddClose>());
         }
 
