@@ -55,8 +55,8 @@ namespace Host
             gc.cottonInMachine = Frames(B.Sprite("CottonInMachine", machine, 0, 0, 1, 1, false));
             gc.cottonInMachine1 = Frames(B.Sprite("CottonInMachine1", machine, 0, 0, 1, 1, false));
             gc.sugarInMachine = Frames(B.Sprite("SugarInMachine", machine, 0, 0, 1, 1, false));
-            // Where the bowl is poured and the stick is spun.
-            GameObject mouth = B.Sprite("MachineMouth", view, 0, 0, 4, 4);
+            // Where the bowl is poured and the stick is spun: on the machine, so it goes when the machine is put away.
+            GameObject mouth = B.Sprite("MachineMouth", machine, 0, 2.37f, 4, 4);
             gc.shelf = B.Sprite("Shelf", view, 4, 0, 1, 1, false).GetComponent<SpriteRenderer>();
             gc.cottonSilkHead = Inactive(Frames(B.Sprite("CottonSilkHead", view, 0, -1, 1, 1, false)).transform);
             gc.cottonSilkHair = Inactive(Frames(B.Sprite("CottonSilkHair", view, 0, -1, 1, 1, false)).transform);
