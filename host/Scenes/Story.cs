@@ -26,9 +26,6 @@ namespace Host
             // The canvas carries StoryUIController and the level UI controller the dialogue story reaches.
             GameObject canvas = B.Canvas("Canvas");
             canvas.tag = "Canvas";
-            B.Ui("HomeBtn", canvas, -450, 330);
-            B.Ui("StoreBtn", canvas, 450, -330);
-            B.Button("MoreBtnInGame", canvas, null, null, 330, -330).gameObject.AddComponent<MoreGameButton>();
             B.Ui("HandUITip", canvas, 0, 0, 100, 100, typeof(Image)).SetActive(false);
             B.Ui("HandClickTip", canvas, 0, 0, 100, 100, typeof(Image)).SetActive(false);
             GameObject anchor = B.Ui("Right_Top_Anchor", canvas, 450, 330);
@@ -54,6 +51,11 @@ namespace Host
             summary.typeSoundPath = "Sounds/typing";
             sd.SetActive(false);
             m.prevSmDisplay = summary;
+
+            // The level buttons, over the summary display.
+            B.Ui("HomeBtn", canvas, -450, 330);
+            B.Ui("StoreBtn", canvas, 450, -330);
+            B.Button("MoreBtnInGame", canvas, null, null, 330, 330).gameObject.AddComponent<MoreGameButton>();
 
             // Dialogue story and its caption box.
             GameObject box = B.Ui("BottomText", canvas, 0, -250, 900, 200);
