@@ -54,7 +54,7 @@ namespace Host
                 case "drag":
                     {
                         GameObject go = Need(p[1]);
-                        Pointer.DragTo(go, Screen(go), Screen(Need(p[2])), p.Length > 3 ? int.Parse(p[3]) : 5);
+                        Pointer.DragTo(go, Pointer.ScreenPos(go), Pointer.ScreenPos(Need(p[2])), p.Length > 3 ? int.Parse(p[3]) : 5);
                         Engine.Step();
                         return true;
                     }
@@ -93,14 +93,6 @@ namespace Host
             if (action == "down") Input.PressMouse(0);
             else if (action == "up") Input.ReleaseMouse(0);
             Engine.Step();
-        }
-
-        /// <summary>An object on an overlay canvas is already in screen pixels; any other goes through the main camera.</summary>
-        static Vector3 Screen(GameObject go)
-        {
-            Canvas c = go.GetComponentInParent<Canvas>();
-            bool overlay = go.transform is RectTransform && (c == null || c.renderMode == RenderMode.ScreenSpaceOverlay);
-            return overlay ? go.transform.position : Camera.main.WorldToScreenPoint(go.transform.position);
         }
 
         static GameObject Need(string name)

@@ -26,8 +26,7 @@ namespace Game.Tests
             return go;
         }
 
-        static Vector2 Screen(Transform t) =>
-            t is RectTransform ? (Vector2)t.position : (Vector2)Camera.main.WorldToScreenPoint(t.position);
+        static Vector2 Screen(Transform t) => Pointer.ScreenPos(t.gameObject);
 
         static void Click(string path)
         {

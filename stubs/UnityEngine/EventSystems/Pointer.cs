@@ -123,9 +123,10 @@ namespace UnityEngine.EventSystems
 
         static void Move(Vector2 p) => Input.SetMousePosition(new Vector3(p.x, p.y, 0f));
 
-        static Vector2 ScreenPos(GameObject go) => ToScreen(go, go.transform.position);
+        /// <summary>Where the object is on screen: an object on an overlay canvas is in screen pixels already;
+        /// any other goes through the main camera.</summary>
+        public static Vector2 ScreenPos(GameObject go) => ToScreen(go, go.transform.position);
 
-        // An object on an overlay canvas is in screen pixels already; any other goes through the main camera.
         static Vector2 ToScreen(GameObject go, Vector3 w)
         {
             Canvas c = RootCanvas(go);
@@ -150,12 +151,12 @@ namespace UnityEngine.EventSystems
             var order = new List<Transform>();
             foreach (GameObject go in Engine.SceneObjects())
                 if (go.transform.parent == null) Walk(go.transform, order);
-            int targetAt = order.IndexOf(target.transform);
+            var targetKey = SortKey(target.transform, order.IndexOf(target.transform));
             for (int i = 0; i < order.Count; i++)
             {
                 GameObject go = order[i].gameObject;
                 if (go.GetComponent<Graphic>() == null || Inside(order[i], target.transform)) continue;
-                if (Above(order[i], i, order[targetAt], targetAt) && Hittable(go, p) && Contains(go, p)) return true;
+                if (SortKey(order[i], i).CompareTo(targetKey) > 0 && Hittable(go, p) && Contains(go, p)) return true;
             }
             return false;
         }
@@ -172,14 +173,11 @@ namespace UnityEngine.EventSystems
             for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), order);
         }
 
-        static bool Above(Transform a, int ai, Transform b, int bi)
+        // Greater draws above: overlay canvases, then sortingOrder, then hierarchy order.
+        static (int overlay, int sortingOrder, int index) SortKey(Transform t, int index)
         {
-            Canvas ca = RootCanvas(a.gameObject), cb = RootCanvas(b.gameObject);
-            int oa = ca != null && ca.renderMode == RenderMode.ScreenSpaceOverlay ? 1 : 0;
-            int ob = cb != null && cb.renderMode == RenderMode.ScreenSpaceOverlay ? 1 : 0;
-            if (oa != ob) return oa > ob;
-            int sa = ca != null ? ca.sortingOrder : 0, sb = cb != null ? cb.sortingOrder : 0;
-            return sa != sb ? sa > sb : ai > bi;
+            Canvas c = RootCanvas(t.gameObject);
+            return (c != null && c.renderMode == RenderMode.ScreenSpaceOverlay ? 1 : 0, c != null ? c.sortingOrder : 0, index);
         }
 
         static bool Contains(GameObject go, Vector2 p)
