@@ -51,9 +51,10 @@ namespace Host
             return c;
         }
 
-        /// <summary>A screen-space canvas named name.</summary>
+        /// <summary>A screen-space canvas named name, and the scene's EventSystem beside it.</summary>
         public static GameObject Canvas(string name = "Canvas", params Type[] components)
         {
+            Go("EventSystem", null, typeof(UnityEngine.EventSystems.EventSystem));
             GameObject go = Ui(name, null, 512, 384, 1024, 768, typeof(Canvas));
             foreach (Type t in components) go.AddComponent(t);
             return go;

@@ -61,7 +61,6 @@ namespace Host
         static void Level(bool level3)
         {
             B.Camera();
-            B.Go("EventSystem", null, typeof(UnityEngine.EventSystems.EventSystem));
             B.Go("LevelPageManager", null, typeof(Level1.LevelPageManager));
             B.Particle("leveldone");
             B.Particle("tooldone_fullscreen");
@@ -179,10 +178,12 @@ namespace Host
             g.decoration = deco.transform;
             GameObject box = Img("Box", deco, -1500, 0);
             Img("Forward", box);
-            // Flag and Toys come in along y; Paster, Soda and Candy only along x, so they wait at table height
-            foreach (string p in new[] { "Flag", "Toys" }) Img(p, deco, 0, -1500);
+            // in the bars' order, which the dish copies by child index. Flag and Toys come in along y; Paster,
+            // Soda and Candy only along x, so they wait at table height
+            Img("Flag", deco, 0, -1500);
             Img("Paster", deco, 1500, 0);
             Img("Soda", deco, 1500, -100);
+            Img("Toys", deco, 0, -1500);
             Img("Candy", deco, 1500, 100);
             GameObject rainbowDec = B.Ui("RainbowDec", view);
             g.RainbowDec = rainbowDec.transform;
@@ -270,7 +271,7 @@ namespace Host
             B.Button("ShareBtn", canvas, comm, "OnClickShareButton", 400, 400).gameObject.AddComponent<UITouchScale>();
             B.Button("NextBtn", canvas, null, null, 400, -300).gameObject.AddComponent<UITouchScale>();
             GameObject hand = B.Ui("HandUITip", canvas);
-            Img("Hand", hand);
+            Img("Hand", hand).GetComponent<Image>().raycastTarget = false;   // decorates: a drag begun on the item goes past it
             hand.SetActive(false);
             Img("HandClickTip", canvas, 0, 0, false);
             GameObject bottom = B.Ui("Bottom_Anchor", canvas);

@@ -43,7 +43,7 @@ namespace Host
             Button share = B.Button("ShareBtn", canvas, comm, "OnClickShareButton", 200, 300);
             share.gameObject.AddComponent<UITouchScale>();
             B.Ui("NextBtn", canvas, 400, -300, 100, 100, typeof(Image), typeof(UITouchScale));
-            B.Ui("Icon", B.Ui("HandUITip", canvas), 0, 0, 50, 50, typeof(Image));
+            B.Ui("Icon", B.Ui("HandUITip", canvas), 0, 0, 50, 50, typeof(Image)).GetComponent<Image>().raycastTarget = false;
             B.Ui("HandClickTip", canvas, 0, 0, 50, 50, typeof(Image));
 
             // ---- the world: machine, pony, stickers, eating ----

@@ -19,13 +19,17 @@ namespace Host
             SceneManager.RegisterScene("MapPage3016", MapPage3016);
         }
 
-        /// <summary>Camera, "Canvas" (tag Canvas) and the page manager object with its CommUIButtonController.</summary>
+        /// <summary>Camera, "Canvas" (tag Canvas) and the page manager object with its CommUIButtonController. The canvas
+        /// is a camera canvas (scale 0.01, as Level1's GameView), so its stage colliders and the popups over them meet on screen.</summary>
         static GameObject MapBase(System.Type manager, out GameObject canvas)
         {
             B.Camera();
             GameObject m = B.Go("PageManager", null, manager, typeof(CommUIButtonController));
             canvas = B.Canvas();
             canvas.tag = "Canvas";
+            canvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
+            canvas.transform.position = Vector3.zero;
+            canvas.transform.localScale = Vector3.one * 0.01f;
             return m;
         }
 
@@ -72,7 +76,8 @@ namespace Host
                 SpriteTouch touch = st.GetComponent<SpriteTouch>();
                 touch.layerMask = -1;
                 touch.enabled = false;
-                B.Ui("cart", st, 0, 0, 150, 150, typeof(Image));
+                st.GetComponent<Image>().raycastTarget = false;
+                B.Ui("cart", st, 0, 0, 150, 150, typeof(Image)).GetComponent<Image>().raycastTarget = false;
             }
             // Props: name minus 3 is the armature animation; child 0's name the one that follows.
             string[] props = { "4", "5" };

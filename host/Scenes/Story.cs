@@ -26,7 +26,9 @@ namespace Host
             // The canvas carries StoryUIController and the level UI controller the dialogue story reaches.
             GameObject canvas = B.Canvas("Canvas");
             canvas.tag = "Canvas";
-            B.Ui("HandUITip", canvas, 0, 0, 100, 100, typeof(Image)).SetActive(false);
+            GameObject hand = B.Ui("HandUITip", canvas, 0, 0, 100, 100, typeof(Image));
+            hand.GetComponent<Image>().raycastTarget = false;
+            hand.SetActive(false);
             B.Ui("HandClickTip", canvas, 0, 0, 100, 100, typeof(Image)).SetActive(false);
             GameObject anchor = B.Ui("Right_Top_Anchor", canvas, 450, 330);
             m.btnSkip = B.Button("btnSkip", anchor, m, "OnClickSkip").GetComponent<Image>();

@@ -236,7 +236,8 @@ namespace Game.Tests
             Assert.True(Deco("Soda").position.x > 4f, "None leaves the soda off the table");
             // the dish takes the chosen parts and the tap-to-eat prompt comes up
             Assert.True(Engine.RunUntil(() => GameObject.Find("TapToEat") != null, 5));
-            Assert.Equal("flag_1", View.container.Find("Decoration/Flag").GetComponent<SpriteRenderer>().sprite.name);
+            foreach (string part in new[] { "Flag", "Paster", "Soda", "Toys", "Candy" })
+                Assert.Equal(SpriteOf(Deco(part)), View.container.Find("Decoration/" + part).GetComponent<SpriteRenderer>().sprite.name);
             Assert.True(Engine.RunUntil(() => Traced("sound: voice/taptoeat"), 2));
         }
 

@@ -57,6 +57,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ChooseMap_OpenRateUsPopUpTakesTheStageTapUntilClosed()
+        {
+            PlayerPrefs.SetInt("lv_complete_count", 3);
+            Load("MapPageChoose");
+            Engine.RunFor(5f);
+            Tap("1");
+            Engine.RunFor(4f);
+            Assert.Equal("MapPageChoose", Active);
+            Click("btnClose");
+            Engine.RunFor(2f);
+            Tap("1");
+            Engine.RunFor(4f);
+            Assert.Equal("MapPage", Active);
+        }
+
+        [Fact]
         public void ChooseMap_PropsPlayTheirArmatureAnimation()
         {
             Load("MapPageChoose");

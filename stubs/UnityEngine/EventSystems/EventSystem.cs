@@ -13,8 +13,9 @@ namespace UnityEngine.EventSystems
         void OnEnable() { current = this; }
         void OnDisable() { if (current == this) current = null; }
 
-        /// <summary>True while a simulated press or drag over a UI object is underway (see Pointer).</summary>
-        public bool IsPointerOverGameObject() => Pointer.IsOverUI;
-        public bool IsPointerOverGameObject(int pointerId) => Pointer.IsOverUI;
+        /// <summary>True while a simulated press or drag over a UI object is underway, or when a raycast-target
+        /// graphic that a press would hit is under the mouse position (see Pointer).</summary>
+        public bool IsPointerOverGameObject() => Pointer.IsOverUI || Pointer.OverUI(Input.mousePosition);
+        public bool IsPointerOverGameObject(int pointerId) => IsPointerOverGameObject();
     }
 }

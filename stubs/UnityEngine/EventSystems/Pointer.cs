@@ -15,6 +15,22 @@ namespace UnityEngine.EventSystems
 
         internal static bool IsOverUI => s_overUI;
 
+        /// <summary>True when an active raycast-target graphic that a press would hit is at the screen point.</summary>
+        internal static bool OverUI(Vector2 p)
+        {
+            foreach (GameObject go in Engine.SceneObjects())
+                if (go.transform.parent == null && AnyGraphicHit(go.transform, p)) return true;
+            return false;
+        }
+
+        static bool AnyGraphicHit(Transform t, Vector2 p)
+        {
+            if (!t.gameObject.activeInHierarchy) return false;
+            if (t.GetComponent<Graphic>() != null && Hittable(t.gameObject, p) && Contains(t.gameObject, p)) return true;
+            for (int i = 0; i < t.childCount; i++) if (AnyGraphicHit(t.GetChild(i), p)) return true;
+            return false;
+        }
+
         /// <summary>Down, up and click on the target at its own screen position.</summary>
         public static bool Click(GameObject target)
         {
