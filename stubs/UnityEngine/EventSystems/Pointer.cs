@@ -16,20 +16,7 @@ namespace UnityEngine.EventSystems
         internal static bool IsOverUI => s_overUI;
 
         /// <summary>True when an active raycast-target graphic that a press would hit is at the screen point.</summary>
-        internal static bool OverUI(Vector2 p)
-        {
-            foreach (GameObject go in Engine.SceneObjects())
-                if (go.transform.parent == null && AnyGraphicHit(go.transform, p)) return true;
-            return false;
-        }
-
-        static bool AnyGraphicHit(Transform t, Vector2 p)
-        {
-            if (!t.gameObject.activeInHierarchy) return false;
-            if (t.GetComponent<Graphic>() != null && Hittable(t.gameObject, p) && Contains(t.gameObject, p)) return true;
-            for (int i = 0; i < t.childCount; i++) if (AnyGraphicHit(t.GetChild(i), p)) return true;
-            return false;
-        }
+        internal static bool OverUI(Vector2 p) => SceneOrder().Exists(t => GraphicAt(t, p));
 
         /// <summary>Down, up and click on the target at its own screen position.</summary>
         public static bool Click(GameObject target)
@@ -164,18 +151,28 @@ namespace UnityEngine.EventSystems
         // hierarchy order. A UI target is covered when a raycast-target graphic outside it is drawn above it there.
         static bool Covered(GameObject target, Vector2 p)
         {
-            var order = new List<Transform>();
-            foreach (GameObject go in Engine.SceneObjects())
-                if (go.transform.parent == null) Walk(go.transform, order);
+            List<Transform> order = SceneOrder();
             var targetKey = SortKey(target.transform, order.IndexOf(target.transform));
             for (int i = 0; i < order.Count; i++)
             {
-                GameObject go = order[i].gameObject;
-                if (go.GetComponent<Graphic>() == null || Inside(order[i], target.transform)) continue;
-                if (SortKey(order[i], i).CompareTo(targetKey) > 0 && Hittable(go, p) && Contains(go, p)) return true;
+                if (Inside(order[i], target.transform)) continue;
+                if (SortKey(order[i], i).CompareTo(targetKey) > 0 && GraphicAt(order[i], p)) return true;
             }
             return false;
         }
+
+        // Every scene object in hierarchy order.
+        static List<Transform> SceneOrder()
+        {
+            var order = new List<Transform>();
+            foreach (GameObject go in Engine.SceneObjects())
+                if (go.transform.parent == null) Walk(go.transform, order);
+            return order;
+        }
+
+        // A raycast-target graphic that a press at p would hit.
+        static bool GraphicAt(Transform t, Vector2 p) =>
+            t.GetComponent<Graphic>() != null && Hittable(t.gameObject, p) && Contains(t.gameObject, p);
 
         static bool Inside(Transform t, Transform root)
         {
