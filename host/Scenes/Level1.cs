@@ -72,6 +72,7 @@ namespace Host
             view.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
             Level1.GameViewController g = view.AddComponent<Level1.GameViewController>();
             g.bg = Img("Bg", view).transform;
+            g.bg.GetComponent<Image>().raycastTarget = false;   // decorates: a tap on the dish over it eats
             if (level3) g.level3fu = B.Go("FU", view, typeof(FU)).GetComponent<FU>();
             g.sugarParticle = B.Particle("SugarParticle", view);
             g.sugarParticle.gameObject.SetActive(false);
@@ -133,6 +134,7 @@ namespace Host
             // the colour board and its four bottles
             GameObject board = Img("ColorBoard", view, 1500, 100);
             g.colorBoard = board.transform;
+            board.GetComponent<Image>().raycastTarget = false;   // decorates: StirColor leaves it over the dish
             GameObject water = B.Ui("Water", board);
             foreach (string c in new[] { "Green", "Red", "Blue", "Purple" })
             {
@@ -265,10 +267,12 @@ namespace Host
             GameObject canvas = B.Canvas("Canvas", typeof(Level1.GameUIController), typeof(CommUIButtonController));
             canvas.tag = "Canvas";
             CommUIButtonController comm = canvas.GetComponent<CommUIButtonController>();
-            B.Button("HomeBtn", canvas, comm, "OnClickHomeButton", -400, 400);
-            B.Button("StoreBtn", canvas, comm, "OnClickStore", -300, 400);
-            B.Button("MoreBtnInGame", canvas, null, null, 300, 400).gameObject.AddComponent<MoreGameButton>();
-            B.Button("ShareBtn", canvas, comm, "OnClickShareButton", 400, 400).gameObject.AddComponent<UITouchScale>();
+            // the top buttons wait above the screen; ShowUI drops them to 70 below the top edge
+            GameObject top = B.Ui("Top_Anchor", canvas, 0, 384);
+            B.Button("HomeBtn", top, comm, "OnClickHomeButton", -400, 100);
+            B.Button("StoreBtn", top, comm, "OnClickStore", -300, 100);
+            B.Button("MoreBtnInGame", top, null, null, 300, 100).gameObject.AddComponent<MoreGameButton>();
+            B.Button("ShareBtn", top, comm, "OnClickShareButton", 400, 100).gameObject.AddComponent<UITouchScale>();
             B.Button("NextBtn", canvas, null, null, 400, -300).gameObject.AddComponent<UITouchScale>();
             GameObject hand = B.Ui("HandUITip", canvas);
             Img("Hand", hand).GetComponent<Image>().raycastTarget = false;   // decorates: a drag begun on the item goes past it

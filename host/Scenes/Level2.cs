@@ -37,14 +37,16 @@ namespace Host
             CommUIButtonController comm = canvas.GetComponent<CommUIButtonController>();
 
             // ---- top buttons, Next, hand tips (BaseGameUIController) ----
-            B.Button("HomeBtn", canvas, comm, "OnClickMapButton", -400, 300);
-            B.Button("StoreBtn", canvas, comm, "OnClickStore", 400, 300);
-            B.Button("MoreBtnInGame", canvas, null, null, 300, 300).gameObject.AddComponent<MoreGameButton>();
-            Button share = B.Button("ShareBtn", canvas, comm, "OnClickShareButton", 200, 300);
+            // the top buttons wait above the screen; ShowUI drops them to 70 below the top edge
+            GameObject top = B.Ui("Top_Anchor", canvas, 0, 384);
+            B.Button("HomeBtn", top, comm, "OnClickMapButton", -400, 100);
+            B.Button("StoreBtn", top, comm, "OnClickStore", 400, 100);
+            B.Button("MoreBtnInGame", top, null, null, 300, 100).gameObject.AddComponent<MoreGameButton>();
+            Button share = B.Button("ShareBtn", top, comm, "OnClickShareButton", 200, 100);
             share.gameObject.AddComponent<UITouchScale>();
             B.Ui("NextBtn", canvas, 400, -300, 100, 100, typeof(Image), typeof(UITouchScale));
             B.Ui("Icon", B.Ui("HandUITip", canvas), 0, 0, 50, 50, typeof(Image)).GetComponent<Image>().raycastTarget = false;
-            B.Ui("HandClickTip", canvas, 0, 0, 50, 50, typeof(Image));
+            B.Ui("HandClickTip", canvas, 0, 0, 50, 50, typeof(Image)).SetActive(false);
 
             // ---- the world: machine, pony, stickers, eating ----
             GameObject machineRoot = B.Go("MachineRoot", view);
@@ -161,8 +163,8 @@ namespace Host
             RectTransform bowBar = IconBar(view, "BowIcons", "Bow", false, gc, "ChangeBow");
             gc.toggleIcon = Array.ConvertAll(new[] { gc.eyeBar, lollipopBar, otherBar, gc.rainBowBar, stickerBar, bowBar },
                 b => b.GetComponent<ToggleGroup>());
-            gc.FirstDecorationUI = TabPanel(canvas, "FirstDecorationUI", gc, "ClearAll", ("EyeTab", gc.eyeBar), ("LollipopTab", lollipopBar), ("OtherTab", otherBar));
-            gc.SecondDecorationUI = TabPanel(canvas, "SecondDecorationUI", gc, "ClearAll1", ("RainBowTab", gc.rainBowBar), ("StickerTab", stickerBar), ("BowTab", bowBar));
+            gc.FirstDecorationUI = TabPanel(left, "FirstDecorationUI", gc, "ClearAll", ("EyeTab", gc.eyeBar), ("LollipopTab", lollipopBar), ("OtherTab", otherBar));
+            gc.SecondDecorationUI = TabPanel(left, "SecondDecorationUI", gc, "ClearAll1", ("RainBowTab", gc.rainBowBar), ("StickerTab", stickerBar), ("BowTab", bowBar));
 
             // ---- photo and eating ----
             // the code scales Tap to eat up 90 to 110 times: it sits in a holder scaled down as much
@@ -326,10 +328,11 @@ namespace Host
             return (RectTransform)bar.transform;
         }
 
-        /// <summary>A decoration tab panel: child 0 the clear button, then one tab a bar, each showing its bar.</summary>
-        static Transform TabPanel(GameObject canvas, string name, GameControl gc, string clear, params (string tab, RectTransform bar)[] tabs)
+        /// <summary>A decoration tab panel under Left_Anchor (its x measured from the left edge, as FirstBar's):
+        /// child 0 the clear button, then one tab a bar, each showing its bar.</summary>
+        static Transform TabPanel(GameObject left, string name, GameControl gc, string clear, params (string tab, RectTransform bar)[] tabs)
         {
-            GameObject panel = B.Ui(name, canvas, -700, 0, 150, 600, typeof(ToggleGroup));
+            GameObject panel = B.Ui(name, left, -700, 0, 150, 600, typeof(ToggleGroup));
             B.Button(name == "FirstDecorationUI" ? "ClearAllBtn" : "ClearAll1Btn", panel, gc, clear, 0, 250);
             float y = 120;
             foreach (var (tab, bar) in tabs)

@@ -20,7 +20,8 @@ namespace Host
         }
 
         /// <summary>Camera, "Canvas" (tag Canvas) and the page manager object with its CommUIButtonController. The canvas
-        /// is a camera canvas (scale 0.01, as Level1's GameView), so its stage colliders and the popups over them meet on screen.</summary>
+        /// is a camera canvas scaled to fill the camera's view (a canvas unit a screen pixel), so its stage colliders and
+        /// the popups over them meet on screen.</summary>
         static GameObject MapBase(System.Type manager, out GameObject canvas)
         {
             B.Camera();
@@ -29,19 +30,21 @@ namespace Host
             canvas.tag = "Canvas";
             canvas.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
             canvas.transform.position = Vector3.zero;
-            canvas.transform.localScale = Vector3.one * 0.01f;
+            canvas.transform.localScale = Vector3.one * (2 * 5f / 768);
             return m;
         }
 
-        /// <summary>The top bar every map has: sound toggle, home, more games, store.</summary>
+        /// <summary>The top bar every map has, under the top edge: sound toggle, home, more games and store wait above
+        /// the screen for the UI controller to drop them to 60 below the edge.</summary>
         static void MapTopBar(GameObject canvas, CommUIButtonController comm, out Toggle sound, out RectTransform home, out RectTransform more, out RectTransform store)
         {
-            GameObject s = B.Ui("btnSound", canvas, 300, 440, 100, 100, typeof(Image), typeof(Toggle));
+            GameObject top = B.Ui("Top_Anchor", canvas, 0, 384);
+            GameObject s = B.Ui("btnSound", top, 300, 100, 100, 100, typeof(Image), typeof(Toggle));
             sound = s.GetComponent<Toggle>();
-            home = (RectTransform)B.Button("btnHome", canvas, comm, "OnClickHomeButton", -450, 440).transform;
-            more = (RectTransform)B.Button("btnMoregame", canvas, null, null, 180, 440).transform;
+            home = (RectTransform)B.Button("btnHome", top, comm, "OnClickHomeButton", -450, 100).transform;
+            more = (RectTransform)B.Button("btnMoregame", top, null, null, 180, 100).transform;
             more.gameObject.AddComponent<MoreGameButton>();
-            store = (RectTransform)B.Button("btnStore", canvas, comm, "OnClickStore", 420, 440).transform;
+            store = (RectTransform)B.Button("btnStore", top, comm, "OnClickStore", 420, 100).transform;
         }
 
         static GameObject MapEmpty(string name, GameObject parent, bool active = true)
@@ -67,11 +70,12 @@ namespace Host
             view.content = content.transform;
             view.choosePartical = MapEmpty("choosePartical", content, false);
             view.morph31 = MapEmpty("morph31", content, false);
-            // Stages: child 0 is the cart the intro drops in; the collider is what a tap hits.
+            // Stages: child 0 is the cart the intro drops in; the collider is what a tap hits. Stages and props sit below
+            // the screen until the intro scrolls the content up 700; then it drifts between 1 and 699.
             string[] stages = { "1", "2" };
             for (int i = 0; i < stages.Length; i++)
             {
-                GameObject st = B.Ui(stages[i], content, -200 + 400 * i, -300, 200, 200, typeof(Image), typeof(BoxCollider2D), typeof(SpriteTouch));
+                GameObject st = B.Ui(stages[i], content, -200 + 400 * i, -500, 200, 200, typeof(Image), typeof(BoxCollider2D), typeof(SpriteTouch));
                 st.GetComponent<BoxCollider2D>().size = new Vector2(200, 200);
                 SpriteTouch touch = st.GetComponent<SpriteTouch>();
                 touch.layerMask = -1;
@@ -83,7 +87,7 @@ namespace Host
             string[] props = { "4", "5" };
             for (int i = 0; i < props.Length; i++)
             {
-                GameObject p = B.Ui(props[i], content, -300 + 600 * i, 200, 150, 150, typeof(Image), typeof(ToolIconButton));
+                GameObject p = B.Ui(props[i], content, -400 + 800 * i, -600, 150, 150, typeof(Image), typeof(ToolIconButton));
                 p.GetComponent<ToolIconButton>().enabled = false;
                 B.Go("0", p, typeof(Armature));
             }
