@@ -227,6 +227,8 @@ public class AdsManager : MonoBehaviour
         interstitial.OnAdClosed += (sender, e) =>
         {
             Debug.Log("AdsManager--->Interstitial Closed");
+            // A shown interstitial is used up: it was taken off the queue, so it is released here.
+            interstitial.Destroy();
             OnAdsClose(AdType.ScreenAds);
         };
         // Called when the ad is opening.
@@ -647,6 +649,8 @@ public class AdsManager : MonoBehaviour
     /// </summary>
     public void SetBannerVisible(bool visiable)
     {
+        // Before the banner preload, with no banner id or after RemoveAllAds there is no banner.
+        if (_bannerView == null) return;
         if(visiable)
         {
             _bannerView.Show();

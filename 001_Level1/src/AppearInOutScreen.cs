@@ -32,6 +32,7 @@ public class AppearInOutScreen : MonoBehaviour {
 
 	private bool m_isShowing = false;					//处于出现状态
 	private bool m_isShowEnd = false;					//出现完毕
+	private Sequence showSeq;
 	public bool isShowing
 	{
 		get
@@ -93,7 +94,7 @@ public class AppearInOutScreen : MonoBehaviour {
         // Stops a running slide-out or pulse so it doesn't fight the new move.
         transform.DOKill();
 		//出现动画效果
-		Sequence showSeq = DOTween.Sequence ();
+		showSeq = DOTween.Sequence ();
 		showSeq.Append (transform.DOMoveX (desinationX, showTime).SetEase (appearEase));
 		showSeq.Play ().OnComplete (() => {
 			eventCallBack.OnShowEnd.Invoke ();
@@ -112,6 +113,8 @@ public class AppearInOutScreen : MonoBehaviour {
 			return;
 		//消失时播放音效
 		AudioManager.Instance.PlaySoundEffect(disappearSound);
+		// Stops a running slide-in, so its end does not start the pulse over the slide-out.
+		showSeq.Kill ();
 		transform.DOMoveX (hideX, hideTime).OnComplete(()=>{
 			// isShowing stays true until the slide-out ends, so show() is ignored meanwhile.
 			this.m_isShowing = false;

@@ -55,9 +55,9 @@ public class AudioHelper : MonoBehaviour
 
 	public float PlaySoundEffectWithText (string resourcePath, string text,bool dirRight = true,System.Action callBack = null)
 	{
-		// One pending callback per path; starting the same path again before it finishes throws on
-		// Add.
-		_soundEffectCallBack.Add (resourcePath, callBack);
+		// One pending callback per path; starting the same path again before it finishes replaces
+		// the pending callback with the new one.
+		_soundEffectCallBack [resourcePath] = callBack;
 		AudioClip clip = Resources.Load<AudioClip> (resourcePath);
 
 

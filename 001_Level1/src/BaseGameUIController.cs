@@ -273,7 +273,7 @@ public class BaseGameUIController : MonoBehaviour
                     // The handler name drops the tool name's last four characters and is wrapped
                     // as "OnTool" + number + rest + "Click". For example, a third active tool
                     // "CupTool" gives "OnTool3CupClick".
-                    clickMethodName = "OnTool" + trueToolId + cTool.name.Substring(0, cTool.name.Length - 4) + "Click";
+                    clickMethodName = "OnTool" + trueToolId + tool.name.Substring(0, tool.name.Length - 4) + "Click";
                     clickMethodStr = "public void " + clickMethodName + "(CollisionTriggerTool tool) {}\n";
                 }
             }

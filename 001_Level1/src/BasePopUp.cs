@@ -160,8 +160,7 @@ public class BasePopUp : MonoBehaviour
                     break;
                 // The Sprites cache check uses loadedTexture2D, so one entry for the sheet path
                 // stands for every sub-sprite stored under "path/name". An empty LoadAll result
-                // makes sprites[0] throw, and the coroutine then stops before counting toward
-                // m_loadTotal.
+                // stores no entry and still counts toward m_loadTotal.
                 case BasePageManager.AssetType.Sprites:
                     if (!loadedTexture2D.ContainsKey(asset.path))
                     {
@@ -170,9 +169,9 @@ public class BasePopUp : MonoBehaviour
                         {
                             loadedSprite[asset.path + "/" + sprites[i].name] = sprites[i];
                         }
-                        // The sheet texture is stored so OnDestroy releases it once, in addition
-                        // to the sub-sprites.
-                        loadedTexture2D[asset.path] = sprites[0].texture;
+                        // The sheet texture is stored under the bare path, which marks the sheet
+                        // as loaded.
+                        if (sprites.Length > 0) loadedTexture2D[asset.path] = sprites[0].texture;
                     }
                     break;
             }
@@ -490,16 +489,26 @@ public class BasePopUp : MonoBehaviour
 
     protected virtual void OnDestroy()
     {
+        // What came from Resources is a project asset that others may share: it is dropped from
+        // the cache and left to Resources.UnloadUnusedAssets. Only what the downloads made is
+        // destroyed: their textures and the sprites drawn on them.
+        if (preLoadTextures != null)
+        {
+            foreach (var asset in preLoadTextures)
+            {
+                if (asset.folder == BasePageManager.AssetPath.Resources) loadedTexture2D.Remove(asset.path);
+            }
+        }
         foreach (var sprite in loadedSprite.Values)
         {
-            if (sprite != null)
+            if (sprite != null && loadedTexture2D.ContainsValue(sprite.texture))
             {
-                // Only sprites covering their whole texture are destroyed here; sub-sprites of a
-                // sheet share one texture, which the texture loop below destroys. For example, a
-                // 64x64 sprite cut from a 512x512 sheet is skipped.
+                // Only sprites covering their whole texture are destroyed here; the texture loop
+                // below destroys the texture. For example, a 64x64 sprite cut from a 512x512
+                // texture is skipped.
                 if (sprite.textureRect.width == sprite.texture.width && sprite.textureRect.height == sprite.texture.height)
                 {
-                    DestroyImmediate(sprite, true);
+                    DestroyImmediate(sprite, false);
                 }
             }
         }
@@ -508,7 +517,7 @@ public class BasePopUp : MonoBehaviour
         {
             if (texture != null)
             {
-                DestroyImmediate(texture, true);
+                DestroyImmediate(texture, false);
             }
         }
 

@@ -151,6 +151,11 @@ public class BaseTool : MonoBehaviour, IPointerClickHandler, IDragHandler, IBegi
     m_drag = GetComponent<UGUIDrag>();
     if (m_drag)
     {
+      // In a page view only an upward drag takes the tool; a sideways swipe turns the pages.
+      if (m_pageView)
+      {
+        m_drag.DragValidCheckEvent += DragValidCheck;
+      }
       m_drag.OnBeginDragAction += OnDragToolBegin;
       m_drag.OnEndDragAction += OnDragToolEnd;
       m_drag.OnDragAction += OnDragTool;

@@ -8,7 +8,7 @@ using System.IO;
 
 /// <summary>
 /// Preloads the assets in preLoadTextures into path-keyed caches, raises OnPreloaded when every
-/// asset is counted, and destroys the cached objects when it is destroyed.
+/// asset is counted, and destroys the cached objects made from downloads when it is destroyed.
 /// </summary>
 public class BaseView : MonoBehaviour
 {
@@ -70,13 +70,13 @@ public class BaseView : MonoBehaviour
                     if (!loadedTexture2D.ContainsKey(asset.path))
                     {
                         // Loads synchronously. Each sprite is keyed "path/name", and the first
-                        // sprite's texture is stored under the bare path.
+                        // sprite's texture is stored under the bare path (none when no sprite).
                         var allSprite = Resources.LoadAll<Sprite>(asset.path);
                         for (int i = 0; i < allSprite.Length; i++)
                         {
                             loadedSprite[asset.path + "/" + allSprite[i].name] = allSprite[i];
                         }
-                        loadedTexture2D[asset.path] = allSprite[0].texture;
+                        if (allSprite.Length > 0) loadedTexture2D[asset.path] = allSprite[0].texture;
                     }
                     break;
                 case BasePageManager.AssetType.Texture2D:
@@ -185,17 +185,25 @@ public class BaseView : MonoBehaviour
 
     /// <summary>
     /// Runs in Unity's destroy callback, so the cached sprites and textures are freed when the view
-    /// goes away.
+    /// goes away. What came from Resources is a project asset that others may share: it is only
+    /// dropped from the cache, for Resources.UnloadUnusedAssets; what the downloads made is
+    /// destroyed.
     /// </summary>
     protected virtual void OnDestroy()
     {
-
+        if (preLoadTextures != null)
+        {
+            foreach (var asset in preLoadTextures)
+            {
+                if (asset.folder == BasePageManager.AssetPath.Resources) loadedTexture2D.Remove(asset.path);
+            }
+        }
         foreach (var item in loadedSprite.Values)
         {
-            if (item != null)
+            if (item != null && loadedTexture2D.ContainsValue(item.texture))
             {
-                // Only sprites that cover their whole texture are destroyed. Sub-rect sprites from
-                // a sheet are left alone, and their texture is freed through loadedTexture2D.
+                // Only sprites that cover their whole texture are destroyed. Sub-rect sprites are
+                // left alone, and their texture is freed through loadedTexture2D.
                 if (item.textureRect.width == item.texture.width)
                 {
                     if (item.textureRect.height == item.texture.height)

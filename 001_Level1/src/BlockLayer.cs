@@ -12,6 +12,12 @@ public class BlockLayer : MonoBehaviour {
 		blocks.Add(this);
 	}
 
+	// A block destroyed by other means (a scene load) leaves the stack too, so Remove reaches one shown.
+	void OnDestroy()
+	{
+		blocks.Remove(this);
+	}
+
 	public BlockLayer()
 	{
 	}

@@ -55,6 +55,11 @@ public class EatCottons : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             ClickTool();
+            // A tap that finished eating has handed on and reset the meter: it counts no more.
+            if (!gameObject.activeSelf)
+            {
+                return;
+            }
             // Nums paces gem spawning while num feeds the tap-speed meter; they are counted apart
             // so resetting one leaves the other.
             nums++;

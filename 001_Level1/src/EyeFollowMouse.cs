@@ -36,9 +36,9 @@ public class EyeFollowMouse : MonoBehaviour
         UpdateData();
         if (Input.GetMouseButton(0))
         {
-            // Moves one world unit toward the touch, then the box clamp limits it, e.g. a radius
-            // of 0.2 caps the offset at 0.2.
-            Vector3 p = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.localPosition).normalized;
+            // Moves one unit toward the touch in the screen plane, then the box clamp limits it, e.g.
+            // a radius of 0.2 caps the offset at 0.2.
+            Vector3 p = ((Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.position)).normalized;
             Vector3 v = transform.localPosition + p;
             v.x = Mathf.Clamp(v.x, m_MinX, m_MaxX);
             v.y = Mathf.Clamp(v.y, m_MinY, m_MaxY);

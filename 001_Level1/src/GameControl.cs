@@ -727,10 +727,10 @@ public class GameControl : BaseGameViewController
         {
             horseSticker.GetComponent<SpriteRenderer>().DOFade(1, 0.01f);
             horseHairTool.GetComponent<UIToolCompleteCheck>().touchEnable = true;
-            // The hint always uses addUI child 2. After the fitted tool is destroyed, the
-            // remaining child at index 2 is the next part to drag.
-            LevelPageManager.Instance.uiController.ShowHandTip(addUI.GetChild(2).position,
-                addUI.GetChild(2).GetComponent<CollisionTriggerTool>().colliders[0].transform.position, 1f);
+            // The hint points from the next part to drag to its place; the fitted tool is only
+            // destroyed at the end of the frame, so it still sits among addUI's children.
+            LevelPageManager.Instance.uiController.ShowHandTip(horseHairTool.position,
+                horseHairTool.GetComponent<CollisionTriggerTool>().colliders[0].transform.position, 1f);
         }
 
 
@@ -747,8 +747,8 @@ public class GameControl : BaseGameViewController
             }
 
             horseHornTool.GetComponent<UIToolCompleteCheck>().touchEnable = true;
-            LevelPageManager.Instance.uiController.ShowHandTip(addUI.GetChild(2).position,
-                addUI.GetChild(2).GetComponent<CollisionTriggerTool>().colliders[0].transform.position, 1f);
+            LevelPageManager.Instance.uiController.ShowHandTip(horseHornTool.position,
+                horseHornTool.GetComponent<CollisionTriggerTool>().colliders[0].transform.position, 1f);
         }
 
 
@@ -811,16 +811,16 @@ public class GameControl : BaseGameViewController
         {
             horseSticker.GetComponent<SpriteRenderer>().DOFade(1, 0.01f);
             horseHairTool1.GetComponent<UIToolCompleteCheck>().touchEnable = true;
-            LevelPageManager.Instance.uiController.ShowHandTip(addUI1.GetChild(2).position,
-                addUI1.GetChild(2).GetComponent<CollisionTriggerTool>().colliders[0].transform.position, 1f);
+            LevelPageManager.Instance.uiController.ShowHandTip(horseHairTool1.position,
+                horseHairTool1.GetComponent<CollisionTriggerTool>().colliders[0].transform.position, 1f);
         }
 
 
         if (tool.name == "Hair")
         {
             horseHornTool1.GetComponent<UIToolCompleteCheck>().touchEnable = true;
-            LevelPageManager.Instance.uiController.ShowHandTip(addUI1.GetChild(2).position,
-                addUI1.GetChild(2).GetComponent<CollisionTriggerTool>().colliders[0].transform.position, 1f);
+            LevelPageManager.Instance.uiController.ShowHandTip(horseHornTool1.position,
+                horseHornTool1.GetComponent<CollisionTriggerTool>().colliders[0].transform.position, 1f);
         }
 
 
@@ -918,7 +918,7 @@ public class GameControl : BaseGameViewController
     {
         if (times == 3)
         {
-            AudioManager.Instance.PlaySoundEffect("Vo/" + decorationSoundName[UnityEngine.Random.Range(0, 6)]);
+            AudioManager.Instance.PlaySoundEffect("Vo/" + decorationSoundName[UnityEngine.Random.Range(0, decorationSoundName.Length)]);
             times = 0;
         }
 
@@ -1605,6 +1605,7 @@ public class GameControl : BaseGameViewController
             AudioManager.Instance.PlaySoundEffect("UI/shiny");
             // Frame 1 of the prompt is used after the first bite.
             tapToEat.GetComponent<DisplaySpriteFrames>().displayIndex = 1;
+            returnToHome.transform.DOKill();
             returnToHome.transform.DOScale(1.2f, 0.5f).SetEase(Ease.InOutSine).OnComplete(() =>
             {
                 returnToHome.transform.DOScale(Vector3.one, 0.5f).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine);

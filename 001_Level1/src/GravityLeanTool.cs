@@ -101,8 +101,8 @@ public class GravityLeanTool : MonoBehaviour {
 					onFinished ();
 			}
 		}else if(_isManualTrigger){
-			// The tap spin runs at 300 degrees per second and stops within 2 degrees.
-			float deltaValue = Time.deltaTime * 300;
+			// The tap spin runs at 300 degrees per second, never past the gap left, and stops within 2 degrees.
+			float deltaValue = Mathf.Min (Time.deltaTime * 300, Mathf.Abs (target.localEulerAngles.z - _endEulerAngles));
 			// Picks the shorter way for a positive gap, e.g. limit 330 and current 10 give 320, so
 			// it turns back through 0.
 			if (_endEulerAngles - target.localEulerAngles.z > 0) {

@@ -147,7 +147,7 @@ public class HomePageManager : GamePageManager {
 
     public void OnClickPrivacy()
     {
-        Application.OpenURL(androidPrivacyUrl);
+        Application.OpenURL(Application.platform == RuntimePlatform.IPhonePlayer ? iosPrivacyUrl : androidPrivacyUrl);
     }
 
     void OnDisable()

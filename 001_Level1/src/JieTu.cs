@@ -74,7 +74,8 @@ public class jieTu : MonoBehaviour
         //创建一个RenderTexture对象  
         var canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
         RectTransform rect1 = canvas.GetComponent<RectTransform>();
-        // The texture size follows the canvas sizeDelta, while the read rect is fixed at 768x1136.
+        // The render texture follows the canvas sizeDelta; the 768x1136 read rect is clipped to it
+        // below.
         RenderTexture rt = new RenderTexture((int)rect1.sizeDelta.x, (int)rect1.sizeDelta.y, -3);
         //临时设置相关相机的targetTexture为rt, 并手动渲染相关相机  
         Graphics.SetRenderTarget(rt);
@@ -88,7 +89,11 @@ public class jieTu : MonoBehaviour
         //激活这个rt, 并从中中读取像素。  
         RenderTexture.active = rt;
 
-        Texture2D screenShot = new Texture2D((int)rect1.sizeDelta.x, (int)rect1.sizeDelta.y, TextureFormat.RGBA32, false);
+        // The texture takes the clipped rect's size, so a canvas smaller than 768x1136 is read in
+        // full and no further.
+        rect.width = Mathf.Min(rect.width, rt.width);
+        rect.height = Mathf.Min(rect.height, rt.height);
+        Texture2D screenShot = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGBA32, false);
         screenShot.ReadPixels(rect, 0, 0, false);// 注：这个时候，它是从RenderTexture.active中读取像素  
         screenShot.Compress(false);
         screenShot.Apply();

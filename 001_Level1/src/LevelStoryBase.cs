@@ -93,9 +93,9 @@ public class LevelStoryBase : MonoBehaviour
             }
             else
             {
-                // An unknown direction adds no entry, which shifts every later line onto the wrong
-                // direction.
+                // An unknown direction is logged and taken as NONE, so every line keeps one entry.
                 Debug.LogError("无效的方向名字! " + data.direction);
+                _direction.Add(DD.NONE);
             }
         }
 
@@ -120,7 +120,7 @@ public class LevelStoryBase : MonoBehaviour
                     SpriteTouch t = g.AddComponent<SpriteTouch>();
                     t.layerMask = 1;
 
-                    continue;
+                    go = g;
                 }
                 _interactionGo.Add(data.interaction, go.gameObject);
                 // Interaction objects stay hidden until the animation of their dialogue line ends.
@@ -150,8 +150,8 @@ public class LevelStoryBase : MonoBehaviour
     //循环一个data
     protected virtual IEnumerator StartDialogue()
     {
-        // SkipAll stops coroutines, but this one was already running, so it continues and reading
-        // _datas[0] on an empty list throws.
+        // SkipAll stops every coroutine here, this one too, so it ends at the yield below and
+        // _datas[0] is never read on an empty list.
         if (_datas.Count == 0)
         {
             SkipAll();

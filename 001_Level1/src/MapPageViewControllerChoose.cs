@@ -129,10 +129,11 @@ public class MapPageViewControllerChoose : MonoBehaviour
         SpriteTouch[] temp = content.GetComponentsInChildren<SpriteTouch> ();
         for (int i = 0; i < temp.Length; i++) {
             Transform item = temp [i].transform;
-            AudioManager.Instance.PlaySoundEffect ("Vo/cart");
+            AudioManager.Instance.PlaySoundEffect ("Vo/cart", 1f, 1.5f * i);
 
             // Each stage moves 100 right and back, 0.5 s each way, starting 1.5 s after the
-            // previous one. With three stages the last ends at 4.0 s, before the 4.5 s repeat.
+            // previous one, with its cart sound. With three stages the last ends at 4.0 s, before
+            // the 4.5 s repeat.
             item.DOLocalMoveX (item.localPosition.x + 100, 0.5f).SetDelay (1.5f * i).SetLoops (2, LoopType.Yoyo).SetEase (Ease.Linear).OnComplete (() => {
 
 

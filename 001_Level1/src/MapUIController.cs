@@ -28,10 +28,14 @@ public class MapUIController : MonoBehaviour {
 	void Awake()
 	{
         Instance = this;
-        // This subscribes in Awake and has no matching removal, so the listener outlives this
-        // object.
+        // Subscribed in Awake and removed in OnDestroy, so no listener outlives this object.
         Messenger.AddListener(EVENT_UNLOCK_HORSE, UnlockToolsAndDecoras3013);
     }
+
+	void OnDestroy()
+	{
+		Messenger.RemoveListener(EVENT_UNLOCK_HORSE, UnlockToolsAndDecoras3013);
+	}
 	public IEnumerator ShowUI()
 	{
 		

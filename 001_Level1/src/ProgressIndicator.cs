@@ -67,6 +67,7 @@ public class ProgressIndicator : MonoBehaviour {
     public void resetProgress(string key)
     {
         removeProgressKey(key);
+        completedProgressDic.Remove(key);
         resetProgress();
     }
 

@@ -27,6 +27,8 @@ public class ScreenCaptureRect : MonoBehaviour {
 
 	protected Dictionary<string,int> _alphaDic = new Dictionary<string, int>();
 
+	protected Texture2D _percentShot;
+
 	private bool scaleOnce = false;
 	// Use this for initialization
 	void Start () {
@@ -50,16 +52,22 @@ public class ScreenCaptureRect : MonoBehaviour {
 			return null;
 		}
 		_captureListLayer.Clear ();
-		// Only each root's layer is saved; restoring gives every descendant that root's layer.
+		// The layer of each root and of every descendant is saved, in GetComponentsInChildren
+		// order, and put back in the same order after the shot.
 		for (int i = 0; i < _captureList.Count; i++) {
 			Transform t = _captureList [i];
-			_captureListLayer.Add (t.gameObject.layer);
-			setLayer (t, LayerMask.NameToLayer ("ScreenShot"));
+			foreach (Transform c in t.GetComponentsInChildren<Transform> (true)) {
+				_captureListLayer.Add (c.gameObject.layer);
+			}
+			setLayer (t, LayerMask.NameToLayer (screenShotLayer));
 		}
 		Texture2D result = Test();
+		int k = 0;
 		for (int i = 0; i < _captureList.Count; i++) {
 			Transform t = _captureList [i];
-			setLayer (t, _captureListLayer [i]);
+			foreach (Transform c in t.GetComponentsInChildren<Transform> (true)) {
+				c.gameObject.layer = _captureListLayer [k++];
+			}
 		}
 		return result;
 	}
@@ -68,6 +76,9 @@ public class ScreenCaptureRect : MonoBehaviour {
 	public float CaculateTransparentPercent(string key)
 	{
 		Texture2D t = Capture ();
+		// The shot of the check before is shown by no output any more, so it is freed here.
+		Destroy (_percentShot);
+		_percentShot = t;
 		Color[] colors = t.GetPixels ();
 		int alphaCount = 0;
 		for (int i = 0; i < colors.Length; i++) {
@@ -139,13 +150,15 @@ public class ScreenCaptureRect : MonoBehaviour {
 
         Texture2D shotTex = CaptureCamera(renderCamera, rect);
 
-        // Multiplying localScale would compound, so scaling and the array assignments happen only
-        // on the first capture after Start or ClearAllCaptureTarget.
+        // Multiplying localScale would compound, so scaling happens only on the first capture
+        // after Start or ClearAllCaptureTarget; every output gets each new shot.
         if (outPutSprites != null) {
             Sprite s = Sprite.Create(shotTex, new Rect(0, 0, shotTex.width, shotTex.height), Vector2.one * 0.5f,100,0,SpriteMeshType.FullRect);
+			foreach (SpriteRenderer r in outPutSprites) {
+				r.sprite = s;
+			}
 			if (!scaleOnce) {
 				foreach (SpriteRenderer r in outPutSprites) {
-					r.sprite = s;
 					Vector3 ss = r.transform.localScale;
 					ss.x *= Native2dScreenUtil.GetScreenWidth() * 100.0f / Screen.width;
 					ss.y *= Native2dScreenUtil.GetScreenHeight() * 100.0f / Screen.height;
@@ -165,11 +178,11 @@ public class ScreenCaptureRect : MonoBehaviour {
 			}
         }
 		if(outPutPainters != null){
-			// Painters in the array get the texture only on that first capture; the single
-			// outPutPainter gets every new one.
+			foreach (RenderTexturePainter r in outPutPainters) {
+				r.sourceTexture = shotTex;
+			}
 			if (!scaleOnce) {
 				foreach (RenderTexturePainter r in outPutPainters) {
-					r.sourceTexture = shotTex;
 					Vector3 ss = r.transform.localScale;
 					ss.x *= Native2dScreenUtil.GetScreenWidth() * 100.0f / Screen.width;
 					ss.y *= Native2dScreenUtil.GetScreenHeight() * 100.0f / Screen.height;

@@ -63,6 +63,8 @@ public class SecondScrollView : MonoBehaviour {
     public void Show(float delay){
         if (_maskImage != null){
             // Starts fully transparent black, so the fade goes from alpha 0 to 0.4.
+            // Stops a running fade-out, so its end does not put away the mask shown here.
+            _maskImage.DOKill();
             _maskImage.color = new Color(0, 0, 0, 0);
             _maskImage.gameObject.SetActive(true);
             _maskImage.DOFade(0.4f,0.3f).SetDelay(delay);

@@ -223,7 +223,11 @@ public class shareAddClose : MonoBehaviour
         {
             if (value)
             {
-                PluginManager.Instance.sharePlugin.SaveImage(albumName, m_bytes, m_bytes.Length);
+                // m_bytes is set only at the end of Start, so a save before then does nothing.
+                if (m_bytes != null)
+                {
+                    PluginManager.Instance.sharePlugin.SaveImage(albumName, m_bytes, m_bytes.Length);
+                }
             }
             else
             {

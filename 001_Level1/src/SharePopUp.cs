@@ -206,9 +206,12 @@ public class SharePopUp : MonoBehaviour {
         PluginManager.Instance.OnPermissionAction = delegate (bool value) {
             if (value)
             {
-                // m_bytes is null until Start has finished, so a click during the capture would
-                // throw here.
-                PluginManager.Instance.sharePlugin.SaveImage(albumName, m_bytes, m_bytes.Length);
+                // m_bytes is null until Start has finished, so a save during the capture does
+                // nothing.
+                if (m_bytes != null)
+                {
+                    PluginManager.Instance.sharePlugin.SaveImage(albumName, m_bytes, m_bytes.Length);
+                }
             }
             else
             {

@@ -12,6 +12,7 @@ soundeffects	角色附带的音效
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class SoundTimeLinePlayer : MonoBehaviour{
@@ -63,7 +64,7 @@ public class SoundTimeLinePlayer : MonoBehaviour{
             data.role = line[1];
             // An empty delay cell leaves delay at 0; a non-numeric cell makes float.Parse throw.
             if (line[2] != "") {
-                data.delay = float.Parse(line[2]);
+                data.delay = float.Parse(line[2], CultureInfo.InvariantCulture);
             }
             
             data.filePath = line[3];
@@ -89,7 +90,7 @@ public class SoundTimeLinePlayer : MonoBehaviour{
                 var subSplit = split.Split(',');
                 // A pair with no comma, including a trailing ';', makes subSplit[1] or float.Parse
                 // throw.
-                float delay = float.Parse (subSplit [0]);
+                float delay = float.Parse (subSplit [0], CultureInfo.InvariantCulture);
                 string path = subSplit [1];
                 e.delay = delay;
                 e.path = path;

@@ -3,7 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Clamps pointer world coordinates to x -73..97 and y -180..272 while the button is held.
+/// Moves this object to the pointer's world point, clamped to x -73..97 and y -180..272, while the
+/// button is held.
 /// </summary>
 public class SpoonPos : MonoBehaviour
 {
@@ -44,6 +45,7 @@ public class SpoonPos : MonoBehaviour
                     tempy = 272f;
 
                 }
+                transform.position = new Vector3(tempx, tempy, transform.position.z);
         }
     }
 

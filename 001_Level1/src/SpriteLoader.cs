@@ -46,7 +46,7 @@ public class SpriteLoader : UnityEngine.Object
             WWW www = new WWW(ResManager.streamingAssetPath + url);
             // Waits until the request finishes; callBack runs before the request is disposed.
             yield return www;
-            if (www.isDone)
+            if (string.IsNullOrEmpty(www.error))
             {
                 Texture2D texture = www.textureNonReadable;
                 spriteRenderer.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one * 0.5f, 100f);
@@ -74,7 +74,7 @@ public class SpriteLoader : UnityEngine.Object
         {
             WWW www = new WWW(ResManager.streamingAssetPath + url);
             yield return www;
-            if (www.isDone)
+            if (string.IsNullOrEmpty(www.error))
             {
 				if (iamge.sprite && iamge.sprite.texture)
 				{
@@ -107,7 +107,7 @@ public class SpriteLoader : UnityEngine.Object
             WWW www = new WWW(ResManager.streamingAssetPath + url);
             yield return www;
             Sprite sp = null;
-            if (www.isDone)
+            if (string.IsNullOrEmpty(www.error))
             {
                 Texture2D texture = www.textureNonReadable;
                 sp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.one * 0.5f, 100f);
@@ -130,7 +130,7 @@ public class SpriteLoader : UnityEngine.Object
         {
             WWW www = new WWW(ResManager.streamingAssetPath + url);
             yield return www;
-            if (www.isDone)
+            if (string.IsNullOrEmpty(www.error))
             {
                 Texture2D texture = www.textureNonReadable;
                 if (callBack != null) callBack(texture);

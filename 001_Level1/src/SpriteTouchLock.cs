@@ -156,13 +156,13 @@ public class SpriteTouchLock : MonoBehaviour {
 
         if (m_isDown) {
             // Real time, so a timeScale of 0 does not stop the clock. A release after 0.5 s fires
-            // neither the click nor onUp, and m_isDown stays set.
-            if (Input.GetMouseButtonUp (0) && (Time.realtimeSinceStartup - m_touchTimeDelta < 0.5f)) {
+            // no click, but still onUp.
+            if (Input.GetMouseButtonUp (0)) {
                 var mousePosition = Camera.main.ScreenToWorldPoint (Input.mousePosition);
                 Collider2D[] upResult = Physics2D.OverlapPointAll (mousePosition, layerMask);
 
                 //如果有碰撞
-                if (upResult != null && upResult.Length > 0 && upResult[0] == m_col) {
+                if (Time.realtimeSinceStartup - m_touchTimeDelta < 0.5f && upResult != null && upResult.Length > 0 && upResult[0] == m_col) {
                     CheckClickLock ();
                 }
                 // onUp fires whether or not the release lands on this collider.

@@ -106,9 +106,9 @@ public class StoryPageManager : GamePageManager
 
 		if (www.isDone)
 		{
-			// The old texture is destroyed before the new one is assigned, even when the download
-			// failed, so a failed load leaves the image without its previous texture.
-			if (sr) {
+			// The old texture is destroyed only when the new one downloaded, so a failed load keeps
+			// the image's previous texture.
+			if (sr && string.IsNullOrEmpty(www.error)) {
 				if(sr.texture)
 					UnityEngine.Object.DestroyImmediate(sr.texture, false);
 			}

@@ -55,7 +55,7 @@ public class StoryUIController:MonoBehaviour
         m_HandTipQue.Kill();
         handTip.gameObject.SetActive(true);
 
-        handTip.GetComponentInChildren<Image>().color = Color.white;
+        handTip.GetComponentInChildren<Image>().color = new Color(1, 1, 1, 0);
         handTip.position = startPos;
         handTip.transform.SetAsLastSibling();
 

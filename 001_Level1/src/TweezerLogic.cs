@@ -55,8 +55,7 @@ public class TweezerLogic : MonoBehaviour
         {
             during = 0f;
         }
-        // Scale multiplies the current local scale, so repeated calls compound: 2 then 2 again
-        // gives 4.
+        // AddItem(Sprite) has set the local scale back to one, so the item grows to scale.
         tweezerItemImage.rectTransform.DOScale(tweezerItemImage.transform.localScale * scale, during);
     }
 
@@ -96,6 +95,7 @@ public class TweezerLogic : MonoBehaviour
         tweezerItemImage.sprite = spr;
         // Native size makes the held sprite take its own pixel size, dropping any earlier size.
         tweezerItemImage.SetNativeSize();
+        tweezerItemImage.transform.localScale = Vector3.one;
         tweezerItemImage.color = Color.white;
     }
 

@@ -112,7 +112,10 @@ public class shareAddClose1 : MonoBehaviour
 		// finished.
 		m_bytes = capture.EncodeToJPG(90);
 		m_tempPath = SaveToLocal();
-		Level2.LevelPageManager.Instance.gameController.horse.localPosition = new Vector3(-0.67f, 0.29f, 0f);
+		if (Application.loadedLevelName != "Level1" && Application.loadedLevelName != "Level3")
+		{
+			Level2.LevelPageManager.Instance.gameController.horse.localPosition = new Vector3(-0.67f, 0.29f, 0f);
+		}
 	}
 
 	private void OnEnable()
@@ -186,7 +189,10 @@ public class shareAddClose1 : MonoBehaviour
 		// Disabling also blocks the share buttons, so a second close click is ignored.
 		if (base.enabled)
 		{
-			Level2.LevelPageManager.Instance.gameController.EatScence();
+			if (Application.loadedLevelName != "Level1" && Application.loadedLevelName != "Level3")
+			{
+				Level2.LevelPageManager.Instance.gameController.EatScence();
+			}
 			AudioManager.Instance.PlaySoundEffect("UI/button_common");
 			AudioManager.Instance.PlaySoundEffect("UI/pop_up_close");
 			base.enabled = false;
@@ -220,7 +226,11 @@ public class shareAddClose1 : MonoBehaviour
 		{
 			if (value)
 			{
-				PluginManager.Instance.sharePlugin.SaveImage(albumName, m_bytes, m_bytes.Length);
+				// m_bytes is set only at the end of Start, so a save before then does nothing.
+				if (m_bytes != null)
+				{
+					PluginManager.Instance.sharePlugin.SaveImage(albumName, m_bytes, m_bytes.Length);
+				}
 			}
 			else if (Application.platform == RuntimePlatform.Android)
 			{

@@ -76,6 +76,12 @@ public class GlobalManager : MonoBehaviour
         PluginManager.Instance.OnAdsRemoveHandler += OnAdsRemoved;
     }
 
+    void OnDisable()
+    {
+        PluginManager.Instance.OnAdsShowHandler -= OnAdsShow;
+        PluginManager.Instance.OnAdsRemoveHandler -= OnAdsRemoved;
+    }
+
     private void OnAdsShow(AdType type)
     {
         // Banner ads leave the audio playing. Every other ad type sends "Pause", which requires a

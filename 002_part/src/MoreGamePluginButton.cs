@@ -414,7 +414,7 @@ public class MoreGamePluginButton : MonoBehaviour, IMoreGameInterface
         yield return www;
         // A failed load leaves the old sprite in place, but the callback still runs. Callbacks
         // that read sprite.textureRect depend on some sprite already existing.
-        if (www.isDone)
+        if (www.isDone && string.IsNullOrEmpty(www.error))
         {
             var t = www.textureNonReadable;
             if (t != null)

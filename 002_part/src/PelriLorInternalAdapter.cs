@@ -112,9 +112,9 @@ public class PelriLorInternalAdapter {
         {
           System.IO.Directory.CreateDirectory(dcimDirPath);
         }
-        // A 14-digit local timestamp to the second, then ".png". The bytes are written as given,
-        // with no re-encoding.
-        string outputFilename = System.DateTime.Now.ToString("yyyyMMddHHmmss") + ".png";
+        // A 17-digit local timestamp to the millisecond, then ".png", so saves in the same second
+        // keep apart. The bytes are written as given, with no re-encoding.
+        string outputFilename = System.DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".png";
         outputFile = dcimDirPath + "/" + outputFilename;
         System.IO.File.WriteAllBytes(outputFile, data);
         // Runs only after the file is fully written, so the native side sees the finished image.

@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -309,6 +310,129 @@ namespace Game.Tests
             Assert.True(locked.interactable);
             Assert.Null(locked.transform.Find("lockImg"));
             Assert.True(Traced("log: inunlock"));
+        }
+
+        // ---- Level 3's older controller (no scene carries it): its job from StartGame, with a player's taps ----
+
+        /// <summary>The objects Level3.GameViewController looks up, laid out so no image covers the next tap,
+        /// under Level1.LevelPageManager's hand tips; the view started.</summary>
+        static Level3.GameViewController Level3View()
+        {
+            Host.B.Camera();
+            GameObject canvas = Host.B.Canvas();
+            GameObject ui = Host.B.Ui("UI", canvas);
+            ui.SetActive(false);
+            Level1.GameUIController uic = ui.AddComponent<Level1.GameUIController>();
+            uic.handTip = (RectTransform)Host.B.Ui("HandUITip", ui, 0, 0, 50, 50, typeof(Image)).transform;
+            uic.handClickTip = (RectTransform)Host.B.Ui("HandClickTip", ui).transform;
+            ui.SetActive(true);
+            uic.enabled = false;
+            GameObject page = new GameObject("LevelPage");
+            page.SetActive(false);
+            Level1.LevelPageManager.Instance = page.AddComponent<Level1.LevelPageManager>();
+            Level1.LevelPageManager.Instance.uiController = uic;
+
+            GameObject view = Host.B.Ui("GameView", canvas, 0, 0, 1024, 768);
+            view.SetActive(false);
+            Level3.GameViewController gv = view.AddComponent<Level3.GameViewController>();
+            gv.bg = Host.B.Ui("Bg", view).transform;
+            GameObject make = Host.B.Ui("Make", view), step1 = Host.B.Ui("Step1", make), step2 = Host.B.Ui("Step2", make), step3 = Host.B.Ui("Step3", make);
+            gv.make = make.transform;
+            Host.B.Ui("TopBtn", make, 0, 300, 200, 100, typeof(Image), typeof(Button));
+            Host.B.Ui("Plate", step1, -600, -700, 200, 100, typeof(Image));
+            GameObject basket = Host.B.Ui("Basket", step1, 0, 200, 300, 200, typeof(Image), typeof(Button));
+            for (int i = 0; i < 3; i++)
+            {
+                gv.corns.Add(Host.B.Ui("Corn" + i, basket, -60 + 60 * i, 0, 60, 200, typeof(Image), typeof(Button)).transform);
+                GameObject bare = Host.B.Ui("Bare" + i, step2);
+                Host.B.Ui("Cob", bare);
+                Host.B.Ui("Grain", Host.B.Ui("Slot", Host.B.Ui("Grains", bare)), 0, 0, 18, 18, typeof(Image));
+            }
+            Host.B.Ui("Allgrain", Host.B.Ui("Bowl", step2, 600, -300, 200, 100, typeof(Image), typeof(BoxCollider2D)));
+            Host.B.Ui("SearchGrain", step2);
+            GameObject board = Host.B.Ui("ColorBoard", step3);
+            Host.B.Ui("Green", Host.B.Ui("Water", board), 0, 0, 20, 20, typeof(Image));
+            gv.Bottles.Add(Host.B.Ui("Green", board, 0, 0, 80, 80, typeof(Image), typeof(CollisionTriggerTool)).transform);
+            Host.B.Ui("MixStick", step3, 0, 0, 20, 20, typeof(CollisionTriggerTool));
+            GameObject oil = Host.B.Ui("OilBottle", step3, -600, 150, 80, 80, typeof(Image));
+            foreach (string n in new[] { "FlowOil", "Content" }) Host.B.Ui(n, oil, 0, 0, 10, 10, typeof(Image));
+            Host.B.Ui("Sugar", step3, -600, -50, 80, 80, typeof(Image));
+            GameObject machine = Host.B.Ui("Machine", step3, 600, 0);
+            Host.B.Ui("MachineBtn", machine, 0, -200, 80, 80, typeof(Image));
+            foreach (string n in new[] { "Full", "Full_Body", "M_Edge_b" }) Host.B.Ui(n, machine, 0, 250);
+            Host.B.Ui("Glass", machine);
+            foreach (string n in new[] { "PB_Forward", "Scoop" }) Host.B.Ui(n, step3);
+            Host.B.Ui("Coll", Host.B.Ui("PurpleBowl", step3));
+            gv.decoration = Host.B.Ui("Decoration", view).transform;
+            foreach (string n in new[] { "Box", "Flag", "Paster", "Soda", "Toys", "Candy" }) Host.B.Ui(n, gv.decoration.gameObject);
+            gv.nextBtn = Host.B.Ui("GameNextBtn", view, 400, -300, 100, 100, typeof(Image), typeof(UITouchScale));
+            gv.nextBtn.SetActive(false);
+            gv.sugarParticle = Host.B.Particle("SugarParticle", view);
+            gv.replacePic = Enumerable.Range(0, 7).Select(i => Host.B.Blank("Level3/peel" + i)).ToArray();
+            view.SetActive(true);
+            Engine.Step();
+            gv.StartGame();
+            Engine.RunFor(4.2f);
+            return gv;
+        }
+
+        /// <summary>Picks the next corn with the given taps on the basket, then peels it with seven taps.</summary>
+        static GameObject PeelLevel3Corn(Level3.GameViewController gv, int basketTaps = 1)
+        {
+            GameObject corn = gv.corns[0].gameObject;
+            for (int i = 0; i < basketTaps; i++) { Pointer.Click(GameObject.Find("Basket")); Engine.RunFor(0.3f); }
+            Engine.RunFor(1f);
+            for (int i = 0; i < 7; i++) Pointer.Click(corn);
+            return corn;
+        }
+
+        [Fact]
+        public void Level3GameView_BasketTappedTwice_PicksOneCornAndSevenTapsPeelIt()
+        {
+            GameObject corn = PeelLevel3Corn(Level3View(), 2);
+            Assert.Equal("Level3/peel6", corn.GetComponent<Image>().sprite.name);
+        }
+
+        [Fact]
+        public void Level3GameView_FromStartGameToThePoppedMachine_ItsButtonOpensTheMachineWithoutPoppingAgain()
+        {
+            Level3.GameViewController gv = Level3View();
+            Transform allgrain = GameObject.Find("Allgrain").transform, machine = GameObject.Find("Machine").transform;
+            for (int c = 0; c < 3; c++)
+            {
+                GameObject corn = PeelLevel3Corn(gv);
+                Engine.RunFor(2.2f);
+                Pointer.Click(corn);
+                Engine.RunFor(2.2f);
+            }
+            // each layer: the top button, then 39 kernels pulled into the bowl (SearchGrain's part)
+            Button top = GameObject.Find("TopBtn").GetComponent<Button>();
+            for (int layer = 0; layer < 3; layer++)
+            {
+                Assert.True(Engine.RunUntil(() => top.enabled, 10), "no top button for layer " + layer);
+                Pointer.Click(top.gameObject);
+                for (int k = 0; k < 39; k++) Host.B.Ui("Kernel", allgrain.gameObject, 0, 80, 18, 18, typeof(Image));
+                Engine.Step();
+            }
+            Engine.RunFor(3f);
+            // the bottle's and then the stick's drag over the bowl (CollisionTriggerTool's part)
+            gv.Bottles[0].GetComponent<CollisionTriggerTool>().onHoverCollisionsEvt.Invoke();
+            Engine.RunFor(6.5f);
+            Pointer.Click(gv.nextBtn);
+            GameObject.Find("MixStick").GetComponent<CollisionTriggerTool>().onHoverCollisionsEvt.Invoke();
+            Engine.RunFor(4.5f);
+            Pointer.Click(gv.nextBtn);
+            Engine.RunFor(2.5f);
+            foreach ((string step, float seconds) in new[] { ("Bowl", 5.5f), ("OilBottle", 6.5f), ("Sugar", 7.5f), ("MachineBtn", 4.5f) })
+            {
+                Assert.True(Pointer.Click(GameObject.Find(step)), step + " not tapped");
+                Engine.RunFor(seconds);
+            }
+            Assert.Equal(40, machine.Find("Full_Body").childCount);
+            Assert.True(Pointer.Click(GameObject.Find("MachineBtn")));
+            Engine.RunFor(2.5f);
+            Assert.Equal(40, machine.Find("Full_Body").childCount);
+            Assert.True(machine.Find("Glass").localPosition.x > 900);
         }
     }
 }

@@ -108,6 +108,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SharePopUp1InLevel1_ClosesWithoutLevel2()
+        {
+            Level2.LevelPageManager.Instance = null;   // Level2 not played in this run
+            Load("Level1", 0.5f);
+            BasePopUp.Show<SharePopUp>("SharePopUp1");
+            Engine.RunFor(2f);
+            Pointer.Click(GameObject.Find("SharePopUp1(Clone)/Container/Close"));
+            Engine.RunFor(1.5f);
+            Assert.True(Level1.LevelPageManager.Instance.gameViewController.eatPic.transform.GetChild(0).gameObject.activeSelf);
+            Assert.Null(Object.FindObjectOfType<shareAddClose1>());
+        }
+
+        [Fact]
         public void CaptureCamera_HandsThePhotoToThePreviewAndTheEatingPainter()
         {
             GameObject canvas = Rig();
@@ -148,6 +161,17 @@ namespace Game.Tests
             Pointer.Click(Btn(menu.gameObject, "Close").gameObject);
             Engine.RunFor(1f);
             Assert.True(menu == null);
+        }
+
+        [Fact]
+        public void MenuPopup_GoneLeavesTheProjectsResourcesSpriteAlive()
+        {
+            Rig();
+            MenuPopup menu = MenuPopup.ShowMenu("Menu/bg");
+            Engine.RunFor(3f);
+            Object.Destroy(menu.gameObject);
+            Engine.Step();
+            Assert.True(Resources.Load<Sprite>("Menu/bg"));     // shared: the next user still has it
         }
 
         // ---- 2. dialogs ----
@@ -516,6 +540,9 @@ namespace Game.Tests
             Assert.Equal(0f, p.progress.fillAmount);
             Messenger.DispatchEvent(ProgressIndicator.EVENT_SHOW_PROGRESS, "clean");   // a finished key is not shown again
             Assert.False(p.background.gameObject.activeSelf);
+            Messenger.DispatchEvent(ProgressIndicator.EVENT_RESET_PROGRESS, "clean");  // until it is reset
+            Messenger.DispatchEvent(ProgressIndicator.EVENT_SHOW_PROGRESS, "clean");
+            Assert.True(p.background.gameObject.activeSelf);
         }
 
         [Fact]
@@ -580,6 +607,17 @@ namespace Game.Tests
             Messenger.DispatchEvent(BottomText.EVENT_HIDE_TIMELINE_TEXT);
             Engine.RunFor(0.5f);
             Assert.Equal("", bt.bottomText.text);
+        }
+
+        [Fact]
+        public void Narration_PlayedAgainBeforeItEnds_PlaysAgainAndCallsBack()
+        {
+            bool called = false;
+            AudioHelper.Instance.PlaySoundEffectWithText("Vo/hill", "Hi");
+            AudioHelper.Instance.PlaySoundEffectWithText("Vo/hill", "Hi", true, () => called = true);
+            Engine.RunFor(2f);
+            Assert.Equal(2, Engine.TraceLog.FindAll(l => l.Contains("sound: Vo/hill")).Count);
+            Assert.True(called);
         }
 
         // ---- 5. Level 3's older controller ----

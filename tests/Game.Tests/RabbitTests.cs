@@ -323,5 +323,21 @@ namespace Game.Tests
             Assert.Equal(1, Engine.TraceLog.Count(l => l == "sound: UI/Error"));
             Assert.True(V.SecondDecorationBar1.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void AddSticker_DraggedOffTheCandy_GreysAndIsRemovedOnRelease()
+        {
+            GameObject icon = B.Go("Sticker_1");
+            B.Go("Icon", icon, typeof(Image)).GetComponent<Image>().sprite = B.Blank("Sticker_1");
+            V.AddSticker(icon);
+            Engine.RunFor(0.5f);
+            Transform sticker = V.stickerContainer.GetChild(0);
+            ToolRig.Swipe(sticker.position, new Vector3(1, 0, 0));   // still on the candy: stays
+            Assert.Equal(Color.white, sticker.GetComponent<SpriteRenderer>().color);
+            ToolRig.Swipe(sticker.position, new Vector3(4, -3, 0));
+            Assert.Equal(Color.gray, sticker.GetComponent<SpriteRenderer>().color);
+            Engine.RunFor(1f);
+            Assert.Equal(0, V.stickerContainer.childCount);
+        }
     }
 }

@@ -283,6 +283,15 @@ namespace Game.Tests
             Assert.False(Traced("exception"));
         }
 
+        [Fact]
+        public void BannerVisibilityWithNoBannerYetOrAfterRemoveAllAdsIsIgnored()
+        {
+            AdsManager ads = AdsManager.Instance;
+            ads.SetBannerVisible(false);                            // the preload makes the banner 2.2 s in
+            ads.RemoveAllAds();
+            ads.SetBannerVisible(true);
+        }
+
 
         [Fact]
         public void UnlockLevelIconListUnlocksItsLockedIconsOnTheUnlockLevelEvent()

@@ -171,8 +171,10 @@ namespace Game.Tests
             ToolRig.Near(new Vector3(100, 100, 0), cup.transform.position);
         }
 
-        [Fact]
-        public void DraggingAToolThatDoesNotTakeTheDragTurnsThePageView()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]   // a tool that would take an upward drag
+        public void DraggingAToolThatDoesNotTakeTheDragTurnsThePageView(bool touchEnable)
         {
             GameObject canvas = ToolRig.Canvas();
             GameObject bar = Host.B.Ui("ScrollBar", canvas, 512, 100, 400, 150);
@@ -182,7 +184,7 @@ namespace Game.Tests
             GameObject page0 = Host.B.Ui("Page0", content, 0, 0, 400, 150);
             Host.B.Ui("Page1", content, 400, 0, 400, 150);
             CollisionTriggerTool tool = ToolRig.UiTool<CollisionTriggerTool>("CupTool", page0, 0, 0);
-            tool.gameObject.AddComponent<UIToolCompleteCheck>().touchEnable = false;
+            tool.gameObject.AddComponent<UIToolCompleteCheck>().touchEnable = touchEnable;
             Engine.Step();
 
             Vector3 start = tool.transform.position;
@@ -395,15 +397,17 @@ namespace Game.Tests
             Assert.True(Mathf.Abs(bottle.transform.localEulerAngles.z - 330f) < 1f);
         }
 
-        [Fact]
-        public void LeanToolTappedSpinsToItsEndAngleOnItsOwn()
+        [Theory]
+        [InlineData(45f)]
+        [InlineData(47.5f)]   // no whole number of 5-degree frame steps away
+        public void LeanToolTappedSpinsToItsEndAngleOnItsOwn(float end)
         {
             Host.B.Camera();
             GameObject bottle = Host.B.Sprite("Bottle", null, 0, 0, 1, 2);
             SpriteTouch touch = bottle.AddComponent<SpriteTouch>();
             touch.layerMask = 1 << LayerMask.NameToLayer("Default");
             GravityLeanTool lean = bottle.AddComponent<GravityLeanTool>();
-            lean.endEulerAngles = 45;
+            lean.endEulerAngles = end;
             int finished = 0;
             Engine.Step();
             lean.onFinished += () => finished++;
@@ -413,7 +417,125 @@ namespace Game.Tests
             Engine.RunFor(1f);
 
             Assert.Equal(1, finished);
-            Assert.True(Mathf.Abs(bottle.transform.localEulerAngles.z - 45f) < 2f);
+            Assert.True(Mathf.Abs(bottle.transform.localEulerAngles.z - end) < 2f);
+        }
+
+        [Fact]
+        public void ClickToolWithNoTriggerToolInTheFirstBarLeavesTheOtherToolsSetUp()
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Level2");
+            GameObject spoon = Host.B.Ui("SpoonTool", GameObject.Find("FirstBar"), 0, 300, 120, 120, typeof(Image), typeof(BaseTool), typeof(UIToolCompleteCheck));
+            spoon.GetComponent<UIToolCompleteCheck>().clickTool = true;
+            spoon.transform.SetAsFirstSibling();
+            Engine.RunFor(0.1f);
+
+            GameControl gc = Object.FindObjectOfType<GameControl>();
+            Assert.Contains(gc.hornTool.GetComponent<UIToolCompleteCheck>(), gc.checkTools);
+        }
+
+        [Fact]
+        public void SlideInHiddenMidwayWithItsPulseOnSlidesOut()
+        {
+            Host.B.Camera();
+            GameObject sign = Host.B.Sprite("Sign", null, -10, 0, 3, 1, false);
+            AppearInOutScreen slide = sign.AddComponent<AppearInOutScreen>();
+            slide.appearIndicate = true;
+            Engine.Step();
+
+            slide.show();
+            Engine.RunFor(0.2f);
+            slide.hide(false);
+            Engine.RunFor(1f);
+
+            Assert.False(slide.isShowing);
+            Assert.False(sign.activeSelf);
+        }
+
+        [Fact]
+        public void SpoonFollowsTheHeldPointerInsideItsBox()
+        {
+            Host.B.Camera().orthographicSize = 300;
+            GameObject spoon = Host.B.Go("Spoon", null, typeof(SpoonPos));
+            Host.InputScript.Mouse(ToolRig.Screen(new Vector3(50, 100, 0)), "down");
+            ToolRig.Near(new Vector3(50, 100, 0), spoon.transform.position, 0.5f);
+
+            Host.InputScript.Mouse(ToolRig.Screen(new Vector3(200, -250, 0)), "move");
+            ToolRig.Near(new Vector3(97, -180, 0), spoon.transform.position, 0.5f);
+            Host.InputScript.Mouse(ToolRig.Screen(new Vector3(200, -250, 0)), "up");
+        }
+
+        [Fact]
+        public void TweezerHoldsEachScaledItemAtItsOwnScale()
+        {
+            GameObject canvas = ToolRig.Canvas();
+            TweezerLogic tweezer = Host.B.Go("Tweezer", canvas, typeof(TweezerLogic)).GetComponent<TweezerLogic>();
+            tweezer.tweezerItemImage = Host.B.Ui("Item", tweezer.gameObject, 0, 0, 50, 50, typeof(Image)).GetComponent<Image>();
+            Engine.Step();
+
+            tweezer.AddItem(Host.B.Blank("Candy"), 2f, false);
+            Engine.RunFor(0.1f);
+            tweezer.ClearItem();
+            tweezer.AddItem(Host.B.Blank("Gem"), 2f, false);
+            Engine.RunFor(0.1f);
+
+            Assert.Equal(2f, tweezer.tweezerItemImage.transform.localScale.x, 3);
+        }
+
+        [Fact]
+        public void SpriteTouchLockHeldLongEndsItsPressWithNoClick()
+        {
+            Host.B.Camera();
+            GameObject gem = Host.B.Sprite("Gem", null, 0, 0, 1, 1);
+            SpriteTouchLock touch = gem.AddComponent<SpriteTouchLock>();
+            touch.layerMask = 1 << LayerMask.NameToLayer("Default");
+            int ups = 0, clicks = 0;
+            touch.onUp.AddListener(() => ups++);
+            touch.onClick.AddListener(() => clicks++);
+            Engine.Step();
+
+            Host.InputScript.Mouse(ToolRig.Screen(Vector3.zero), "down");
+            Engine.RunFor(0.6f);
+            Host.InputScript.Mouse(ToolRig.Screen(Vector3.zero), "up");
+            Assert.Equal(1, ups);
+            Assert.Equal(0, clicks);
+
+            ToolRig.Tap(Vector3.zero);
+            Assert.Equal(2, ups);
+            Assert.Equal(1, clicks);
+        }
+
+        [Fact]
+        public void EyeUnderAMovedParentLooksTowardTheHeldPointer()
+        {
+            Host.B.Camera();
+            GameObject head = Host.B.Go("Head");
+            head.transform.position = new Vector3(3, 0, 0);
+            GameObject eye = Host.B.Go("Eye", head, typeof(EyeFollowMouse));
+            Engine.Step();
+
+            Host.InputScript.Mouse(ToolRig.Screen(new Vector3(3, 2, 0)), "down");
+            Engine.RunFor(2f);
+
+            Assert.Equal(0f, eye.transform.localPosition.x, 2);
+            Assert.True(eye.transform.localPosition.y > 0.9f);
+        }
+
+        [Fact]
+        public void TimelineDelaysWithDotsReadTheSameUnderACommaCulture()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var rows = SoundTimeLinePlayer.Instance.ReadVoiceData("direction,role,delay,file,text,animation,endanimation,interaction,soundeffects\n"
+                    + "a,Pony,1.5,Vo/a,Hello,idle,idle,,\"0.25,UI/pop\"");
+                Assert.Equal(1.5f, rows[0].delay);
+                Assert.Equal(0.25f, rows[0].soundEffects[0].delay);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -541,6 +663,47 @@ namespace Game.Tests
             Assert.InRange(mid, 0.1f, 0.95f);
             Engine.RunFor(0.5f);
             Assert.InRange(piece.GetComponent<Image>().color.a, 0.99f, 1f);
+        }
+
+        // ---------- capture tools ----------
+
+        [Fact]
+        public void ScreenCaptureRectRepeatedCheckShowsEachNewShotOnEveryOutputAndFreesTheOneBefore()
+        {
+            ToolRig.Canvas();
+            ScreenCaptureRect sc = Host.B.Go("Capture", null, typeof(ScreenCaptureRect)).GetComponent<ScreenCaptureRect>();
+            sc.renderCamera = Camera.main;
+            sc.captureList = new[] { Host.B.Sprite("Dish", null, 0, 0).transform };
+            SpriteRenderer shown = Host.B.Sprite("Shown", null, 3, 0, 1, 1, false).GetComponent<SpriteRenderer>();
+            sc.outPutSprites = new[] { shown };
+            Engine.Step();
+
+            Assert.Equal(1f, sc.CaculateTransparentPercent("dish"));
+            Texture2D first = shown.sprite.texture;
+            sc.CaculateTransparentPercent("dish");
+            Engine.Step();
+            Assert.NotSame(first, shown.sprite.texture);
+            Assert.True(shown.sprite.texture != null);
+            Assert.True(first == null, "the earlier shot is never freed");
+        }
+
+        [Fact]
+        public void JieTuOnACanvasLowerThanItsFrameShotsOnlyThePartTheCanvasHas()
+        {
+            GameObject canvas = ToolRig.Canvas();   // 1024x768, the frame is 768x1136
+            GameObject photo = Host.B.Ui("JieTu", canvas);
+            photo.SetActive(false);
+            jieTu jt = photo.AddComponent<jieTu>();
+            jt.pic = Host.B.Ui("Pic", photo, 0, 0, 100, 100, typeof(RawImage), typeof(AspectRatioFitter)).GetComponent<RawImage>();
+            jt.photoIn = (RectTransform)Host.B.Ui("PhotoIn", photo).transform;
+            jt.eatPic = Host.B.Go("EatPic", null, typeof(RenderTexturePainter));
+            jt.captruCamers = Camera.main;
+            photo.SetActive(true);
+            Engine.RunFor(0.3f);
+
+            Texture2D shot = (Texture2D)jt.pic.texture;
+            Assert.Equal((768, 768), (shot.width, shot.height));
+            Assert.Same(shot, jt.eatPic.GetComponent<RenderTexturePainter>().sourceTexture);
         }
     }
 }

@@ -52,7 +52,6 @@ namespace Level1
         protected override void OnLoadingRemoved()
         {
             base.OnLoadingRemoved();
-            base.OnLoadingRemoved();
             string name = Application.loadedLevelName;
             if(name == "Level1")
             {

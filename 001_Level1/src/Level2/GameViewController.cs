@@ -814,7 +814,7 @@ namespace Level2
 
                 var sr = stickerObject.AddComponent<UnityEngine.SpriteRenderer>();
                 // Stickers sit on the "captrue" layer. That layer is both what the drag checks
-                // test against and what the snapshot uses.
+                // test against (stickers themselves left out) and what the snapshot uses.
                 sr.gameObject.layer = LayerMask.NameToLayer("captrue");
                 sr.sprite = sprite.sprite;
                 sr.sortingLayerName = "UI";
@@ -828,10 +828,10 @@ namespace Level2
                 drager.isDragOriginPoint = true;
                 drager.dragOffset = new Vector2(-0.25f,0.25f);
                 // After a drag, the sticker returns to its base scale. It is removed when
-                // OverlapPointAll finds no "captrue" collider at its position.
+                // OverlapPointAll finds no "captrue" collider but the stickers' at its position.
                 drager.OnEndDragAction += (obj) => {
                     obj.transform.localScale = Vector3.one * scale;
-                    var hits = Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("captrue"));
+                    var hits = Array.FindAll(Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("captrue")), h => h.transform.parent != stickerContainer);
                     if(hits == null || hits.Length == 0)
                     {
                         var temp = obj.transform;
@@ -861,7 +861,7 @@ namespace Level2
                     }
                     mousePrePos = Input.mousePosition;
 
-                    var hits = Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("captrue"));
+                    var hits = Array.FindAll(Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("captrue")), h => h.transform.parent != stickerContainer);
                     // While a sticker is over no "captrue" collider it turns grey and wobbles by
                     // up to 0.1 per frame. Over a valid spot it returns to white at base scale.
                     if (hits == null || hits.Length == 0)
@@ -947,9 +947,9 @@ namespace Level2
                     closeBtn1.gameObject.SetActive(false);
                     SecondDecorationUI.GetChild(1).GetComponent<Toggle>().isOn = true;
                     ShowSecondBar(stickerBar);
-                    if (SecondDecorationBar.gameObject.activeSelf)
+                    if (SecondDecorationBar1.gameObject.activeSelf)
                     {
-                        SecondDecorationBar.gameObject.SetActive(false);
+                        SecondDecorationBar1.gameObject.SetActive(false);
                     }
                     foreach (Transform item in stickerContainer)
                     {
@@ -995,13 +995,13 @@ namespace Level2
 
         /// <summary>
         /// The counter starts at 2, so the second call plays a line, then every third call after
-        /// that. Range(0, 6) on ints picks an index from 0 to 5.
+        /// that. Range on ints leaves out its upper bound, so any of the seven lines can play.
         /// </summary>
         private void PlayRandomSounds()
         {
             if (times == 3)
             {
-                AudioManager.Instance.PlaySoundEffect("Vo/" + decorationSoundName[UnityEngine.Random.Range(0, 6)]);
+                AudioManager.Instance.PlaySoundEffect("Vo/" + decorationSoundName[UnityEngine.Random.Range(0, decorationSoundName.Length)]);
                 times = 0;
             }
             times++;

@@ -201,6 +201,9 @@ namespace Level3
         /// </summary>
         public void Choosecorn()
         {
+            // Cleared at once so that tapping the basket again cannot pick a second cob while this
+            // one is being peeled.
+            basket.GetComponent<Button>().onClick.RemoveAllListeners();
             HideHandTip();
             AudioManager.Instance.PlaySoundEffect("Sounds/corn");
             cornBtn = corns[0].GetComponent<Button>();
@@ -225,9 +228,6 @@ namespace Level3
                         PeelOff1();
                     }
                 );
-                // Cleared so that tapping the basket again cannot pick a second cob while this one
-                // is being peeled.
-                basket.GetComponent<Button>().onClick.RemoveAllListeners();
             }
                 );
         }
@@ -457,6 +457,7 @@ namespace Level3
                     tool.transform.position = parent.position;
                     tool.transform.Rotate(Vector3.one);
                     nextBtn.SetActive(true);
+                    nextBtn.GetComponent<UITouchScale>().onTouchClick.RemoveAllListeners();
                     nextBtn.GetComponent<UITouchScale>().onTouchClick.AddListener(() =>
                     {
                         StirColor(cor);
@@ -527,6 +528,7 @@ namespace Level3
         void CornsOperation()
         {
 
+            bowl.GetComponent<Button>().onClick.RemoveAllListeners();
             bowl.DOScale(Vector3.one * 0.5f, 2);
             bowl.DOLocalMoveY(300, 3).OnComplete(() =>
             {
@@ -557,6 +559,7 @@ namespace Level3
 
         void OilOperation()
         {
+            oil.GetComponent<Button>().onClick.RemoveAllListeners();
             HideHandTip();
             var flowOil = oil.Find("FlowOil");
             oil.DOLocalMoveY(480, 2).OnComplete(() =>
@@ -588,6 +591,7 @@ namespace Level3
 
         void SugarOperation()
         {
+            sugar.GetComponent<Button>().onClick.RemoveAllListeners();
             HideHandTip();
             sugar.DOLocalMoveY(480, 2).OnComplete(() =>
             {
@@ -617,6 +621,7 @@ namespace Level3
 
         void SwitchOn()
         {
+            machineBtn.GetComponent<Button>().onClick.RemoveAllListeners();
             nextBtn.SetActive(false);
             StartCoroutine(MachineOn());
         }
@@ -647,8 +652,8 @@ namespace Level3
         {
             machine.DOBlendableMoveBy(new Vector3(0, 2, 0), 2).SetEase(Ease.OutBack).OnComplete(() =>
             {
-                // MachineBtn gets its Button component only here, after popping. Before this, only
-                // the Button added in SugarOperation existed.
+                // A second Button is added here; GetComponent still returns the one added in
+                // SugarOperation, whose SwitchOn listener SwitchOn has removed.
                 machineBtn.gameObject.AddComponent<Button>();
                 machineBtn.localPosition = Vector3.zero;
                 ShowHandClickTip(machine.position);
@@ -663,6 +668,7 @@ namespace Level3
 
         void OpenAndCornOut()
         {
+            machineBtn.GetComponent<Button>().onClick.RemoveAllListeners();
             HideHandTip();
             machine.Find("Glass").DOLocalMoveX(1000, 2);
             // PB_Forward is placed over the purple bowl so that it draws above the grains that
