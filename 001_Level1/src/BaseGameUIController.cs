@@ -389,7 +389,7 @@ public class BaseGameUIController : MonoBehaviour
         m_HandTipQue.Kill();
         DOTween.Kill(handTip.gameObject);
         handTip.gameObject.SetActive(true);
-        handTip.GetComponentInChildren<Image>().color = Color.white;
+        handTip.GetComponentInChildren<Image>().color = new Color(1, 1, 1, 0);
         handTip.position = startPos;
         // The hand is moved to the last sibling so it draws above the other UI under the same
         // parent.

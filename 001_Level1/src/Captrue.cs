@@ -57,8 +57,7 @@ public class Captrue : MonoBehaviour {
         Canvas canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
         RectTransform rt = canvas.GetComponent<RectTransform>();
 
-        // Sized to the canvas. The capture rect is 768x1136, so the canvas must be at least that
-        // large.
+        // Sized to the canvas; the 768x1136 capture rect is clipped to it below.
         RenderTexture rt1 = new RenderTexture((int)rt.sizeDelta.x, (int)rt.sizeDelta.y, -3);
 
         Graphics.SetRenderTarget(rt1);
@@ -72,7 +71,11 @@ public class Captrue : MonoBehaviour {
         
         // ReadPixels reads from the active render texture, so it must be set first.
         RenderTexture.active = rt1;
-        Texture2D screenShot = new Texture2D((int)rt.sizeDelta.x, (int)rt.sizeDelta.y, TextureFormat.RGBA32, false);
+        // The texture takes the clipped rect's size, so a canvas smaller than 768x1136 is read in
+        // full and no further.
+        rect.width = Mathf.Min(rect.width, rt1.width);
+        rect.height = Mathf.Min(rect.height, rt1.height);
+        Texture2D screenShot = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGBA32, false);
         screenShot.ReadPixels(rect, 0, 0, false);
         screenShot.Compress(false);
         screenShot.Apply();
