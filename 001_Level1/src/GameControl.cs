@@ -9,7 +9,7 @@ using DG.Tweening.Core.Easing;
 
 public class GameControl : BaseGameViewController
 {
-    int n = 0;
+    int silkStepCount = 0;
     [Header("左边工具")]
     public Transform headTool;
     public Transform hairTool;
@@ -213,13 +213,13 @@ public class GameControl : BaseGameViewController
     /// The bar only becomes clickable after it has settled: 1 s delay plus the 2 s bounce. Clicks
     /// during the slide are not taken.
     /// </summary>
-    private void ShowSugarBow(Transform barPosition)
+    private void ShowSugarBow(Transform sugarBar)
     {
         shelf.DOFade(1, 0.5f);
         AudioManager.Instance.PlaySoundEffect("Vo/7");
-        barPosition.DOLocalMoveX(-60, 2).SetDelay(1).SetEase(Ease.OutBounce).OnComplete(() =>
+        sugarBar.DOLocalMoveX(-60, 2).SetDelay(1).SetEase(Ease.OutBounce).OnComplete(() =>
         {
-            barPosition.GetComponent<Image>().raycastTarget = true;
+            sugarBar.GetComponent<Image>().raycastTarget = true;
         });
     }
 
@@ -227,38 +227,38 @@ public class GameControl : BaseGameViewController
     /// Callers pass the bowl, not the bar. The bowl's name picks the matching bar to slide out. Any
     /// other name is slid as passed.
     /// </summary>
-    private void HideSugarBow(Transform barPosition)
+    private void HideSugarBow(Transform sugarBar)
     {
-        if (barPosition.name == "HeadSugarBow")
+        if (sugarBar.name == "HeadSugarBow")
         {
-            barPosition = headSugarBar;
+            sugarBar = headSugarBar;
         }
 
-        if (barPosition.name == "HairSugarBow")
+        if (sugarBar.name == "HairSugarBow")
         {
-            barPosition = hairSugarBar;
+            sugarBar = hairSugarBar;
         }
 
-        if (barPosition.name == "HornSugarBow")
+        if (sugarBar.name == "HornSugarBow")
         {
-            barPosition = hornSugarBar;
+            sugarBar = hornSugarBar;
         }
 
         // The block layer stops input during the 1 s slide-out and is removed in the completion
         // callback.
         BlockLayer.Show("BlockLayer2");
-        barPosition.DOLocalMoveX(1080, 1).SetEase(Ease.OutBounce).OnComplete(() =>
+        sugarBar.DOLocalMoveX(1080, 1).SetEase(Ease.OutBounce).OnComplete(() =>
         {
             BlockLayer.Remove(0);
             shelf.DOFade(0, 0.5f);
-            ToggleGroup toggleGroup = barPosition.GetComponent<ToggleGroup>();
+            ToggleGroup toggleGroup = sugarBar.GetComponent<ToggleGroup>();
             // A ToggleGroup with allowSwitchOff false keeps one toggle on. It is lifted so every
             // toggle can be cleared, then restored, so the bar opens with nothing chosen next
             // time.
             toggleGroup.allowSwitchOff = true;
-            for (int i = 0; i < barPosition.childCount; i++)
+            for (int i = 0; i < sugarBar.childCount; i++)
             {
-                barPosition.GetChild(i).GetComponent<Toggle>().isOn = false;
+                sugarBar.GetChild(i).GetComponent<Toggle>().isOn = false;
             }
             toggleGroup.allowSwitchOff = false;
         });
@@ -268,8 +268,8 @@ public class GameControl : BaseGameViewController
     /// <summary>
     /// sugar 添加icon的选择
     /// </summary>
-    /// <param name="sugarName"></param>
-    public void ChooseSugar(GameObject sugarName)
+    /// <param name="sugarIcon"></param>
+    public void ChooseSugar(GameObject sugarIcon)
     {
         if (_isHeadSugarChooseOnce)
         {
@@ -277,17 +277,17 @@ public class GameControl : BaseGameViewController
             // Set back to true when the head or hair cotton completes in MakeCotton, so the next
             // part's bowl appears again.
             _isHeadSugarChooseOnce = false;
-            if (sugarName.transform.parent.name == "HeadSugarIcons")
+            if (sugarIcon.transform.parent.name == "HeadSugarIcons")
             {
                 ShowBow(headSugarBow);
             }
 
-            if (sugarName.transform.parent.name == "HairSugarIcons")
+            if (sugarIcon.transform.parent.name == "HairSugarIcons")
             {
                 ShowBow(hairSugarBow);
             }
 
-            if (sugarName.transform.parent.name == "HornSugarIcons")
+            if (sugarIcon.transform.parent.name == "HornSugarIcons")
             {
                 ShowBow(hornSugarBow);
             }
@@ -296,13 +296,13 @@ public class GameControl : BaseGameViewController
 
         // The colour number is the text after the last underscore of the icon name, for example
         // "Sugar_3" gives 3. The name must end in digits or int.Parse throws.
-        int index = int.Parse(sugarName.name
-            .Substring(sugarName.name.LastIndexOf("_") + 1, sugarName.name.Length - sugarName.name.LastIndexOf("_") - 1));
+        int index = int.Parse(sugarIcon.name
+            .Substring(sugarIcon.name.LastIndexOf("_") + 1, sugarIcon.name.Length - sugarIcon.name.LastIndexOf("_") - 1));
 
 
         // Head frames use index - 1 everywhere, so "_3" shows frame 2 on the bowl, the stick, the
         // tool icon, the pony and the machine.
-        if (sugarName.transform.parent.name == "HeadSugarIcons")
+        if (sugarIcon.transform.parent.name == "HeadSugarIcons")
         {
             headSugarBow.GetComponent<DisplaySpriteFrames>().displayIndex = index - 1;
             headCottonInBar.GetComponent<DisplaySpriteFrames>().displayIndex = index - 1;
@@ -317,7 +317,7 @@ public class GameControl : BaseGameViewController
 
         // The pony, tool and bowl use index - 1, but the machine and the silk use a shifted frame.
         // Their frame lists put hair colours after the head colours.
-        if (sugarName.transform.parent.name == "HairSugarIcons")
+        if (sugarIcon.transform.parent.name == "HairSugarIcons")
         {
             hairSugarBow.GetComponent<DisplaySpriteFrames>().displayIndex = index - 1;
             hariCottonInBar.GetComponent<DisplaySpriteFrames>().displayIndex = index - 1;
@@ -342,7 +342,7 @@ public class GameControl : BaseGameViewController
             }
         }
 
-        if (sugarName.transform.parent.name == "HornSugarIcons")
+        if (sugarIcon.transform.parent.name == "HornSugarIcons")
         {
             hornSugarBow.GetComponent<DisplaySpriteFrames>().displayIndex = index - 1;
             hornCottonInBar.GetComponent<DisplaySpriteFrames>().displayIndex = index - 1;
@@ -371,12 +371,12 @@ public class GameControl : BaseGameViewController
     /// <summary>
     /// 点击碗 显示棒子
     /// </summary>
-    /// <param name="sugarBar"></param>
-    public void SugarPutIn(CollisionTriggerTool sugarBar)
+    /// <param name="sugarBowl"></param>
+    public void SugarPutIn(CollisionTriggerTool sugarBowl)
     {
-        sugarBar.SetDragEnable(false);
+        sugarBowl.SetDragEnable(false);
 
-        HideSugarBow(sugarBar.transform);
+        HideSugarBow(sugarBowl.transform);
 
         // The machine is zoomed to 1.8 for the spinning close-up. CottonBarMoveOut restores scale
         // 1 and position zero.
@@ -387,25 +387,25 @@ public class GameControl : BaseGameViewController
         LevelPageManager.Instance.uiController.HideFirstBar();
         // Order: slide to the machine (0.2 s), tilt 30 degrees (0.5 s), pour particles for 1.5 s,
         // then tilt back and return. The cotton stick only comes in after the bowl is back.
-        sugarBar.transform.DOLocalMove(new Vector3(136, -20, 0), 0.2f).OnComplete(() =>
+        sugarBowl.transform.DOLocalMove(new Vector3(136, -20, 0), 0.2f).OnComplete(() =>
         {
-            sugarBar.transform.DORotate(new Vector3(0, 0, 30), 0.5f).OnComplete(() =>
+            sugarBowl.transform.DORotate(new Vector3(0, 0, 30), 0.5f).OnComplete(() =>
             {
                 sugarPutPartical.SetActive(true);
                 AudioManager.Instance.PlaySoundEffect("Vo/add_powder");
                 StartCoroutine(DelayCallBack(1.5f, () =>
                 {
                     sugarPutPartical.SetActive(false);
-                    sugarBar.transform.DORotate(Vector3.zero,
+                    sugarBowl.transform.DORotate(Vector3.zero,
                         0.5f);
-                    sugarBar.transform.DOLocalMove(new Vector3(714, 176, 0), 1).OnComplete(() =>
+                    sugarBowl.transform.DOLocalMove(new Vector3(714, 176, 0), 1).OnComplete(() =>
                     {
-                        sugarBar.SetDragEnable(true);
+                        sugarBowl.SetDragEnable(true);
                         // Dragging is re-enabled here so the same bowl object can drive
                         // CottonBarMoveIn. Its name, not its position, decides which stick comes
                         // in.
-                        sugarBar.GetComponent<UGUIDrag>().enabled = true;
-                        CottonBarMoveIn(sugarBar.transform);
+                        sugarBowl.GetComponent<UGUIDrag>().enabled = true;
+                        CottonBarMoveIn(sugarBowl.transform);
                     });
                 }));
 
@@ -530,11 +530,11 @@ public class GameControl : BaseGameViewController
         }
 
         cottonSilk.gameObject.SetActive(true);
-        // n alternates the sign of the x step (+0.003, then -0.003 ...), and the next line mirrors
-        // x every call. The silk flips side to side while y and z keep growing by 0.003.
-        cottonSilk.localScale += new Vector3(0.003f * (float)Math.Pow(-1, n), 0.003f, 0.003f);
+        // silkStepCount alternates the sign of the x step (+0.003, then -0.003 ...), and the next
+        // line mirrors x every call. The silk flips side to side while y and z keep growing by 0.003.
+        cottonSilk.localScale += new Vector3(0.003f * (float)Math.Pow(-1, silkStepCount), 0.003f, 0.003f);
         cottonSilk.localScale = new Vector3(-cottonSilk.localScale.x, cottonSilk.localScale.y, cottonSilk.localScale.z);
-        n++;
+        silkStepCount++;
     }
 
     /// <summary>
@@ -604,9 +604,9 @@ public class GameControl : BaseGameViewController
         if (cottonInBar.localScale.y >= 1)
         {
             tool.SetDragEnable(false);
-            // n and _welldwon reset so the next part starts its silk flip and its praise line
-            // afresh.
-            n = 0;
+            // silkStepCount and _welldwon reset so the next part starts its silk flip and its praise
+            // line afresh.
+            silkStepCount = 0;
             _welldwon = true;
             if (tool.name == "HeadTool")
             {
@@ -943,8 +943,7 @@ public class GameControl : BaseGameViewController
         {
             FirstDecorationUI.DOLocalMoveX(-150, 1);
             SecondDecorationUI.DOLocalMoveX(90, 1);
-            RectTransform bar = rainBowBar;
-            ShowSecondBar(bar);
+            ShowSecondBar(rainBowBar);
 
             AudioManager.Instance.PlaySoundEffect("Vo/14");
             LevelPageManager.Instance.quanpingParticle.transform.position = Vector3.zero;
@@ -1030,18 +1029,18 @@ public class GameControl : BaseGameViewController
             drager.dragOffset = new Vector2(-0.25f, 0.25f);
             // On drop, a sticker whose centre is not over a "loliip" collider is removed. A
             // sticker on target snaps back to full scale.
-            drager.OnEndDragAction += (obj) =>
+            drager.OnEndDragAction += (drag) =>
             {
-                obj.transform.localScale = Vector3.one * scale;
+                drag.transform.localScale = Vector3.one * scale;
                 Collider2D[] overlapPoints =
-                    Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("loliip"));
+                    Physics2D.OverlapPointAll(drag.transform.position, 1 << LayerMask.NameToLayer("loliip"));
                 if (overlapPoints == null || overlapPoints.Length == 0)
                 {
-                    Transform temp = obj.transform;
-                    Destroy(obj);
-                    temp.DOScale(Vector3.zero, scale).SetEase(Ease.InBounce).OnComplete(() =>
+                    Transform sticker = drag.transform;
+                    Destroy(drag);
+                    sticker.DOScale(Vector3.zero, scale).SetEase(Ease.InBounce).OnComplete(() =>
                     {
-                        Destroy(temp.gameObject);
+                        Destroy(sticker.gameObject);
                     });
                 }
             };
@@ -1049,7 +1048,7 @@ public class GameControl : BaseGameViewController
             // Each sticker keeps its own last mouse position. The first drag frame compares
             // against zero, so it always reads as a move.
             Vector3 mousePrePos = Vector3.zero;
-            drager.OnDragAction += (obj) =>
+            drager.OnDragAction += (drag) =>
             {
                 float delta = Input.mousePosition.x - mousePrePos.x;
                 if (Mathf.Abs(delta) > 0.01f)
@@ -1068,7 +1067,7 @@ public class GameControl : BaseGameViewController
                 mousePrePos = Input.mousePosition;
 
                 Collider2D[] overlapPoints =
-                    Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("loliip"));
+                    Physics2D.OverlapPointAll(drag.transform.position, 1 << LayerMask.NameToLayer("loliip"));
                 if (overlapPoints == null || overlapPoints.Length == 0)
                 {
                     // Off target the scale wobbles by up to 0.1 per frame and the sticker turns
@@ -1079,7 +1078,7 @@ public class GameControl : BaseGameViewController
                 }
                 else
                 {
-                    obj.transform.localScale = Vector3.one * scale;
+                    drag.transform.localScale = Vector3.one * scale;
                     sr.color = Color.white;
                 }
             };
@@ -1129,24 +1128,24 @@ public class GameControl : BaseGameViewController
             drager.dragOffsetZ = -1;
             drager.isDragOriginPoint = true;
             drager.dragOffset = new Vector2(-0.25f, 0.25f);
-            drager.OnEndDragAction += (obj) =>
+            drager.OnEndDragAction += (drag) =>
             {
-                obj.transform.localScale = Vector3.one * scale;
+                drag.transform.localScale = Vector3.one * scale;
                 Collider2D[] overlapPoints =
-                    Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("rainBow"));
+                    Physics2D.OverlapPointAll(drag.transform.position, 1 << LayerMask.NameToLayer("rainBow"));
                 if (overlapPoints == null || overlapPoints.Length == 0)
                 {
-                    Transform temp = obj.transform;
-                    Destroy(obj);
-                    temp.DOScale(Vector3.zero, scale).SetEase(Ease.InBounce).OnComplete(() =>
+                    Transform sticker = drag.transform;
+                    Destroy(drag);
+                    sticker.DOScale(Vector3.zero, scale).SetEase(Ease.InBounce).OnComplete(() =>
                     {
-                        Destroy(temp.gameObject);
+                        Destroy(sticker.gameObject);
                     });
                 }
             };
 
             Vector3 mousePrePos = Vector3.zero;
-            drager.OnDragAction += (obj) =>
+            drager.OnDragAction += (drag) =>
             {
                 float delta = Input.mousePosition.x - mousePrePos.x;
                 if (Mathf.Abs(delta) > 0.01f)
@@ -1164,7 +1163,7 @@ public class GameControl : BaseGameViewController
                 mousePrePos = Input.mousePosition;
 
                 Collider2D[] overlapPoints =
-                    Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("rainBow"));
+                    Physics2D.OverlapPointAll(drag.transform.position, 1 << LayerMask.NameToLayer("rainBow"));
                 if (overlapPoints == null || overlapPoints.Length == 0)
                 {
                     float size = (Mathf.Sin(Time.frameCount) * 0.1f);
@@ -1173,7 +1172,7 @@ public class GameControl : BaseGameViewController
                 }
                 else
                 {
-                    obj.transform.localScale = Vector3.one * scale;
+                    drag.transform.localScale = Vector3.one * scale;
                     sr.color = Color.white;
                 }
             };
@@ -1223,24 +1222,24 @@ public class GameControl : BaseGameViewController
             drager.dragOffsetZ = -1;
             drager.isDragOriginPoint = true;
             drager.dragOffset = new Vector2(-0.25f, 0.25f);
-            drager.OnEndDragAction += (obj) =>
+            drager.OnEndDragAction += (drag) =>
             {
-                obj.transform.localScale = Vector3.one * scale;
+                drag.transform.localScale = Vector3.one * scale;
                 Collider2D[] overlapPoints =
-                    Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("other"));
+                    Physics2D.OverlapPointAll(drag.transform.position, 1 << LayerMask.NameToLayer("other"));
                 if (overlapPoints == null || overlapPoints.Length == 0)
                 {
-                    Transform temp = obj.transform;
-                    Destroy(obj);
-                    temp.DOScale(Vector3.zero, scale).SetEase(Ease.InBounce).OnComplete(() =>
+                    Transform sticker = drag.transform;
+                    Destroy(drag);
+                    sticker.DOScale(Vector3.zero, scale).SetEase(Ease.InBounce).OnComplete(() =>
                     {
-                        Destroy(temp.gameObject);
+                        Destroy(sticker.gameObject);
                     });
                 }
             };
 
             Vector3 mousePrePos = Vector3.zero;
-            drager.OnDragAction += (obj) =>
+            drager.OnDragAction += (drag) =>
             {
                 float delta = Input.mousePosition.x - mousePrePos.x;
                 if (Mathf.Abs(delta) > 0.01f)
@@ -1258,7 +1257,7 @@ public class GameControl : BaseGameViewController
                 mousePrePos = Input.mousePosition;
 
                 Collider2D[] overlapPoints =
-                    Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("other"));
+                    Physics2D.OverlapPointAll(drag.transform.position, 1 << LayerMask.NameToLayer("other"));
                 if (overlapPoints == null || overlapPoints.Length == 0)
                 {
                     float size = (Mathf.Sin(Time.frameCount) * 0.1f);
@@ -1267,7 +1266,7 @@ public class GameControl : BaseGameViewController
                 }
                 else
                 {
-                    obj.transform.localScale = Vector3.one * scale;
+                    drag.transform.localScale = Vector3.one * scale;
                     sr.color = Color.white;
                 }
             };
@@ -1316,24 +1315,24 @@ public class GameControl : BaseGameViewController
             drager.dragOffsetZ = -1;
             drager.isDragOriginPoint = true;
             drager.dragOffset = new Vector2(-0.25f, 0.25f);
-            drager.OnEndDragAction += (obj) =>
+            drager.OnEndDragAction += (drag) =>
             {
-                obj.transform.localScale = Vector3.one * scale;
+                drag.transform.localScale = Vector3.one * scale;
                 Collider2D[] overlapPoints =
-                    Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("" + layerName));
+                    Physics2D.OverlapPointAll(drag.transform.position, 1 << LayerMask.NameToLayer("" + layerName));
                 if (overlapPoints == null || overlapPoints.Length == 0)
                 {
-                    Transform temp = obj.transform;
-                    Destroy(obj);
-                    temp.DOScale(Vector3.zero, scale).SetEase(Ease.InBounce).OnComplete(() =>
+                    Transform sticker = drag.transform;
+                    Destroy(drag);
+                    sticker.DOScale(Vector3.zero, scale).SetEase(Ease.InBounce).OnComplete(() =>
                     {
-                        Destroy(temp.gameObject);
+                        Destroy(sticker.gameObject);
                     });
                 }
             };
 
             Vector3 mousePrePos = Vector3.zero;
-            drager.OnDragAction += (obj) =>
+            drager.OnDragAction += (drag) =>
             {
                 float delta = Input.mousePosition.x - mousePrePos.x;
                 if (Mathf.Abs(delta) > 0.01f)
@@ -1351,7 +1350,7 @@ public class GameControl : BaseGameViewController
                 mousePrePos = Input.mousePosition;
 
                 Collider2D[] overlapPoints =
-                    Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("" + layerName));
+                    Physics2D.OverlapPointAll(drag.transform.position, 1 << LayerMask.NameToLayer("" + layerName));
 
                 if (overlapPoints == null || overlapPoints.Length == 0)
                 {
@@ -1361,7 +1360,7 @@ public class GameControl : BaseGameViewController
                 }
                 else
                 {
-                    obj.transform.localScale = Vector3.one * scale;
+                    drag.transform.localScale = Vector3.one * scale;
                     sr.color = Color.white;
                 }
             };
@@ -1407,10 +1406,10 @@ public class GameControl : BaseGameViewController
     public void ChangeSticker(GameObject go)
     {
         BlockLayer.Show("BlockLayer2");
-        string name = go.name.Substring(go.name.LastIndexOf("_") + 1, go.name.Length - go.name.LastIndexOf("_") - 1);
+        string stickerNumber = go.name.Substring(go.name.LastIndexOf("_") + 1, go.name.Length - go.name.LastIndexOf("_") - 1);
         GameObject sticks = Instantiate(stickerPrefab);
         sticks.transform.SetParent(horseSticker);
-        sticks.GetComponent<DisplaySpriteFrames>().displayIndex = int.Parse(name) - 1;
+        sticks.GetComponent<DisplaySpriteFrames>().displayIndex = int.Parse(stickerNumber) - 1;
 
         sticks.transform.position = insStickerPos[UnityEngine.Random.Range(0, 3)].position;
         sticks.transform.DOMove(horseSticker.position, 0.5f);
@@ -1424,7 +1423,7 @@ public class GameControl : BaseGameViewController
             addPartical.Play();
             PlayRandomSounds();
             stick.transform.DOComplete();
-            stick.displayIndex = int.Parse(name) - 1;
+            stick.displayIndex = int.Parse(stickerNumber) - 1;
             stick.transform.DOScale(1.2f, 0.1f).OnComplete(() => { stick.transform.DOScale(1, 0.1f); });
             _isStickerOver = true;
             SecondDecorationChooseOver();
@@ -1453,9 +1452,9 @@ public class GameControl : BaseGameViewController
     {
         ConfirmPopUpController alert = ConfirmPopUpController.CreateAlert();
         alert.txtInfo.fontSize += 5;
-        alert.Show("Delete it?", (obj) =>
+        alert.Show("Delete it?", (confirmed) =>
         {
-            if (obj)
+            if (confirmed)
             {
                 // displayIndex -1 is used as the cleared state for the eye frame.
                 eye.displayIndex = -1;
@@ -1502,9 +1501,9 @@ public class GameControl : BaseGameViewController
     {
         ConfirmPopUpController alert = ConfirmPopUpController.CreateAlert();
         alert.txtInfo.fontSize += 5;
-        alert.Show("Delete it?", (obj) =>
+        alert.Show("Delete it?", (confirmed) =>
         {
-            if (obj)
+            if (confirmed)
             {
                 _isBowOver = false;
                 _isStickerOver = false;
@@ -1573,9 +1572,9 @@ public class GameControl : BaseGameViewController
     /// Clears the painted canvas, then after 1 s shows the return button and prompt again. After a
     /// further 0.5 s (1.5 s in total) the paint checker and canvas are reset for another bite.
     /// </summary>
-    public void Eating(RenderTexturePainter completeName)
+    public void Eating(RenderTexturePainter painter)
     {
-        completeName.ClearCanvas();
+        painter.ClearCanvas();
         botton.gameObject.SetActive(false);
         
         LevelPageManager.Instance.quanpingParticle.transform.position = Vector3.zero;
