@@ -35,8 +35,7 @@ public class GameIndicatior : MonoBehaviour
         // The first call builds the indicator and later calls only move it and show it again.
         if (tapIndicator == null)
         {
-            var resParticle = Resources.Load<Transform>("TapIndicator");
-            tapIndicator = Instantiate(resParticle);
+            tapIndicator = Instantiate(Resources.Load<Transform>("TapIndicator"));
             // The indicator is parented here, so it is destroyed along with this object.
             tapIndicator.SetParent(transform);
             tapIndicator.position = worldPosition;
@@ -61,8 +60,7 @@ public class GameIndicatior : MonoBehaviour
     {
         if (leanIndicator == null)
         {
-            var resParticle = Resources.Load<Transform>("LeanIndicator");
-            leanIndicator = Instantiate(resParticle);
+            leanIndicator = Instantiate(Resources.Load<Transform>("LeanIndicator"));
             leanIndicator.SetParent(transform);
             leanIndicator.position = worldPosition;
             leanIndicator.localScale = Vector3.one;
@@ -105,8 +103,7 @@ public class GameIndicatior : MonoBehaviour
         AudioManager.Instance.PlaySoundEffect("Sounds/Magic zing");
         if (starParticle == null)
         {
-            var resParticle = Resources.Load<Particle2DUGUI>("UGUIStar");
-            starParticle = Instantiate(resParticle);
+            starParticle = Instantiate(Resources.Load<Particle2DUGUI>("UGUIStar"));
 
             starParticle.transform.SetParent(transform);
             starParticle.transform.position = worldPosition;
@@ -127,8 +124,7 @@ public class GameIndicatior : MonoBehaviour
         // spawn.
         if (eatParticle == null)
         {
-            var resParticle = Resources.Load<ParticleSystem>("EatParticle");
-            eatParticle = Instantiate(resParticle);
+            eatParticle = Instantiate(Resources.Load<ParticleSystem>("EatParticle"));
             eatParticle.transform.SetParent(transform);
             eatParticle.transform.position = worldPosition;
             eatParticle.transform.localScale = Vector3.one;
