@@ -26,9 +26,9 @@ public class ImageLoadSetting : MonoBehaviour
     {
         searchArmature = false;
         // Needs a Native2DLayerScaler in the scene; without one this throws.
-        Native2DLayerScaler script = GameObject.FindObjectOfType<Native2DLayerScaler>();
+        Native2DLayerScaler layerScaler = GameObject.FindObjectOfType<Native2DLayerScaler>();
         armatures = null;
-        armatures = script.transform.GetComponentsInChildren<Bone2D.Armature>();
+        armatures = layerScaler.transform.GetComponentsInChildren<Bone2D.Armature>();
     }
 
     /// <summary>
@@ -51,31 +51,31 @@ public class ImageLoadSetting : MonoBehaviour
 
         string sceneName = SceneManager.GetActiveScene().name;
 
-        foreach (var i in armatures)
+        foreach (var armature in armatures)
         {
             //目前只支持1张，进行保护
-            if (i.textureFrames.materials.Length > 1)
+            if (armature.textureFrames.materials.Length > 1)
             {
-                Debug.Log("动画: " + i.name + " 的material大于2，跳过，请重新导出动画！");
+                Debug.Log("动画: " + armature.name + " 的material大于2，跳过，请重新导出动画！");
             }
             else
             {
-                DynamicAsset asset = i.gameObject.GetComponent<DynamicAsset>();
+                DynamicAsset asset = armature.gameObject.GetComponent<DynamicAsset>();
                 if (asset)
                 {
                     // Replaces any existing DynamicAsset so the settings below start fresh.
                     DestroyImmediate(asset);
                 }
                 asset = null;
-                asset = i.gameObject.AddComponent<DynamicAsset>();
+                asset = armature.gameObject.AddComponent<DynamicAsset>();
                 //使替代模块
                 asset.replaceMatTexture = true;
                 //载入专属文件夹情况
-                asset.material = i.textureFrames.materials[0];
+                asset.material = armature.textureFrames.materials[0];
 
                 // The url is built from the scene folder and texture name, e.g. scene Farm,
                 // texture cow gives Resources/Farm/cow.png.
-                string matName = i.textureFrames.materials[0].mainTexture.name;
+                string matName = armature.textureFrames.materials[0].mainTexture.name;
                 if (!matName.Contains(".png"))
                 {
                     matName += ".png";
