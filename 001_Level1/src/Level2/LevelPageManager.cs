@@ -31,16 +31,14 @@ namespace Level2
 			Debug.Log ("currentLevelName: " + currentLevelName);
 			// The level index is the last character of the namespace, so "Level2" gives 2. Only
 			// one trailing digit is read.
-			int levelIndex = int.Parse (currentLevelName.Substring(currentLevelName.Length - 1, 1));
-			return levelIndex;
+			return int.Parse (currentLevelName.Substring(currentLevelName.Length - 1, 1));
 		}
 
         protected override void OnLoadingRemoved()
         {
             base.OnLoadingRemoved();
 
-            string levelName = Application.loadedLevelName;
-            switch (levelName)
+            switch (Application.loadedLevelName)
             {
                 case "Level3":
                     StartGame();
