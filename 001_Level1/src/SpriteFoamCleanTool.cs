@@ -61,7 +61,7 @@ public class SpriteFoamCleanTool : MonoBehaviour
     /// onComplete fires only after the tool has tweened back, so it is not reported while the tool
     /// is still moving.
     /// </summary>
-    private void OnTweenBackAction(SpriteDrag obj)
+    private void OnTweenBackAction(SpriteDrag drag)
     {
         // 防止运动时改变
         if (m_isOver)
@@ -75,18 +75,18 @@ public class SpriteFoamCleanTool : MonoBehaviour
         m_render.sprite = m_default;
     }
 
-    protected virtual void OnDragAction(SpriteDrag obj)
+    protected virtual void OnDragAction(SpriteDrag drag)
     {
 		// Caps the tool's local height at maxY so it cannot be dragged above the foam area.
-		Vector3 pos = obj.dragTarget.localPosition;
+		Vector3 pos = drag.dragTarget.localPosition;
 		if (pos.y > maxY) {
 			pos.y = maxY;
 		}
-		obj.dragTarget.localPosition = pos;
+		drag.dragTarget.localPosition = pos;
 
 		// Foam is removed around triggerPos when it is set, otherwise around the dragged object
 		// itself.
-		Transform triggerPos = (obj.triggerPos ? obj.triggerPos : obj.dragTarget);
+		Transform triggerPos = (drag.triggerPos ? drag.triggerPos : drag.dragTarget);
         foamTool.RemoveFoam(triggerPos.position, triggerRadius);
 
 
