@@ -22,8 +22,8 @@ public class CommUIButtonController : MonoBehaviour {
         var popUp = ConfirmPopUpController.CreateAlert();
 		// An empty string keeps the prefab's own text. The scene is changed only when the player
 		// confirms.
-		popUp.Show("",(flag)=>{
-			if(flag)
+		popUp.Show("",(confirmed)=>{
+			if(confirmed)
 			{
 				AudioManager.Instance.StopMusicByPath("Vo/machine");
                 Loading.Create("MapPageChoose",0);   
