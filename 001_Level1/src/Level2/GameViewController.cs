@@ -39,7 +39,7 @@ namespace Level2
         public DisplaySpriteFrames sisiIn;
         public DisplaySpriteFrames sisiInMachine;
         public DisplaySpriteFrames sisiIn1;
-        private int n = 0;
+        private int sisiMirrorCount = 0;
         private bool _great = true;
         private bool _isTools3 = false;
         private bool _sugarInOnce = true;
@@ -58,7 +58,7 @@ namespace Level2
         public DisplaySpriteFrames ear1;
         public DisplaySpriteFrames ear2;
         private int Addnum = 0;
-        private int n1 = 0;
+        private int sisiEarMirrorCount = 0;
 
         public RectTransform secondContent;
         public Transform stickerContainer;
@@ -215,13 +215,13 @@ namespace Level2
             AudioManager.Instance.PlayMusic("Vo/machine", 1f, true);
 
             sisi.localPosition += new Vector3(0f, 0.25f, 0f);
-            // Math.Pow(-1, n) alternates the sign of the x growth with every call. The x scale is
-            // then negated, so sisi mirrors itself on each drag step. Example: with n 0 the x
-            // scale goes from s to -(s + 0.0015). With n 1 it goes to -(-(s + 0.0015) - 0.0015),
+            // Math.Pow(-1, sisiMirrorCount) alternates the sign of the x growth with every call. The x scale is
+            // then negated, so sisi mirrors itself on each drag step. Example: with sisiMirrorCount 0 the x
+            // scale goes from s to -(s + 0.0015). With sisiMirrorCount 1 it goes to -(-(s + 0.0015) - 0.0015),
             // which is s + 0.003.
-            sisi.localScale += new Vector3(0.0015f * (float)Math.Pow(-1, n), 0.0015f, 0.0015f);
+            sisi.localScale += new Vector3(0.0015f * (float)Math.Pow(-1, sisiMirrorCount), 0.0015f, 0.0015f);
             sisi.localScale = new Vector3(-sisi.localScale.x, sisi.localScale.y, sisi.localScale.z);
-            n++;
+            sisiMirrorCount++;
             // Thresholds are checked in ascending order. 143, 163 and 183 only step the machine
             // animation. Reaching 203 ends the spinning, disables the drag and returns the machine
             // zoom to 1 and the origin.
@@ -406,9 +406,9 @@ namespace Level2
                     // opened so that every toggle can go off, then closed again so the next pick
                     // behaves as one-of-many.
                     sugarBar.GetComponent<UnityEngine.UI.ToggleGroup>().allowSwitchOff = true;
-                    for (int temp = 0; temp < sugarBar.childCount; temp++)
+                    for (int i = 0; i < sugarBar.childCount; i++)
                     {
-                        sugarBar.GetChild(temp).GetComponent<Toggle>().isOn = false;
+                        sugarBar.GetChild(i).GetComponent<Toggle>().isOn = false;
                     }
                     sugarBar.GetComponent<UnityEngine.UI.ToggleGroup>().allowSwitchOff = false;
                 }); 
@@ -545,11 +545,11 @@ namespace Level2
                 ear.localScale += new Vector3(0.003f, 0.003f, 0.003f);
             }
             sisiEar.localPosition += new Vector3(0f, 0.25f, 0f);
-            // This uses the same alternating-sign mirror trick as sisi, driven by n1 with a 0.001
+            // This uses the same alternating-sign mirror trick as sisi, driven by sisiEarMirrorCount with a 0.001
             // step.
-            sisiEar.localScale += new Vector3(0.001f * (float)Math.Pow(-1, n1), 0.001f, 0.001f);
+            sisiEar.localScale += new Vector3(0.001f * (float)Math.Pow(-1, sisiEarMirrorCount), 0.001f, 0.001f);
             sisiEar.localScale = new Vector3(-sisiEar.localScale.x, sisiEar.localScale.y, sisiEar.localScale.z);
-            n1++;
+            sisiEarMirrorCount++;
             AudioManager.Instance.PlayMusic("Vo/machine", 1f, true);
             // Ear thresholds are 93, 113, 133 and the final 153, each 20 apart like the body
             // thresholds. Each step also adds 0.02 to the ear's alpha.
@@ -785,10 +785,10 @@ namespace Level2
         {
             if (secondContent.childCount > 0)
             {
-                var _obj = secondContent.GetChild(0) as RectTransform;
-                _obj.SetParent(transform);
-                _obj.anchoredPosition = new Vector2(2000, 2000);
-                _obj.gameObject.SetActive(false);
+                var oldBar = secondContent.GetChild(0) as RectTransform;
+                oldBar.SetParent(transform);
+                oldBar.anchoredPosition = new Vector2(2000, 2000);
+                oldBar.gameObject.SetActive(false);
             }
         }
 
@@ -803,8 +803,8 @@ namespace Level2
             {
                 PlayRandomSounds();                                                
                 float scale = 0.8f;
-                var sprite = go.transform.Find("Icon").GetComponent<Image>();
-                var stickerObject = new UnityEngine.GameObject(sprite.sprite.name);
+                var icon = go.transform.Find("Icon").GetComponent<Image>();
+                var stickerObject = new UnityEngine.GameObject(icon.sprite.name);
                 stickerObject.transform.parent = stickerContainer;
                 stickerObject.transform.localPosition = new Vector3(0, 1, -0.2f);
                 stickerObject.transform.localScale = Vector3.one * scale * 0;
@@ -816,7 +816,7 @@ namespace Level2
                 // Stickers sit on the "captrue" layer. That layer is both what the drag checks
                 // test against (stickers themselves left out) and what the snapshot uses.
                 sr.gameObject.layer = LayerMask.NameToLayer("captrue");
-                sr.sprite = sprite.sprite;
+                sr.sprite = icon.sprite;
                 sr.sortingLayerName = "UI";
                 sr.sortingOrder = 0;
                 var collider = stickerObject.AddComponent<BoxCollider2D>();
@@ -829,21 +829,21 @@ namespace Level2
                 drager.dragOffset = new Vector2(-0.25f,0.25f);
                 // After a drag, the sticker returns to its base scale. It is removed when
                 // OverlapPointAll finds no "captrue" collider but the stickers' at its position.
-                drager.OnEndDragAction += (obj) => {
-                    obj.transform.localScale = Vector3.one * scale;
-                    var hits = Array.FindAll(Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("captrue")), h => h.transform.parent != stickerContainer);
+                drager.OnEndDragAction += (drag) => {
+                    drag.transform.localScale = Vector3.one * scale;
+                    var hits = Array.FindAll(Physics2D.OverlapPointAll(drag.transform.position, 1 << LayerMask.NameToLayer("captrue")), h => h.transform.parent != stickerContainer);
                     if(hits == null || hits.Length == 0)
                     {
-                        var temp = obj.transform;
-                        Destroy(obj);
-                        temp.DOScale(Vector3.zero, scale).SetEase(Ease.InBack).OnComplete(() => {
-                            Destroy(temp.gameObject);
+                        var stickerTransform = drag.transform;
+                        Destroy(drag);
+                        stickerTransform.DOScale(Vector3.zero, scale).SetEase(Ease.InBack).OnComplete(() => {
+                            Destroy(stickerTransform.gameObject);
                         });
                     }
                  
                 };
                 Vector3 mousePrePos = Vector3.zero;
-                drager.OnDragAction += (obj) => {
+                drager.OnDragAction += (drag) => {
                     
                     // The sprite faces the direction of horizontal pointer movement. Moves of 0.01
                     // or less keep the current facing.
@@ -861,18 +861,18 @@ namespace Level2
                     }
                     mousePrePos = Input.mousePosition;
 
-                    var hits = Array.FindAll(Physics2D.OverlapPointAll(obj.transform.position, 1 << LayerMask.NameToLayer("captrue")), h => h.transform.parent != stickerContainer);
+                    var hits = Array.FindAll(Physics2D.OverlapPointAll(drag.transform.position, 1 << LayerMask.NameToLayer("captrue")), h => h.transform.parent != stickerContainer);
                     // While a sticker is over no "captrue" collider it turns grey and wobbles by
                     // up to 0.1 per frame. Over a valid spot it returns to white at base scale.
                     if (hits == null || hits.Length == 0)
                     {
                         sr.color = Color.gray;
-                        float temp = Mathf.Sin(Time.frameCount) * 0.1f;
-                        drager.transform.localScale += new Vector3(temp, temp, 1);
+                        float wobble = Mathf.Sin(Time.frameCount) * 0.1f;
+                        drager.transform.localScale += new Vector3(wobble, wobble, 1);
                     }
                     else
                     {
-                        obj.transform.localScale = Vector3.one * scale;
+                        drag.transform.localScale = Vector3.one * scale;
                         sr.color = Color.white;
                     }
                 };
@@ -887,8 +887,8 @@ namespace Level2
         {
             var confirm = ConfirmPopUpController.CreateAlert();
             confirm.txtInfo.fontSize += 5;
-            confirm.Show("Delete it?", (obj) => {
-                if (obj)
+            confirm.Show("Delete it?", (confirmed) => {
+                if (confirmed)
                 {
                     // A display index of -1 is written to clear each face part. The done flags are
                     // reset so done must be earned again.
@@ -935,8 +935,8 @@ namespace Level2
         {
             var confirm = ConfirmPopUpController.CreateAlert();
             confirm.txtInfo.fontSize += 5;
-            confirm.Show("Delete it?", (obj) => {
-                if (obj)
+            confirm.Show("Delete it?", (confirmed) => {
+                if (confirmed)
                 {
                     bow.displayIndex = -1;
                     // This reset puts stick back on frame 16 and clears bow to -1.
@@ -977,8 +977,8 @@ namespace Level2
         {
             var confirm = ConfirmPopUpController.CreateAlert();
             confirm.txtInfo.fontSize += 5;
-            confirm.Show("Delete it?", (obj) => {
-                if (obj)
+            confirm.Show("Delete it?", (confirmed) => {
+                if (confirmed)
                 {
                     stick.displayIndex = 16;
                     bow.displayIndex = -1;
@@ -1201,9 +1201,9 @@ namespace Level2
         /// The painter is cleared first. The eat picture's checker and canvas reset 1.5 s later,
         /// which lets the same candy be eaten again.
         /// </summary>
-        public void Eating(RenderTexturePainter completeName)
+        public void Eating(RenderTexturePainter painter)
         {
-            completeName.ClearCanvas();
+            painter.ClearCanvas();
             LevelPageManager.Instance.quanpingParticle.transform.position = Vector3.zero;
             LevelPageManager.Instance.quanpingParticle.Play();
             StartCoroutine(DelayCallBack(1f, () => {
