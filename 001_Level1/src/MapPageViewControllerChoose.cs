@@ -35,9 +35,9 @@ public class MapPageViewControllerChoose : MonoBehaviour
 
     float speed;
 
-    double a = 0;
+    double roundedTime = 0;
 
-    int c = 1;
+    int driftFactor = 1;
 
     float times = 0;
 
@@ -46,17 +46,14 @@ public class MapPageViewControllerChoose : MonoBehaviour
         content.Find ("1").GetChild (0).DOLocalMove (new Vector3 (122, -788, 0), 1).SetEase (Ease.OutBack).SetDelay (0.5f);
         content.Find ("2").GetChild (0).DOLocalMoveY (-236, 1).SetEase (Ease.OutBack).SetDelay (1.5f);
 
-        SpriteTouch[] temp = content.GetComponentsInChildren<SpriteTouch> ();
-
-        foreach (SpriteTouch item in temp) {
+        foreach (SpriteTouch item in content.GetComponentsInChildren<SpriteTouch> ()) {
             item.onClick.AddListener (() => {
                 OnStepClick (item.gameObject);
             });
 
         }
 
-        ToolIconButton[] temp2 = content.GetComponentsInChildren<ToolIconButton> ();
-        foreach (ToolIconButton item in temp2) {
+        foreach (ToolIconButton item in content.GetComponentsInChildren<ToolIconButton> ()) {
             item.onClickEvent.AddListener (() => {
                 clickAni (item.transform);
             });
@@ -78,13 +75,11 @@ public class MapPageViewControllerChoose : MonoBehaviour
         content.GetComponent<RectTransform> ().DOAnchorPosY (700, 4).OnComplete (() => {
             content.parent.parent.GetComponent<ScrollRect> ().enabled = true;
             doscale ();
-            SpriteTouch[] temp3 = content.GetComponentsInChildren<SpriteTouch> ();
-            foreach (SpriteTouch item3 in temp3) {
-                item3.enabled = true;
+            foreach (SpriteTouch item in content.GetComponentsInChildren<SpriteTouch> ()) {
+                item.enabled = true;
             }
-            ToolIconButton[] temp4 = content.GetComponentsInChildren<ToolIconButton> ();
-            foreach (ToolIconButton item4 in temp4) {
-                item4.enabled = true;
+            foreach (ToolIconButton item in content.GetComponentsInChildren<ToolIconButton> ()) {
+                item.enabled = true;
             }
         });
     }
@@ -104,11 +99,10 @@ public class MapPageViewControllerChoose : MonoBehaviour
         AudioManager.Instance.PlaySoundEffect ("UI/level_button");
 
         BlockLayer.Show ("BlockLayer2");
-        // c multiplies the auto-scroll step in FixedUpdate, so 0 freezes the map once a stage is
+        // driftFactor multiplies the auto-scroll step in FixedUpdate, so 0 freezes the map once a stage is
         // picked.
-        c = 0;
-        SpriteTouch[] temp = content.GetComponentsInChildren<SpriteTouch> ();
-        foreach (SpriteTouch item in temp) {
+        driftFactor = 0;
+        foreach (SpriteTouch item in content.GetComponentsInChildren<SpriteTouch> ()) {
             item.enabled = false;
         }
         AudioManager.Instance.PlaySoundEffect ("Vo/4");
@@ -126,9 +120,9 @@ public class MapPageViewControllerChoose : MonoBehaviour
 
     void doscale ()
     {
-        SpriteTouch[] temp = content.GetComponentsInChildren<SpriteTouch> ();
-        for (int i = 0; i < temp.Length; i++) {
-            Transform item = temp [i].transform;
+        SpriteTouch[] stages = content.GetComponentsInChildren<SpriteTouch> ();
+        for (int i = 0; i < stages.Length; i++) {
+            Transform item = stages [i].transform;
             AudioManager.Instance.PlaySoundEffect ("Vo/cart", 1f, 1.5f * i);
 
             // Each stage moves 100 right and back, 0.5 s each way, starting 1.5 s after the
@@ -252,11 +246,11 @@ public class MapPageViewControllerChoose : MonoBehaviour
     {
         times += Time.deltaTime;
 
-        a = System.Math.Round (times);
+        roundedTime = System.Math.Round (times);
 
         // Q, or a rounded timer that is a multiple of 8, starts the drift. Any mouse press or hold
         // stops it.
-        if (Input.GetKeyDown (KeyCode.Q) || a % 8 == 0) {
+        if (Input.GetKeyDown (KeyCode.Q) || roundedTime % 8 == 0) {
             _start = true;
         }
         if (Input.GetMouseButton (0) || Input.GetMouseButtonDown (0) || !_start) {
@@ -272,7 +266,7 @@ public class MapPageViewControllerChoose : MonoBehaviour
                 speed = 3;//这个地方要改变移动的方向
             }
 
-            content.localPosition += new Vector3 (0, speed * 1 * c, 0);
+            content.localPosition += new Vector3 (0, speed * 1 * driftFactor, 0);
         }
     }
 
