@@ -43,7 +43,7 @@ public class SpriteScribbleTool : MonoBehaviour {
         }
     }
 
-    private void OnBeginDragAction(SpriteDrag obj)
+    private void OnBeginDragAction(SpriteDrag drag)
     {
         if (tip) {
             tip.SetActive(false);
@@ -69,9 +69,9 @@ public class SpriteScribbleTool : MonoBehaviour {
         }
     }
 
-    private void OnDragAction(SpriteDrag obj)
+    private void OnDragAction(SpriteDrag drag)
     {
-		Transform triggerPos = (obj.triggerPos ? obj.triggerPos : obj.dragTarget);
+		Transform triggerPos = (drag.triggerPos ? drag.triggerPos : drag.dragTarget);
         // Painting works in screen space, so the trigger point is projected through the main
         // camera.
         Vector3 cameraPoint = Camera.main.WorldToScreenPoint(triggerPos.position);
@@ -135,7 +135,7 @@ public class SpriteScribbleTool : MonoBehaviour {
         }
     }
 
-    private void OnEndDragAction(SpriteDrag obj)
+    private void OnEndDragAction(SpriteDrag drag)
     {
         m_render.sprite = m_default;
 
