@@ -3,14 +3,14 @@ using DG.Tweening;
 using UnityEngine.Events;
 
 /// <summary>
-/// Tap-speed meter: taps add to num, and every 0.3 s one is taken away, so the rainbow tiers show
+/// Tap-speed meter: taps add to tapCount, and every 0.3 s one is taken away, so the rainbow tiers show
 /// how fast the player keeps tapping.
 /// </summary>
 public class ClickSpeed : MonoBehaviour
 {
     float time;
     public ParticleSystem fire;
-    int num;
+    int tapCount;
     public GameObject rainBow;
     public GameObject rainBow1;
     public GameObject rainBow2;
@@ -23,43 +23,43 @@ public class ClickSpeed : MonoBehaviour
         time += Time.deltaTime;
         if (Input.GetMouseButtonDown(0))
         {
-            num++;
-            Debug.Log(num);
+            tapCount++;
+            Debug.Log(tapCount);
         }
         if (time >= 0.3f)
         {
             time = 0;
-            // With no taps, num drops by one each 0.3 s, so 14 falls to 0 in about 4.2 s.
-            num--;
-            if (num <= 0)
+            // With no taps, tapCount drops by one each 0.3 s, so 14 falls to 0 in about 4.2 s.
+            tapCount--;
+            if (tapCount <= 0)
             {
-                // Num clamps at 0 and 14, so bursts beyond 14 taps do not pile up a backlog.
-                num = 0;
+                // tapCount clamps at 0 and 14, so bursts beyond 14 taps do not pile up a backlog.
+                tapCount = 0;
                 closeRainBow(rainBow);
             }
-            // Num 1 matches no tier, so nothing changes at that level.
-            if (num >= 2 && num <= 4)
+            // tapCount 1 matches no tier, so nothing changes at that level.
+            if (tapCount >= 2 && tapCount <= 4)
             {
                 openRainBow(rainBow);
                 closeRainBow(rainBow1);
                 
             }
-            if (num >= 5 && num <= 7)
+            if (tapCount >= 5 && tapCount <= 7)
             {
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
                 closeRainBow(rainBow2);
             }
-            if (num >= 8 && num <= 10)
+            if (tapCount >= 8 && tapCount <= 10)
             {
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
                 openRainBow(rainBow2);
                 closeRainBow(rainBow3);
             }
-            if (num >= 11 && num <= 13)
+            if (tapCount >= 11 && tapCount <= 13)
             {
-                // Fire plays on every tick once num reaches 11.
+                // Fire plays on every tick once tapCount reaches 11.
                 fire.Play();
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
@@ -67,7 +67,7 @@ public class ClickSpeed : MonoBehaviour
                 openRainBow(rainBow3);
                 closeRainBow(rainBow4);
             }
-            if (num >= 14)
+            if (tapCount >= 14)
             {
                 fire.Play();
                 openRainBow(rainBow);
@@ -76,7 +76,7 @@ public class ClickSpeed : MonoBehaviour
                 openRainBow(rainBow3);
                 openRainBow(rainBow4);
 
-                num = 14;
+                tapCount = 14;
             }
         }
         #endregion
