@@ -32,10 +32,10 @@ public class ProgressBar : MonoBehaviour {
 
 			// Adds 15 units of width, taken off again past 183.5. Example: 0.5 gives 198.5, then
 			// 183.5.
-			float x = MAX_pro * m_Progress + 15;
-			if (x > 183.5f)
-				x -= 15;
-			var size = new Vector2 (Mathf.Clamp(x, MIN_Pro, MAX_pro), probar.sizeDelta.y);
+			float width = MAX_pro * m_Progress + 15;
+			if (width > 183.5f)
+				width -= 15;
+			var size = new Vector2 (Mathf.Clamp(width, MIN_Pro, MAX_pro), probar.sizeDelta.y);
 			probar.DOSizeDelta ( size, 0.15f);
 		}
 	}
