@@ -36,10 +36,10 @@ public class MoreGameAnim : MonoBehaviour {
     /// <returns></returns>
     private bool IsInputHitMoregame()
     {
-        var rch = Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, 0, LayerMask.NameToLayer("Everything"));
-        for (int i = 0; i < rch.Length; i++)
+        var hits = Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero, 0, LayerMask.NameToLayer("Everything"));
+        for (int i = 0; i < hits.Length; i++)
         {
-            if (rch[i] && rch[i].collider.gameObject == this.gameObject)
+            if (hits[i] && hits[i].collider.gameObject == this.gameObject)
             {
                 return true;
             }
