@@ -26,7 +26,7 @@ namespace Level1
 		private List<Transform> C_corns = new List<Transform>();
 		private List<Transform> c_withoutL = new List<Transform>();
 		private bool isInLevel3 = false;
-		private int num = 3;
+		private int huskLayersLeft = 3;
 		//剥玉米
 		private int peeltime = 1;
 		[Space]
@@ -218,12 +218,12 @@ namespace Level1
 		private void Update(){
 			if (c_withoutL.Count != 0) {
 				// The kernel counts 39, 78 and 117 are running totals in Allgrain, one per husked
-				// layer (3 x 39 = 117). The num guard makes each branch fire once; a layer whose
+				// layer (3 x 39 = 117). The huskLayersLeft guard makes each branch fire once; a layer whose
 				// kernel count is not exactly 39 would stall husking, since the equality tests are
 				// never met.
-				if (bowl.Find ("Allgrain").childCount == 39 && num == 3)
+				if (bowl.Find ("Allgrain").childCount == 39 && huskLayersLeft == 3)
 				{
-					num--;
+					huskLayersLeft--;
 					c_withoutL [0].DOLocalMoveX (-1000, 1f).SetDelay (1f);
 					c_withoutL.RemoveAt (0);
 					AudioManager.Instance.PlaySoundEffect ("va/cool1");
@@ -236,18 +236,18 @@ namespace Level1
 					// does not stop a running Husking.
 					StopCoroutine ("Husking");
 					StartCoroutine (Husking (3));
-				} else if (bowl.Find ("Allgrain").childCount == 78 && num == 2)
+				} else if (bowl.Find ("Allgrain").childCount == 78 && huskLayersLeft == 2)
 				{
-					num--;
+					huskLayersLeft--;
 					c_withoutL [0].DOLocalMoveX (-1000, 1f).SetDelay (1f);
 					c_withoutL.RemoveAt (0);
 					AudioManager.Instance.PlaySoundEffect ("va/surprise");
 					C_corns.Clear ();//防止重复调用
 					StopCoroutine ("Husking");
 					StartCoroutine (Husking (2));
-				} else if (bowl.Find ("Allgrain").childCount == 117 && num == 1)
+				} else if (bowl.Find ("Allgrain").childCount == 117 && huskLayersLeft == 1)
 				{
-					num--;
+					huskLayersLeft--;
 					c_withoutL [0].DOLocalMoveX (-1000, 1f).SetDelay (1f);
 					c_withoutL.RemoveAt (0);
 					AudioManager.Instance.PlaySoundEffect ("va/awsome");
@@ -479,18 +479,18 @@ namespace Level1
 			}
 		}
 
-		private void PutColorIn(CollisionTriggerTool tool, string name, Transform parent){
+		private void PutColorIn(CollisionTriggerTool tool, string bottleName, Transform parent){
 			HideUITips();
 			// colorIndex stays -1 if the bottle name matches none of the four cases, and go stays
 			// null, so the tween callback would throw; bottle names must be Green, Red, Blue or
 			// Purple.
 			int colorIndex = -1;
 			// Every bottle is locked at the first pour, so only one colour can be chosen per play.
-			foreach (Transform i in Bottles) {
-				i.GetComponent<CollisionTriggerTool>().SetDragEnable(false);
+			foreach (Transform bottle in Bottles) {
+				bottle.GetComponent<CollisionTriggerTool>().SetDragEnable(false);
 			}
 			Transform go = null;
-			switch (name) {
+			switch (bottleName) {
 				case "Green":
 					go = colorBoard.Find ("Water").Find ("Green");
 					// rb_Popcorn is indexed in reverse of colorIndex (green is 3 here, 0 there),
@@ -536,7 +536,7 @@ namespace Level1
 			});
 		}
 
-		private void StirColor(int cor){
+		private void StirColor(int colorIndex){
 			colorBoard.DOLocalMoveX (100f, 1.5f).SetDelay (0.4f);
 			bowl.DOLocalMoveX (bowl.position.x - 50, .5f).SetDelay (0.4f);
 			mix.DOLocalMoveX (220f, 1.5f).SetDelay (1.2f).OnComplete (() => {
@@ -548,7 +548,7 @@ namespace Level1
 			// The hover listener is added once here but may fire many times while stirring;
 			// corIsOn in ChangeColor keeps WaitStirFinish to a single run.
 			mix.GetComponent<CollisionTriggerTool> ().onHoverCollisionsEvt.AddListener (() => {
-				ChangeColor (mix.GetComponent<CollisionTriggerTool> (), cor);
+				ChangeColor (mix.GetComponent<CollisionTriggerTool> (), colorIndex);
 			});
 		}
 
@@ -588,9 +588,9 @@ namespace Level1
 			}
 			// GetComponents on Allgrain itself, not its children, so this fades only images on the
 			// container.
-			UnityEngine.UI.Image[] al = all.GetComponents<Image> ();
-			for (int i = 0; i < al.Length; i++) {
-				al [i].DOFade (1f, 2f);
+			UnityEngine.UI.Image[] containerImages = all.GetComponents<Image> ();
+			for (int i = 0; i < containerImages.Length; i++) {
+				containerImages [i].DOFade (1f, 2f);
 			}
 			yield return new WaitForSeconds (2f);
 			//Fiunsh
@@ -848,12 +848,12 @@ namespace Level1
 			// Remove(0, 8) drops the first 8 characters of the popcorn sprite name; the rest must
 			// match a child name under the scoop's Piece, so a name shorter than 8 characters
 			// throws.
-			string str = machine.Find ("Full_Body").GetChild (0).GetComponent<Image> ().sprite.name.Remove (0, 8);
+			string pieceName = machine.Find ("Full_Body").GetChild (0).GetComponent<Image> ().sprite.name.Remove (0, 8);
 			if (isInLevel3) {
 				// DOFade takes alpha 0..1, so 255 simply saturates to fully opaque.
 				tool.transform.Find ("Piece").GetComponent<Image> ().DOFade (255f, 1f);
 			} else {
-				tool.transform.Find ("Piece").Find (str).GetComponent<Image> ().DOFade (255f, 1f);
+				tool.transform.Find ("Piece").Find (pieceName).GetComponent<Image> ().DOFade (255f, 1f);
 			}
 			// Each scoop destroys Full_Body children 0..19; Destroy is deferred to frame end, so
 			// the same indices refer to the same 20 objects during the loop. Four scoops use all
@@ -885,8 +885,8 @@ namespace Level1
 						tool.SetDragEnable (true);
 					});
 				} else {
-					tool.transform.Find ("Piece").Find (str).GetComponent<Image> ().DOFade (0f, .5f);
-					tool.colliders [0].transform.Find ("Piece").Find (str).SetAsLastSibling ();
+					tool.transform.Find ("Piece").Find (pieceName).GetComponent<Image> ().DOFade (0f, .5f);
+					tool.colliders [0].transform.Find ("Piece").Find (pieceName).SetAsLastSibling ();
 					// Outside level 3 the box piece rises 40 per scoop from 90: scoops 2..5 give
 					// 90, 130, 170, 210.
 					tool.colliders [0].transform.Find ("Piece").DOLocalMoveY (90f + 40f * (scooptime-2), 1f).OnComplete (() => {
@@ -983,12 +983,12 @@ namespace Level1
 		}
 
 		//给每个部件添加监听
-		private void Addlistener(Transform trans, string str){
+		private void Addlistener(Transform trans, string barName){
 			trans.GetComponent<ToolIconButton> ().onClickEvent.AddListener (() => {					//将物体上的编号发送给对应的方法
 				// SendMessage finds the method by name on this GameObject; "Change" + bar name +
 				// "Icons" must exist, and here the string has no "Icons" suffix, so it must match
 				// the bar names as given.
-				SendMessage ("Change" + str, trans);																//给对应的类型绑定监听事件
+				SendMessage ("Change" + barName, trans);																//给对应的类型绑定监听事件
 			});
 		}
 
@@ -1463,11 +1463,11 @@ namespace Level1
 			UnlockManager.instance.SaveLvCompleteCount ();
 		}
 
-		public void Eating(RenderTexturePainter completetName){
+		public void Eating(RenderTexturePainter painter){
 			BlockLayer.Show ("BlockLayer2");
 			BlockLayer.Remove (1f);
 			//擦除吃东西
-			completetName.ClearCanvas();
+			painter.ClearCanvas();
 			e_Botton.gameObject.SetActive (false);
 			AudioManager.Instance.PlaySoundEffect ("voice/eatagain");
 			LevelPageManager.Instance.quanpingParticle.transform.position = Vector3.zero;
