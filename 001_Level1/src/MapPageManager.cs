@@ -37,8 +37,7 @@ public class MapPageManager : GamePageManager
     }
     public  int GetPlayLvTimes()
     {
-        int playTimes = PlayerPrefs.GetInt("play_lv_times", 0);
-        return playTimes; 
+        return PlayerPrefs.GetInt("play_lv_times", 0);
     }
 
     public void ResetPlayLvTimes()

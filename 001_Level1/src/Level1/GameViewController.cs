@@ -792,8 +792,7 @@ namespace Level1
 		private Vector2 GetRandPos(){
 			// insideUnitCircle is within radius 1, so the result lies within 120 units of the
 			// origin.
-			Vector2 pos = UnityEngine.Random.insideUnitCircle * 120f; 
-			return pos;
+			return UnityEngine.Random.insideUnitCircle * 120f;
 		}
 
 		private void FinishPop(){
