@@ -95,7 +95,7 @@ public class SpriteCollisionTriggerTool : MonoBehaviour {
         }
     }
 
-    protected virtual void OnTweenBackAction(SpriteDrag obj) {
+    protected virtual void OnTweenBackAction(SpriteDrag drag) {
         if (draggingTips) {
             draggingTips.gameObject.SetActive(false);
         }

@@ -81,8 +81,8 @@ public class SpriteFoamTool : MonoBehaviour
     /// <summary>
     /// 拖放结束后，检查是否结束了
     /// </summary>
-    /// <param name="obj"></param>
-    private void OnTweenBackAction(SpriteDrag obj)
+    /// <param name="drag"></param>
+    private void OnTweenBackAction(SpriteDrag drag)
     {
         if (m_isOver)
         {
@@ -106,7 +106,7 @@ public class SpriteFoamTool : MonoBehaviour
         m_Drager.canDrag = true;
     }
 
-    private void OnBeginDragAction(SpriteDrag obj)
+    private void OnBeginDragAction(SpriteDrag drag)
     {
         if (!string.IsNullOrEmpty(startDragSoundPath)) {
             AudioManager.Instance.PlaySoundEffect(startDragSoundPath);
@@ -137,17 +137,17 @@ public class SpriteFoamTool : MonoBehaviour
         }
     }
 
-    private void OnDragAction(SpriteDrag obj)
+    private void OnDragAction(SpriteDrag drag)
     {
 
         if (!m_isOver)
         {
-			Transform triggerPos = (obj.triggerPos ? obj.triggerPos : obj.dragTarget);
+			Transform triggerPos = (drag.triggerPos ? drag.triggerPos : drag.dragTarget);
 			AddFoam(triggerPos.position);
         }
     }
 
-    private void OnEndDragAction(SpriteDrag obj) {
+    private void OnEndDragAction(SpriteDrag drag) {
         if (!string.IsNullOrEmpty(dragingToolSoundPath))
         {
             AudioManager.Instance.StopMusicByPath(dragingToolSoundPath);
