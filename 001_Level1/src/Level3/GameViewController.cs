@@ -60,7 +60,7 @@ namespace Level3
         public List<Transform> corns = new List<Transform>();
          List<Transform> C_corns = new List<Transform>();
          List<Transform> c_withoutL = new List<Transform>();
-        int num=3;
+        int cobsToHusk=3;
         int peeltime=0;
         Button cornBtn;
         public GameObject nextBtn;
@@ -127,10 +127,10 @@ namespace Level3
             basket.localScale = Vector3.one;
             if (corns.Count == 3)
             {
-                var a = bg.DOScale(Vector3.one * 1.5f, 2).SetLoops(2, LoopType.Yoyo);
-                var b = basket.DOLocalMoveY(-900, 3, false).SetDelay(1);
+                bg.DOScale(Vector3.one * 1.5f, 2).SetLoops(2, LoopType.Yoyo);
+                var basketDrop = basket.DOLocalMoveY(-900, 3, false).SetDelay(1);
                 AudioManager.Instance.PlaySoundEffect("Sounds/basket", 1f, 1f);
-                b.OnComplete(() =>
+                basketDrop.OnComplete(() =>
                 {
                     ShowHandClickTip(basket.position);
                     basket.GetComponent<Button>().onClick.AddListener(() =>
@@ -154,7 +154,7 @@ namespace Level3
 
         /// <summary>
         /// Polled each frame. Each cob adds 39 grains to Allgrain, so totals 39, 78 and 117 mark
-        /// one, two and three cobs picked. num drops by one per stage so each branch fires once,
+        /// one, two and three cobs picked. cobsToHusk drops by one per stage so each branch fires once,
         /// even though the count stays at the threshold for many frames.
         /// </summary>
         void Update()
@@ -163,9 +163,9 @@ namespace Level3
             {
                 // Husking(3) and Husking(2) wait for the player to start the next cob. Husking(1)
                 // moves on to dyeing.
-                if (bowl.Find("Allgrain").childCount == 39 && num == 3)
+                if (bowl.Find("Allgrain").childCount == 39 && cobsToHusk == 3)
                 {
-                    num--;
+                    cobsToHusk--;
                     c_withoutL[0].DOLocalMoveX(-1000, 1).SetDelay(1);
                     c_withoutL.RemoveAt(0);
                     C_corns.Clear();
@@ -174,18 +174,18 @@ namespace Level3
                     StopCoroutine("Husking");
                     StartCoroutine(Husking(3));
                 }
-                else if (bowl.Find("Allgrain").childCount == 78 && num == 2)
+                else if (bowl.Find("Allgrain").childCount == 78 && cobsToHusk == 2)
                 {
-                    num--;
+                    cobsToHusk--;
                     c_withoutL[0].DOLocalMoveX(-1000, 1).SetDelay(1);
                     c_withoutL.RemoveAt(0);
                     C_corns.Clear();
                     StopCoroutine("Husking");
                     StartCoroutine(Husking(2));
                 }
-                else if (bowl.Find("Allgrain").childCount == 117 && num == 1)
+                else if (bowl.Find("Allgrain").childCount == 117 && cobsToHusk == 1)
                 {
-                    num--;
+                    cobsToHusk--;
                     c_withoutL[0].DOLocalMoveX(-1000, 1).SetDelay(1);
                     c_withoutL.RemoveAt(0);
                     C_corns.Clear();
@@ -382,7 +382,6 @@ namespace Level3
                 {
                     C_corns.Add(c_withoutL[0].GetChild(1).GetChild(i).GetChild(0));
                 }
-                BoxCollider2D C_boxs = null;
 
                 // Starts at 1, so C_corns[0] gets no tag or collider and cannot be picked.
                 for (int i = 1; i < C_corns.Count; i++)
@@ -392,8 +391,7 @@ namespace Level3
                     // The 18x18 trigger box is what the "Grain" tag lookup depends on when grains
                     // are collected into the bowl.
                     C_corns[i].gameObject.AddComponent<BoxCollider2D>().size = new Vector2(18, 18);
-                    C_boxs = C_corns[i].gameObject.GetComponent<BoxCollider2D>();
-                    C_boxs.isTrigger = true;
+                    C_corns[i].gameObject.GetComponent<BoxCollider2D>().isTrigger = true;
 
                 }
                 searchGrain.gameObject.SetActive(true);
@@ -638,10 +636,8 @@ namespace Level3
                 GameObject grain = Instantiate(t_Grains, machine.Find("M_Edge_b").position, Quaternion.identity, machine.Find("Full_Body"));
                 grain.GetComponent<Image>().sprite = machineBtn.GetComponent<Image>().sprite;
                 grain.GetComponent<Image>().SetNativeSize();
-                Vector2 initalPos = Random.insideUnitCircle * 100;
-                float randomPosX = initalPos.x;
-                float randomPosY = initalPos.y;
-                grain.transform.DOLocalMove(new Vector3(randomPosX, randomPosY, 0), 3);
+                Vector2 randomPos = Random.insideUnitCircle * 100;
+                grain.transform.DOLocalMove(new Vector3(randomPos.x, randomPos.y, 0), 3);
                 yield return new WaitForSeconds(0.05f);
             }
 
@@ -702,14 +698,14 @@ namespace Level3
         /// <summary>
         /// Tilts the scoop while the player drags it.
         /// </summary>
-        void HoldCorn<T1, T2>(T1 i, T2 j)
+        void HoldCorn<T1, T2>(T1 drag, T2 eventData)
         {
 
             scoop.DOLocalRotate(Vector3.back * 60, 2);
 
         }
 
-        void ReleaseCorn<T1, T2>(T1 i, T2 j)
+        void ReleaseCorn<T1, T2>(T1 drag, T2 eventData)
         {
 
             scoop.DOLocalRotate(Vector3.forward * 60, 2);
@@ -764,11 +760,11 @@ namespace Level3
         /// and so on. Renaming a bar or one of these methods breaks the link without any compile
         /// error.
         /// </summary>
-        void Addlistener(Transform trans, string str)
+        void Addlistener(Transform trans, string barName)
         {
             trans.GetComponent<ToolIconButton>().onClickEvent.AddListener(() =>
              {
-                 SendMessage("Change" + str, trans);
+                 SendMessage("Change" + barName, trans);
              }
               );
         }
@@ -1023,13 +1019,13 @@ namespace Level3
         /// Cleared at once. The painter reset waits 1.5 s in total, 1 s plus 0.5 s, after the
         /// particles start.
         /// </summary>
-        public void Eating(RenderTexturePainter completetName)
+        public void Eating(RenderTexturePainter painter)
         {
             // Show, then Remove(1), then Show again. This keeps one "BlockLayer2" active until
             // Remove(0) one second later.
             BlockLayer.Show("BlockLayer2");
             BlockLayer.Remove(1);
-            completetName.ClearCanvas();
+            painter.ClearCanvas();
             e_Botton.gameObject.SetActive(false);
             LevelPageManager.Instance.quanpingParticle.transform.position = Vector3.zero;
             LevelPageManager.Instance.quanpingParticle.Play();
