@@ -23,8 +23,8 @@ public class EatCotton : MonoBehaviour
     public float completeRate = 0.9f;
     private float time;
     public ParticleSystem fire;
-    private int num;
-    private int nums = 0;
+    private int combo;
+    private int tapCount = 0;
     public GameObject rainBow;
     public GameObject rainBow1;
     public GameObject rainBow2;
@@ -65,30 +65,30 @@ public class EatCotton : MonoBehaviour
             if (time >= 0.2f)
             {
                 time = 0;
-                num--;
-                if (num <= 0)
+                combo--;
+                if (combo <= 0)
                 {
-                    num = 0;
+                    combo = 0;
                     closeRainBow(rainBow);
                     lizi.SetActive(false);
                 }
                 // Each band of three fades in the lower layers and fades out the next one up,
-                // which keeps the layers stacked. A num of 1 falls into no band and changes
+                // which keeps the layers stacked. A combo of 1 falls into no band and changes
                 // nothing.
-                if (num >= 2 && num <= 4)
+                if (combo >= 2 && combo <= 4)
                 {
                     openRainBow(rainBow);
                     closeRainBow(rainBow1);
                     lizi.SetActive(false);
                 }
-                if (num >= 5 && num <= 7)
+                if (combo >= 5 && combo <= 7)
                 {
                     openRainBow(rainBow);
                     openRainBow(rainBow1);
                     closeRainBow(rainBow2);
                     lizi.SetActive(false);
                 }
-                if (num >= 8 && num <= 10)
+                if (combo >= 8 && combo <= 10)
                 {
                     openRainBow(rainBow);
                     openRainBow(rainBow1);
@@ -99,7 +99,7 @@ public class EatCotton : MonoBehaviour
                     // past 14.
                     _isPlay17 = true;
                 }
-                if (num >= 11 && num <= 13)
+                if (combo >= 11 && combo <= 13)
                 {
                     openRainBow(rainBow);
                     openRainBow(rainBow1);
@@ -108,7 +108,7 @@ public class EatCotton : MonoBehaviour
                     closeRainBow(rainBow4);
                     lizi.SetActive(false);
                 }
-                if (num >= 14)
+                if (combo >= 14)
                 {
                     openRainBow(rainBow);
                     openRainBow(rainBow1);
@@ -123,16 +123,16 @@ public class EatCotton : MonoBehaviour
                     }
                     // Capping at 14 means a long burst of taps never needs more than a few idle
                     // ticks to fall below the top tier.
-                    num = 14;
+                    combo = 14;
                 }
 
-                // Runs after the decay, so the sound plays on every 0.2 second tick while num sits
+                // Runs after the decay, so the sound plays on every 0.2 second tick while combo sits
                 // at exactly 2 or 8.
-                if (num == 2)
+                if (combo == 2)
                 {
                     AudioManager.Instance.PlaySoundEffect("Vo/rainbow");
                 }
-                else if (num == 8)
+                else if (combo == 8)
                 {
                     AudioManager.Instance.PlaySoundEffect("Vo/rainbow");
                 }
@@ -149,13 +149,13 @@ public class EatCotton : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             ClickTool();
-            nums += 1;
-            num += 1;
+            tapCount += 1;
+            combo += 1;
             // Every fifteenth tap plays a random praise voice; a gem spawns only while isAtLevel3
             // is set.
-            if (nums == 15)
+            if (tapCount == 15)
             {
-                nums = 0;
+                tapCount = 0;
                 if (isAtLevel3)
                     InsGem();
                 AudioManager.Instance.PlaySoundEffect("Vo/" + decorationSoundName[Random.Range(0, decorationSoundName.Length)]);
@@ -195,7 +195,7 @@ public class EatCotton : MonoBehaviour
                 }
                 Level1.LevelPageManager.Instance.gameViewController.Eating(painterCanvas[i]);
                 gameObject.SetActive(false);
-                num = 0;
+                combo = 0;
                 time = 0;
                 closeRainBow(rainBow);
                 closeRainBow(rainBow1);
@@ -208,7 +208,7 @@ public class EatCotton : MonoBehaviour
 
     private void InsGem()
     {
-        Vector3 v3 = new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), 0);
+        Vector3 jumpTarget = new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), 0);
         diamondNum += 1;
         // Plays on every third gem, but not on multiples of 10, so 30 stays silent.
         if (diamondNum % 3 == 0 && diamondNum % 10 != 0)
@@ -233,7 +233,7 @@ public class EatCotton : MonoBehaviour
         {
             AudioManager.Instance.PlaySoundEffect("Vo/diamond");
         }
-        go.transform.DOJump(v3, 1, 2, 1);
+        go.transform.DOJump(jumpTarget, 1, 2, 1);
 
         // Uncollected gems are removed after 5 seconds. A tap before that shrinks the gem and
         // moves it toward botton.
