@@ -5,25 +5,25 @@ public class CreatGem : MonoBehaviour {
 
     public Transform parent;
     public GameObject gem;
-    private int num = 0;
+    private int clickCount = 0;
 
 	// Update is called once per frame
 	void Update () {
         if (Input.GetMouseButtonDown(0))
         {
-            num++;
+            clickCount++;
             // Every tenth click spawns one gem, and the counter starts over afterwards.
-            if (num==10)
+            if (clickCount==10)
             {
                 InsGem();
-                num = 0;
+                clickCount = 0;
             }
         }
     }
 
     private void InsGem()
     {
-        Vector3 v3 = new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), 0);
+        Vector3 jumpTarget = new Vector3(Random.Range(-2f, 2f), Random.Range(-2f, 2f), 0);
         GameObject go = Instantiate(gem);
         go.transform.parent = parent;
         go.transform.localScale = Vector3.zero;
@@ -31,7 +31,7 @@ public class CreatGem : MonoBehaviour {
         go.transform.DOScale(1, 0.5f);
         // The upper bound of the int Random.Range is exclusive, so the frame is 0 to 9.
         go.GetComponent<DisplaySpriteFrames>().displayIndex = Random.Range(0, 10);
-        go.transform.DOJump(v3, 1, 2, 1);
+        go.transform.DOJump(jumpTarget, 1, 2, 1);
 
         Destroy(go, 5);
     }
