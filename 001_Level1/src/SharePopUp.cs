@@ -292,22 +292,22 @@ public class SharePopUp : MonoBehaviour {
     {
         if(m_bytes != null && m_bytes.Length > 0)
         {
-            string path2;
+            string path;
             if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.WindowsEditor)
             {
                 // In the editor the file goes to the project folder: the last 6 characters,
                 // "Assets", are cut from dataPath.
-                path2 = Application.dataPath.Substring(0, Application.dataPath.Length - 6) + "/screenshot.png";
-                File.WriteAllBytes(path2, m_bytes);
+                path = Application.dataPath.Substring(0, Application.dataPath.Length - 6) + "/screenshot.png";
+                File.WriteAllBytes(path, m_bytes);
             }
             else
             {
-                path2 = Application.persistentDataPath + "/screenshot.png";
-                File.WriteAllBytes(path2, m_bytes);
+                path = Application.persistentDataPath + "/screenshot.png";
+                File.WriteAllBytes(path, m_bytes);
             }
 
             // Each capture overwrites the same file, so only the latest photo is kept.
-            return path2;
+            return path;
         }
 
         return null;
