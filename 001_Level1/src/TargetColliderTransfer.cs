@@ -41,9 +41,9 @@ public class TargetColliderTransfer : MonoBehaviour {
 
 				// Colliders move to the node at the same relative path under target; paths not
 				// found are only logged, and that collider stays in source.
-				var sp = target.Find (path);
-				if (sp != null) {
-					col.transform.parent = sp;
+				var targetParent = target.Find (path);
+				if (targetParent != null) {
+					col.transform.parent = targetParent;
 					Debug.Log ("修改成功：" + col.name);
 				} else {
 					Debug.Log ("未找到: " + path);
