@@ -47,9 +47,9 @@ public class SpriteDragTool : MonoBehaviour {
 	protected virtual void OnDragAction(SpriteDrag drag){
 		if (dragZone) {
 			Vector3 pos = m_drag.dragTarget.position;
-			Bounds b = dragZone.bounds;
-			pos.x = Mathf.Clamp (pos.x, b.min.x, b.max.x);
-			pos.y = Mathf.Clamp (pos.y, b.min.y, b.max.y);
+			Bounds bounds = dragZone.bounds;
+			pos.x = Mathf.Clamp (pos.x, bounds.min.x, bounds.max.x);
+			pos.y = Mathf.Clamp (pos.y, bounds.min.y, bounds.max.y);
 			m_drag.dragTarget.position = pos;
 		}
 
