@@ -101,14 +101,14 @@ public class MapUIController : MonoBehaviour {
         }
     }
 
-    void OnAudioChange(bool flag)
+    void OnAudioChange(bool muted)
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        btnSound.GetComponent<Toggle>().isOn = flag;
+        btnSound.GetComponent<Toggle>().isOn = muted;
         // A toggle that is on mutes the sound, which is saved as 0 and applied at once through the
         // global listener volume.
-        PlayerPrefs.SetInt("audio", flag ? 0 : 1);
-        AudioListener.volume = flag ? 0 : 1;
+        PlayerPrefs.SetInt("audio", muted ? 0 : 1);
+        AudioListener.volume = muted ? 0 : 1;
         PlayerPrefs.Save();
     }
 }
