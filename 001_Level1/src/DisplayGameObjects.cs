@@ -36,8 +36,7 @@ public class DisplayGameObjects : MonoBehaviour {
 	}
 	public static int GetIndexInParent(GameObject go)
 	{
-		int index = go.transform.GetSiblingIndex ();
-		return index;
+		return go.transform.GetSiblingIndex ();
 	}
 
 	void Update()
