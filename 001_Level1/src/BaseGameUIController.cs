@@ -190,11 +190,11 @@ public class BaseGameUIController : MonoBehaviour
                 // The handler message is "OnChange" plus the group name with its last five
                 // characters removed, so a group named "HairIcons" sends "OnChangeHair". Names
                 // shorter than five characters make Substring throw.
-                string onConfirmMessage = "OnChange" + vg.name.Substring(0, vg.name.Length - 5);
-                GamePageManager.gamePageInstance.baseGameViewController.SendMessage(onConfirmMessage, btn.gameObject, SendMessageOptions.DontRequireReceiver);
+                string onChangeMessage = "OnChange" + vg.name.Substring(0, vg.name.Length - 5);
+                GamePageManager.gamePageInstance.baseGameViewController.SendMessage(onChangeMessage, btn.gameObject, SendMessageOptions.DontRequireReceiver);
                 foreach (var sir in secondIconMessageReciever)
                 {
-                    sir.SendMessage(onConfirmMessage, btn.gameObject, SendMessageOptions.DontRequireReceiver);
+                    sir.SendMessage(onChangeMessage, btn.gameObject, SendMessageOptions.DontRequireReceiver);
                 }
             });
 
@@ -725,11 +725,11 @@ public class BaseGameUIController : MonoBehaviour
 
     public void ShowBottomSecondBar(string barName)
     {
-        foreach (var sVertical in BottomSecondIcons)
+        foreach (var sHorizontal in BottomSecondIcons)
         {
-            if (sVertical.name == barName)
+            if (sHorizontal.name == barName)
             {
-                ShowBottomSecondBar(sVertical.GetComponent<RectTransform>());
+                ShowBottomSecondBar(sHorizontal.GetComponent<RectTransform>());
             }
         }
     }
@@ -859,11 +859,11 @@ public class BaseGameUIController : MonoBehaviour
 
             btn.onClickEvent.AddListener(() =>
             {
-                string onConfirmMessage = "OnChange" + hg.name.Substring(0, hg.name.Length - 5);
-                GamePageManager.gamePageInstance.baseGameViewController.SendMessage(onConfirmMessage, btn.gameObject, SendMessageOptions.DontRequireReceiver);
+                string onChangeMessage = "OnChange" + hg.name.Substring(0, hg.name.Length - 5);
+                GamePageManager.gamePageInstance.baseGameViewController.SendMessage(onChangeMessage, btn.gameObject, SendMessageOptions.DontRequireReceiver);
                 foreach (var sir in secondIconMessageReciever)
                 {
-                    sir.SendMessage(onConfirmMessage, btn.gameObject, SendMessageOptions.DontRequireReceiver);
+                    sir.SendMessage(onChangeMessage, btn.gameObject, SendMessageOptions.DontRequireReceiver);
                 }
             });
 
