@@ -19,7 +19,7 @@ public class EatCottons : MonoBehaviour
     private bool _isOver = false;
     float offsetx = 1f;
     float offsety = 1f;
-    int nums = 0;
+    int tapsSinceGem = 0;
     public Transform parent;
     public GameObject gem;
     string[] decorationSoundName = { "yummy", "tasty", "sweet", "delicious" };
@@ -30,7 +30,7 @@ public class EatCottons : MonoBehaviour
 
     float time;
     public ParticleSystem fire;
-    int num;
+    int tapMeter;
     public GameObject rainBow;
     public GameObject rainBow1;
     public GameObject rainBow2;
@@ -60,13 +60,13 @@ public class EatCottons : MonoBehaviour
             {
                 return;
             }
-            // Nums paces gem spawning while num feeds the tap-speed meter; they are counted apart
+            // tapsSinceGem paces gem spawning while tapMeter feeds the tap-speed meter; they are counted apart
             // so resetting one leaves the other.
-            nums++;
-            num++;
-            if (nums == 10)
+            tapsSinceGem++;
+            tapMeter++;
+            if (tapsSinceGem == 10)
             {
-                nums = 0;
+                tapsSinceGem = 0;
                 InsGem();
 
                 AudioManager.Instance.PlaySoundEffect("Vo/" + decorationSoundName[UnityEngine.Random.Range(0, decorationSoundName.Length)], 1f, 0);
@@ -79,39 +79,39 @@ public class EatCottons : MonoBehaviour
         if (time >= 0.2f)
         {
             time = 0;
-            // With no taps, num drops by one each 0.2 s, so 14 falls to 0 in about 2.8 s.
-            num--;
-            if (num <= 0)
+            // With no taps, tapMeter drops by one each 0.2 s, so 14 falls to 0 in about 2.8 s.
+            tapMeter--;
+            if (tapMeter <= 0)
             {
-                num = 0;
+                tapMeter = 0;
                 closeRainBow(rainBow);
                 lizi.SetActive(false);
             }
-            else if (num >= 2 && num <= 4)
+            else if (tapMeter >= 2 && tapMeter <= 4)
             {
                 openRainBow(rainBow);
                 closeRainBow(rainBow1);
                 lizi.SetActive(false);
             }
-            else if (num >= 5 && num <= 7)
+            else if (tapMeter >= 5 && tapMeter <= 7)
             {
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
                 closeRainBow(rainBow2);
                 lizi.SetActive(false);
             }
-            else if (num >= 8 && num <= 10)
+            else if (tapMeter >= 8 && tapMeter <= 10)
             {
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
                 openRainBow(rainBow2);
                 closeRainBow(rainBow3);
                 lizi.SetActive(false);
-                // Dropping back into 8..10 re-arms the "Vo/17" cheer for the next time num reaches
+                // Dropping back into 8..10 re-arms the "Vo/17" cheer for the next time tapMeter reaches
                 // 14.
                 _isPlay17 = true;
             }
-            else if (num >= 11 && num <= 13)
+            else if (tapMeter >= 11 && tapMeter <= 13)
             {
                 fire.Play();
                 openRainBow(rainBow);
@@ -121,7 +121,7 @@ public class EatCottons : MonoBehaviour
                 closeRainBow(rainBow4);
                 lizi.SetActive(false);
             }
-            else if (num >= 14)
+            else if (tapMeter >= 14)
             {
                 fire.Play();
 
@@ -136,17 +136,17 @@ public class EatCottons : MonoBehaviour
                     AudioManager.Instance.PlaySoundEffect("Vo/17", 1, 0);
                     _isPlay17 = false;
                 }
-                num = 14;
+                tapMeter = 14;
             }
 
-            // The rainbow cheer plays on ticks where num is 2 or 8 after the decrement, whether
+            // The rainbow cheer plays on ticks where tapMeter is 2 or 8 after the decrement, whether
             // rising or falling.
-            if (num == 2)
+            if (tapMeter == 2)
             {
                 AudioManager.Instance.PlaySoundEffect("Vo/rainbow", 1, 0);
             }
 
-            if (num == 8)
+            if (tapMeter == 8)
             {
                 AudioManager.Instance.PlaySoundEffect("Vo/rainbow", 1, 0);
             }
@@ -181,7 +181,7 @@ public class EatCottons : MonoBehaviour
                 }
                 Level2.LevelPageManager.Instance.gameController.Eating(painterCanvas[i]);
                 gameObject.SetActive(false);
-                num = 0;
+                tapMeter = 0;
                 time = 0;
                 closeRainBow(rainBow);
                 closeRainBow(rainBow1);
