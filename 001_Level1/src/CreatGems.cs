@@ -9,18 +9,18 @@ public class CreatGems : MonoBehaviour
 {
     public Transform parent;
     public GameObject gem;
-    int num=0;
+    int tapCount=0;
 
     // Update is called once per frame
     void Update()
     {
         if (Input.GetMouseButtonDown(0))
         {
-            num++;
-            if (num == 10)
+            tapCount++;
+            if (tapCount == 10)
             {
                 InsGem();
-                num = 0;
+                tapCount = 0;
             }
         }
     }
