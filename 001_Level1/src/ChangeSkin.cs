@@ -16,8 +16,7 @@ public class ChangeSkin : MonoBehaviour
     private static class SingletonHolder {public static ChangeSkin instance = new ChangeSkin();}
 
     public static ChangeSkin GetInstance() {
-        ChangeSkin instance = SingletonHolder.instance;
-        return instance;
+        return SingletonHolder.instance;
     }
 
     /// <summary>
@@ -26,8 +25,7 @@ public class ChangeSkin : MonoBehaviour
     /// </summary>
     public IEnumerator ChangeSourceTex(string url, RenderTexturePainter rtp, ScribbleTool st)
     {
-        string url2 = url + ".png";
-        WWW www = new WWW(ResManager.streamingAssetPath + url2);
+        WWW www = new WWW(ResManager.streamingAssetPath + url + ".png");
         yield return www;
         if (www.isDone)
         {
@@ -50,20 +48,19 @@ public class ChangeSkin : MonoBehaviour
     {
         foreach (var item in url)
         {
-            string url2 = item + ".png";
-            WWW www = new WWW(ResManager.streamingAssetPath + url2);
+            WWW www = new WWW(ResManager.streamingAssetPath + item + ".png");
             yield return www;
             if (www.isDone)
             {
                 Texture2D tex = www.textureNonReadable;
                 tex.wrapMode = TextureWrapMode.Clamp;
-                foreach (var et in rtps)
+                foreach (var painter in rtps)
                 {
-                    et.sourceTexture = tex;
+                    painter.sourceTexture = tex;
                 }
-                foreach (var et in sts)
+                foreach (var tool in sts)
                 {
-                    et.sourceTex = tex;
+                    tool.sourceTex = tex;
                 }
             }
         }
@@ -78,8 +75,7 @@ public class ChangeSkin : MonoBehaviour
 
     public IEnumerator ChangeSpriteRender(string url, SpriteRenderer sp)
     {
-        string url2 = url + ".png";
-        WWW www = new WWW(ResManager.streamingAssetPath + url2);
+        WWW www = new WWW(ResManager.streamingAssetPath + url + ".png");
         yield return www;
         if (www.isDone)
         {
@@ -99,8 +95,8 @@ public class ChangeSkin : MonoBehaviour
     /// </summary>
     public void ChangePicWithIcon(GameObject go,DisplaySpriteFrames spriteDisplayIndex)
     {
-        string str = go.name.Substring(go.name.LastIndexOf("_") + 1);
-        int index = int.Parse(str) - 1;
+        string suffix = go.name.Substring(go.name.LastIndexOf("_") + 1);
+        int index = int.Parse(suffix) - 1;
         spriteDisplayIndex.displayIndex = index;
     }
 
@@ -110,8 +106,8 @@ public class ChangeSkin : MonoBehaviour
     /// </summary>
     public void ChangePicWithIcon(GameObject go, Bone2D.Slot slot)
     {
-        string str = go.name.Substring(go.name.LastIndexOf("_") + 1);
-        int index = int.Parse(str);
+        string suffix = go.name.Substring(go.name.LastIndexOf("_") + 1);
+        int index = int.Parse(suffix);
         slot.displayIndex = index;
     }
 
