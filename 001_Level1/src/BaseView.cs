@@ -51,8 +51,7 @@ public class BaseView : MonoBehaviour
     {
         if (asset.folder == BasePageManager.AssetPath.Resources)
         {
-            var type = asset.type;
-            switch (type)
+            switch (asset.type)
             {
                 case BasePageManager.AssetType.Sprite:
                     // Paths already cached are skipped, but they still count toward the total.
