@@ -22,7 +22,7 @@ public class CountDownClock : MonoBehaviour {
     /// <returns>The show.</returns>
 	public static CountDownClock Show()
 	{
-		Transform clock = (Transform)GameObject.Instantiate(Resources.Load<Transform>("CountDownClock"));
+		Transform clock = GameObject.Instantiate(Resources.Load<Transform>("CountDownClock"));
 		// Needs an object tagged Canvas, otherwise canvas is null and this throws.
 		GameObject canvas = GameObject.FindGameObjectWithTag("Canvas");
 		clock.SetParent(canvas.transform);
