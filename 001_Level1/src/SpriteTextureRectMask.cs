@@ -41,35 +41,35 @@ public class SpriteTextureRectMask : MonoBehaviour {
 				m_TextureRect.z = textureSize.width * transform.lossyScale.x;
 				m_TextureRect.w = textureSize.height * transform.lossyScale.y;
 			}else{
-				Vector3 temp = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-				Matrix4x4 m = Matrix4x4.TRS(temp, transform.rotation, transform.lossyScale) ;
+				Vector3 point = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+				Matrix4x4 m = Matrix4x4.TRS(point, transform.rotation, transform.lossyScale) ;
 
-				temp = new Vector3(textureSize.x  , textureSize.y , 0); 
-				temp = m.MultiplyPoint3x4(temp);
+				point = new Vector3(textureSize.x  , textureSize.y , 0); 
+				point = m.MultiplyPoint3x4(point);
 
-				m_TextureRect.x = temp.x;
-				m_TextureRect.y = temp.y;
+				m_TextureRect.x = point.x;
+				m_TextureRect.y = point.y;
 
-				temp = new Vector3(textureSize.x + textureSize.width, textureSize.y + textureSize.height, 0); 
-				temp = m.MultiplyPoint3x4(temp);
-				m_TextureRect.z = temp.x;
-				m_TextureRect.w = temp.y;
+				point = new Vector3(textureSize.x + textureSize.width, textureSize.y + textureSize.height, 0); 
+				point = m.MultiplyPoint3x4(point);
+				m_TextureRect.z = point.x;
+				m_TextureRect.w = point.y;
 			}
 
-				Vector3 temp2 = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-				Matrix4x4 m2 = Matrix4x4.TRS(temp2, transform.rotation, transform.lossyScale) ;
+				Vector3 maskPoint = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+				Matrix4x4 m2 = Matrix4x4.TRS(maskPoint, transform.rotation, transform.lossyScale) ;
 
 				// The mask rect is always sent as two transformed corners.
-				temp2 = new Vector3(maskSize.x  , maskSize.y , 0); 
-				temp2 = m2.MultiplyPoint3x4(temp2);
+				maskPoint = new Vector3(maskSize.x  , maskSize.y , 0); 
+				maskPoint = m2.MultiplyPoint3x4(maskPoint);
 
-				m_rect.x = temp2.x;
-				m_rect.y = temp2.y;
+				m_rect.x = maskPoint.x;
+				m_rect.y = maskPoint.y;
 
-				temp2 = new Vector3(maskSize.x + maskSize.width, maskSize.y + maskSize.height, 0); 
-				temp2 = m2.MultiplyPoint3x4(temp2);
-				m_rect.z = temp2.x;
-				m_rect.w = temp2.y;	
+				maskPoint = new Vector3(maskSize.x + maskSize.width, maskSize.y + maskSize.height, 0); 
+				maskPoint = m2.MultiplyPoint3x4(maskPoint);
+				m_rect.z = maskPoint.x;
+				m_rect.w = maskPoint.y;	
 			
 
 			for(int i = 0 ; i < maskMaterials.Length ; i++){
@@ -91,8 +91,7 @@ public class SpriteTextureRectMask : MonoBehaviour {
 	void OnDrawGizmos(){
 		Rect rect = maskSize;
 		Gizmos.color = Color.red;
-		Vector3 temp = new Vector3(transform.position.x, transform.position.y, transform.position.z);
-		Matrix4x4 m = Matrix4x4.TRS(temp, transform.rotation, transform.lossyScale) ;
+		Matrix4x4 m = Matrix4x4.TRS(transform.position, transform.rotation, transform.lossyScale) ;
 		Matrix4x4 oldm = Gizmos.matrix;
 		Gizmos.matrix *= m;
 		Gizmos.DrawWireCube( new Vector3(rect.x , rect.y, 0)+new Vector3(rect.width/2, rect.height/2,0), new Vector3(rect.width, rect.height, 0.1f));
