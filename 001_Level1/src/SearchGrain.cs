@@ -50,19 +50,19 @@ public class SearchGrain : MonoBehaviour
             {
                 // The copy is made before the original is destroyed, at the original's final
                 // tweened position.
-                GameObject tempgrain = Instantiate(grain, coll.transform.position, Quaternion.Euler(new Vector3(0, 30, 0)), bowl.transform.Find("Allgrain"));
-                tempgrain.SetActive(true);
+                GameObject grainCopy = Instantiate(grain, coll.transform.position, Quaternion.Euler(new Vector3(0, 30, 0)), bowl.transform.Find("Allgrain"));
+                grainCopy.SetActive(true);
                 Destroy(coll.gameObject);
                 if (isinlevel3.level3On)
                 {
                     // Grain names must parse as integers 0..39: name 0 picks sprite 39, name 39
                     // picks sprite 0.
-                    tempgrain.GetComponent<Image>().sprite = rainFourty[39 - int.Parse(coll.name)];
-                    tempgrain.GetComponent<Image>().SetNativeSize();
+                    grainCopy.GetComponent<Image>().sprite = rainFourty[39 - int.Parse(coll.name)];
+                    grainCopy.GetComponent<Image>().SetNativeSize();
                 }
                 else
                 {
-                    tempgrain.GetComponent<Image>().SetNativeSize();
+                    grainCopy.GetComponent<Image>().SetNativeSize();
                 }
             });
         }
