@@ -8,7 +8,7 @@ public class MapPageManagerChoose : GamePageManager
     public MapPageViewControllerChoose viewController;
     public MapUIControllerChoose uiController;
 
-    int i = 0;
+    int rateusCount = 0;
 
     protected override void Awake()
     {
@@ -50,13 +50,13 @@ public class MapPageManagerChoose : GamePageManager
     /// Replays the map intro on every call and shows the rating prompt on every fifth call.
     /// </summary>
     public void rateus() {
-        i++;
+        rateusCount++;
         viewController.StartCoroutine(viewController.ShowAnim());
         uiController.StartCoroutine(uiController.ShowUI());
-        if (i == 5)
+        if (rateusCount == 5)
         {
             BasePopUp.Show<RateUsPopUp>("RateUsPopUp");
-            i=0;
+            rateusCount=0;
         }
         RoleManager.Instance.isEnterFromStoryPage = false;
     }

@@ -30,19 +30,19 @@ public class MapUIControllerChoose: MonoBehaviour {
 
         // "audio" stores 1 for sound on and 0 for muted. It defaults to on. The toggle's isOn
         // means muted.
-        int flag = PlayerPrefs.GetInt ("audio", 1);
+        int audio = PlayerPrefs.GetInt ("audio", 1);
         // isOn is set before the listener is added, so loading the saved state does not play the
         // click, save or change the volume.
-        btnSound.GetComponent<Toggle> ().isOn = flag == 0 ? true : false;
+        btnSound.GetComponent<Toggle> ().isOn = audio == 0 ? true : false;
         btnSound.GetComponent<Toggle> ().onValueChanged.AddListener (this.OnAudioChange);
 
     }
 
-    void OnAudioChange (bool flag) {
+    void OnAudioChange (bool muted) {
         AudioManager.Instance.PlaySoundEffect ("UI/button_common");
-        btnSound.GetComponent<Toggle> ().isOn = flag;
-        PlayerPrefs.SetInt ("audio", flag ? 0 : 1);
-        AudioListener.volume = flag ? 0 : 1;
+        btnSound.GetComponent<Toggle> ().isOn = muted;
+        PlayerPrefs.SetInt ("audio", muted ? 0 : 1);
+        AudioListener.volume = muted ? 0 : 1;
         PlayerPrefs.Save ();
     }
 }
