@@ -174,21 +174,21 @@ public class ToolIconButton : MonoBehaviour, IPointerClickHandler
         m_lockImg = null;
     }
 
-    private void OnToggleChange(bool flag)
+    private void OnToggleChange(bool isOn)
     {
         /// LIntroduce It prevents the toggle signal 
         /// issued when initializing the scene.
 
-        if (flag)
+        if (isOn)
         {
             // The event is raised only on a change to on. The first on value recorded in Start
             // does not count, and neither does re-selecting a toggle that is already on.
-            if (m_tg_default != flag)
+            if (m_tg_default != isOn)
             {
                 onClickEvent.Invoke();
             }
         }
 
-        m_tg_default = flag;
+        m_tg_default = isOn;
     }
 }
