@@ -287,7 +287,7 @@ public class AdsManager : MonoBehaviour
                 OnAdsShow(AdType.RewardAds);
             }
         };
-        Vungle.onAdFinishedEvent += (string placementID, AdFinishedEventArgs arg2) => {
+        Vungle.onAdFinishedEvent += (string placementID, AdFinishedEventArgs args) => {
             if (vungleIntertitialPlacement == placementID)
             {
                 Debug.Log("AdsManager--->Vungle Interstitial Closed");
@@ -295,10 +295,10 @@ public class AdsManager : MonoBehaviour
             }
             else
             {
-                Debug.Log("AdsManager--->Vungle RewardAds Finished: " + arg2.IsCompletedView + " placementID: " + placementID);
+                Debug.Log("AdsManager--->Vungle RewardAds Finished: " + args.IsCompletedView + " placementID: " + placementID);
                 // The reward is reported before the close, and it carries whether the view was
                 // completed rather than a fixed success value.
-                OnAdsReward(placementID, arg2.IsCompletedView);
+                OnAdsReward(placementID, args.IsCompletedView);
                 OnAdsClose(AdType.RewardAds);
             }
             
@@ -687,9 +687,9 @@ public class AdsManager : MonoBehaviour
     /// <summary>
     /// Only the flag is forwarded; the placement id is not passed on.
     /// </summary>
-    void OnAdsReward(string placementID, bool isSkip)
+    void OnAdsReward(string placementID, bool isCompletedView)
     {
-        PluginManager.Instance.OnRewarded(isSkip);
+        PluginManager.Instance.OnRewarded(isCompletedView);
     }
     #endregion
 }
