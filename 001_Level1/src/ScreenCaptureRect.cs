@@ -61,7 +61,7 @@ public class ScreenCaptureRect : MonoBehaviour {
 			}
 			setLayer (t, LayerMask.NameToLayer (screenShotLayer));
 		}
-		Texture2D result = Test();
+		Texture2D result = CaptureRectToOutputs();
 		int k = 0;
 		for (int i = 0; i < _captureList.Count; i++) {
 			Transform t = _captureList [i];
@@ -96,7 +96,7 @@ public class ScreenCaptureRect : MonoBehaviour {
 			return 1;
 		}else{
 			Debug.Log ("alphaCount: " + alphaCount);
-			return (float)alphaCount / (float)_alphaDic [key];
+			return (float)alphaCount / _alphaDic [key];
 		}
 
 	}
@@ -110,13 +110,13 @@ public class ScreenCaptureRect : MonoBehaviour {
 		_alphaDic.Clear ();
 		_alphaDic = new Dictionary<string, int> ();
 	}
-	void setLayer(Transform parent,int index)
+	void setLayer(Transform parent,int layer)
 	{
-		parent.gameObject.layer = index;
+		parent.gameObject.layer = layer;
 		for (int i = 0; i < parent.childCount; i++) {
 			Transform t = parent.GetChild (i);
-			t.gameObject.layer = index;
-			setLayer (t, index);
+			t.gameObject.layer = layer;
+			setLayer (t, layer);
 		} 
 	}
     
@@ -124,7 +124,7 @@ public class ScreenCaptureRect : MonoBehaviour {
     /// captureSize is multiplied by 100 to get pixels, e.g. (0.5, 0.5) gives a 50×50 rect centred
     /// on this object's screen point, shifted by captureOffset in pixels.
     /// </summary>
-    Texture2D Test() {
+    Texture2D CaptureRectToOutputs() {
         //定义截图区域
         
         Vector2 rectSize = captureSize*100;
@@ -159,10 +159,10 @@ public class ScreenCaptureRect : MonoBehaviour {
 			}
 			if (!scaleOnce) {
 				foreach (SpriteRenderer r in outPutSprites) {
-					Vector3 ss = r.transform.localScale;
-					ss.x *= Native2dScreenUtil.GetScreenWidth() * 100.0f / Screen.width;
-					ss.y *= Native2dScreenUtil.GetScreenHeight() * 100.0f / Screen.height;
-					r.transform.localScale = ss;
+					Vector3 scale = r.transform.localScale;
+					scale.x *= Native2dScreenUtil.GetScreenWidth() * 100.0f / Screen.width;
+					scale.y *= Native2dScreenUtil.GetScreenHeight() * 100.0f / Screen.height;
+					r.transform.localScale = scale;
 				}
 			}
         }
@@ -171,10 +171,10 @@ public class ScreenCaptureRect : MonoBehaviour {
             Sprite s = Sprite.Create(shotTex, new Rect(0, 0, shotTex.width, shotTex.height), Vector2.one * 0.5f,100,0,SpriteMeshType.FullRect);
             outPutSprite.sprite = s;
 			if (!scaleOnce) {
-				Vector3 ss = outPutSprite.transform.localScale;
-				ss.x *= Native2dScreenUtil.GetScreenWidth() * 100.0f / Screen.width;
-				ss.y *= Native2dScreenUtil.GetScreenHeight() * 100.0f / Screen.height;
-				outPutSprite.transform.localScale = ss;
+				Vector3 scale = outPutSprite.transform.localScale;
+				scale.x *= Native2dScreenUtil.GetScreenWidth() * 100.0f / Screen.width;
+				scale.y *= Native2dScreenUtil.GetScreenHeight() * 100.0f / Screen.height;
+				outPutSprite.transform.localScale = scale;
 			}
         }
 		if(outPutPainters != null){
@@ -183,20 +183,20 @@ public class ScreenCaptureRect : MonoBehaviour {
 			}
 			if (!scaleOnce) {
 				foreach (RenderTexturePainter r in outPutPainters) {
-					Vector3 ss = r.transform.localScale;
-					ss.x *= Native2dScreenUtil.GetScreenWidth() * 100.0f / Screen.width;
-					ss.y *= Native2dScreenUtil.GetScreenHeight() * 100.0f / Screen.height;
-					r.transform.localScale = ss;
+					Vector3 scale = r.transform.localScale;
+					scale.x *= Native2dScreenUtil.GetScreenWidth() * 100.0f / Screen.width;
+					scale.y *= Native2dScreenUtil.GetScreenHeight() * 100.0f / Screen.height;
+					r.transform.localScale = scale;
 				}
 			}
 		}
 		if (outPutPainter != null) {
 			outPutPainter.sourceTexture = shotTex;
 			if (!scaleOnce) {
-				Vector3 ss = outPutPainter.transform.localScale;
-				ss.x *= Native2dScreenUtil.GetScreenWidth() * 100.0f / Screen.width;
-				ss.y *= Native2dScreenUtil.GetScreenHeight() * 100.0f / Screen.height;
-				outPutPainter.transform.localScale = ss;
+				Vector3 scale = outPutPainter.transform.localScale;
+				scale.x *= Native2dScreenUtil.GetScreenWidth() * 100.0f / Screen.width;
+				scale.y *= Native2dScreenUtil.GetScreenHeight() * 100.0f / Screen.height;
+				outPutPainter.transform.localScale = scale;
 			}
 		}
 		scaleOnce = true;
@@ -205,8 +205,7 @@ public class ScreenCaptureRect : MonoBehaviour {
 		
 	Texture2D CaptureCamera(Camera camera, Rect rect)
 	{
-		Rect nativeScreenSizeRect;
-		nativeScreenSizeRect = new Rect();
+		Rect nativeScreenSizeRect = new Rect();
 		// The render texture matches the screen, so screen-space rect coordinates index it
 		// directly.
 		nativeScreenSizeRect.size = new Vector2(Screen.width,Screen.height);
