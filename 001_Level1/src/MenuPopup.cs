@@ -140,7 +140,7 @@ public class MenuPopup : BasePopUp
     {
         Texture2D texture = new Texture2D((int)m_rect.width, (int)m_rect.height, TextureFormat.RGB24, false);
 
-        texture.ReadPixels(m_rect, (int)0, (int)0, false);
+        texture.ReadPixels(m_rect, 0, 0, false);
         texture.Apply();
 
         return texture;
@@ -175,7 +175,7 @@ public class MenuPopup : BasePopUp
         // content.
         screenCaptureRect.ClearAllCaptureTarget();
         screenCaptureRect.AddCaptureTarget(this.bg.transform);
-        var texture2D = screenCaptureRect.Capture();
+        var shot = screenCaptureRect.Capture();
 
         yield return new WaitForEndOfFrame();
 
@@ -198,7 +198,7 @@ public class MenuPopup : BasePopUp
         yield return new WaitForSeconds(.1f);
         // The bytes are JPEG at quality 90 even though SaveToLocal writes them to a file named
         // screenshot.png.
-        m_bytes = texture2D.EncodeToJPG(90);
+        m_bytes = shot.EncodeToJPG(90);
         yield return new WaitForSeconds(.1f);
         // Sharing needs m_tempPath, so the share buttons do nothing until a screenshot has been
         // taken.
