@@ -65,14 +65,14 @@ public class shareAddClose : MonoBehaviour
         }
 
         var canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
-        RectTransform rectc = canvas.GetComponent<RectTransform>();
+        RectTransform canvasRect = canvas.GetComponent<RectTransform>();
         // A zero-height rect gives an infinite or NaN ratio.
         pic.GetComponent<AspectRatioFitter>().aspectRatio = m_rect.width / m_rect.height;
 
         // The popup is scaled to zero so it does not appear in the grabbed frame, and it comes
         // back to full scale after Capture.
         transform.localScale = Vector3.zero;
-        pic.rectTransform.sizeDelta = new Vector2(rectc.sizeDelta.x, rectc.sizeDelta.y);
+        pic.rectTransform.sizeDelta = new Vector2(canvasRect.sizeDelta.x, canvasRect.sizeDelta.y);
 
         float plane = canvas.planeDistance;
         canvas.planeDistance = 10000;
