@@ -18,7 +18,7 @@ public class Captrue : MonoBehaviour {
 
 
         Canvas canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
-        RectTransform rt = canvas.GetComponent<RectTransform>();
+        RectTransform canvasRect = canvas.GetComponent<RectTransform>();
 
         pic.GetComponent<AspectRatioFitter>().aspectRatio = 0;
         pic.rectTransform.sizeDelta = new Vector2(768, 1136);
@@ -38,9 +38,9 @@ public class Captrue : MonoBehaviour {
 
         eatPic.SetActive(true);
         eatPic.GetComponent<RenderTexturePainter>().canvasHeight 
-             = (int)rt.sizeDelta.y;
+             = (int)canvasRect.sizeDelta.y;
         eatPic.GetComponent<RenderTexturePainter>().canvasWidth
-            = (int)rt.sizeDelta.x;
+            = (int)canvasRect.sizeDelta.x;
         eatPic.GetComponent<RenderTexturePainter>().sourceTexture = t;
 
 
@@ -55,26 +55,26 @@ public class Captrue : MonoBehaviour {
     {
 
         Canvas canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
-        RectTransform rt = canvas.GetComponent<RectTransform>();
+        RectTransform canvasRect = canvas.GetComponent<RectTransform>();
 
         // Sized to the canvas; the 768x1136 capture rect is clipped to it below.
-        RenderTexture rt1 = new RenderTexture((int)rt.sizeDelta.x, (int)rt.sizeDelta.y, -3);
+        RenderTexture renderTexture = new RenderTexture((int)canvasRect.sizeDelta.x, (int)canvasRect.sizeDelta.y, -3);
 
-        Graphics.SetRenderTarget(rt1);
+        Graphics.SetRenderTarget(renderTexture);
         // Cleared to transparent so areas the camera leaves empty keep alpha 0.
         GL.Clear(true, true, new Color(1, 1, 1, 0f));
         RenderTexture.active = null;
 
 
-        camera.targetTexture = rt1;
+        camera.targetTexture = renderTexture;
         camera.Render();
         
         // ReadPixels reads from the active render texture, so it must be set first.
-        RenderTexture.active = rt1;
+        RenderTexture.active = renderTexture;
         // The texture takes the clipped rect's size, so a canvas smaller than 768x1136 is read in
         // full and no further.
-        rect.width = Mathf.Min(rect.width, rt1.width);
-        rect.height = Mathf.Min(rect.height, rt1.height);
+        rect.width = Mathf.Min(rect.width, renderTexture.width);
+        rect.height = Mathf.Min(rect.height, renderTexture.height);
         Texture2D screenShot = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGBA32, false);
         screenShot.ReadPixels(rect, 0, 0, false);
         screenShot.Compress(false);
@@ -83,7 +83,7 @@ public class Captrue : MonoBehaviour {
         camera.targetTexture = null;
         RenderTexture.active = null;
 
-        DestroyImmediate(rt1);
+        DestroyImmediate(renderTexture);
         return screenShot;
     }
 
