@@ -38,13 +38,13 @@ public class EyeFollowMouse : MonoBehaviour
         {
             // Moves one unit toward the touch in the screen plane, then the box clamp limits it, e.g.
             // a radius of 0.2 caps the offset at 0.2.
-            Vector3 p = ((Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.position)).normalized;
-            Vector3 v = transform.localPosition + p;
-            v.x = Mathf.Clamp(v.x, m_MinX, m_MaxX);
-            v.y = Mathf.Clamp(v.y, m_MinY, m_MaxY);
-            v.z = transform.localPosition.z;
+            Vector3 direction = ((Vector2)(Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.position)).normalized;
+            Vector3 target = transform.localPosition + direction;
+            target.x = Mathf.Clamp(target.x, m_MinX, m_MaxX);
+            target.y = Mathf.Clamp(target.y, m_MinY, m_MaxY);
+            target.z = transform.localPosition.z;
             // Frame-rate dependent easing; a damp times deltaTime above 1 overshoots the target.
-            transform.localPosition = Vector3.Lerp(transform.localPosition, v, followDamp * Time.deltaTime);
+            transform.localPosition = Vector3.Lerp(transform.localPosition, target, followDamp * Time.deltaTime);
         }
         else
         {
