@@ -69,8 +69,7 @@ public abstract class BaseGameViewController : BaseView
                 {
                     // The next tool is picked by count, so this matches list order only if tools
                     // finish in that order; with 2 of 5 done, index 2 is enabled.
-                    var check = checkTools[doneCount];
-                    check.SetTouchEnable(true);
+                    checkTools[doneCount].SetTouchEnable(true);
                 }
             }
         }));
