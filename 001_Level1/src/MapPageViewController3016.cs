@@ -23,7 +23,7 @@ public class MapPageViewController3016 : MonoBehaviour
     public GameObject[] horse;
     public GameObject choosePartical;
     private bool _isNext = true;
-    private int i = 0;
+    private int rateUsTapCount = 0;
 
     void Awake()
     {
@@ -345,8 +345,7 @@ public class MapPageViewController3016 : MonoBehaviour
     IEnumerator LoadNextLv()
     {
         yield return new WaitForSeconds(2.5f);
-        string levelName;
-        levelName = "Level2";
+        string levelName = "Level2";
         // Only 3, 4, 5, 6 and 8 have their own scene; any other value, including horse1's 2, loads
         // Level2.
         if (m_NextLv == 3)
@@ -389,12 +388,12 @@ public class MapPageViewController3016 : MonoBehaviour
     }
 
     public void rateus() {
-        i++;
+        rateUsTapCount++;
         // Every fifth call shows the prompt; the counter persists between calls.
-        if (i == 5)
+        if (rateUsTapCount == 5)
         {
             BasePopUp.Show<RateUsPopUp>("RateUsPopUp");
-            i=0;
+            rateUsTapCount=0;
         }
     }
 
