@@ -161,7 +161,7 @@ public class MapPageViewController : MonoBehaviour {
             // starts.
             if (!PluginManager.Instance.IsAdRemovedByIAP)
             {
-                PluginManager.Instance.adsPlugin.ShowAd(2722);
+                PluginManager.Instance.adsPlugin.ShowAd(AdPos.game_vibe_details);
             }
         };
     }
@@ -177,7 +177,7 @@ public class MapPageViewController : MonoBehaviour {
         {
             if (!PluginManager.Instance.IsAdRemovedByIAP)
             {
-                PluginManager.Instance.adsPlugin.ShowAd(2722);
+                PluginManager.Instance.adsPlugin.ShowAd(AdPos.game_vibe_details);
             }
         };
     }

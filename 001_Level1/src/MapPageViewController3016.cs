@@ -370,7 +370,7 @@ public class MapPageViewController3016 : MonoBehaviour
         loading.OnLoadStart += obj => {
             if (!PluginManager.Instance.IsAdRemovedByIAP)
             {
-                PluginManager.Instance.adsPlugin.ShowAd(2722);
+                PluginManager.Instance.adsPlugin.ShowAd(AdPos.game_vibe_details);
             }
         };
 
