@@ -231,8 +231,7 @@ public class BasePopUp : MonoBehaviour
                             {
                                 // Uses 100 pixels per unit with no extrusion. The whole texture
                                 // becomes one sprite, so OnDestroy's full-rect check destroys it.
-                                Sprite mySprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), asset.pivot, 100, 0, asset.meshType);
-                                loadedSprite[asset.path] = mySprite;
+                                loadedSprite[asset.path] = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), asset.pivot, 100, 0, asset.meshType);
                             }
                             break;
                     }
@@ -536,10 +535,9 @@ public class BasePopUp : MonoBehaviour
     /// </summary>
     public static T Show<T>(string name, Transform scaleCenter = null)
     {
-        Transform trans = (Instantiate(Resources.Load<Transform>(name))) as Transform;
-        GameObject go = GameObject.FindGameObjectWithTag("Canvas");
+        Transform trans = Instantiate(Resources.Load<Transform>(name));
         // SetParent keeps world position by default, so the local transform is reset after it.
-        trans.SetParent(go.transform);
+        trans.SetParent(GameObject.FindGameObjectWithTag("Canvas").transform);
         trans.transform.localScale = Vector3.one;
         trans.transform.localPosition = Vector3.zero;
         BasePopUp basePopUp = trans.GetComponent<BasePopUp>();
