@@ -60,18 +60,18 @@ public class shareAddClose1 : MonoBehaviour
 		// Defaults to the full screen and is narrowed only when an active CameraZone exists.
 		m_rect = new Rect(0f, 0f, Screen.width, Screen.height);
 		m_camereZone = GameObject.FindGameObjectWithTag("CameraZone");
-		if ((bool)m_camereZone && m_camereZone.activeSelf)
+		if (m_camereZone && m_camereZone.activeSelf)
 		{
 			// Child 0 is the top-left corner and child 1 the bottom-right. For screen points (100,
 			// 800) and (900, 200) the rect is x 100, y 200, w 800, h 600.
-			Vector3 position = m_camereZone.transform.GetChild(0).position;
-			Vector3 position2 = m_camereZone.transform.GetChild(1).position;
-			position = Camera.main.WorldToScreenPoint(position);
-			position2 = Camera.main.WorldToScreenPoint(position2);
-			m_rect.x = position.x;
-			m_rect.y = position2.y;
-			m_rect.width = position2.x - position.x;
-			m_rect.height = position.y - position2.y;
+			Vector3 topLeft = m_camereZone.transform.GetChild(0).position;
+			Vector3 bottomRight = m_camereZone.transform.GetChild(1).position;
+			topLeft = Camera.main.WorldToScreenPoint(topLeft);
+			bottomRight = Camera.main.WorldToScreenPoint(bottomRight);
+			m_rect.x = topLeft.x;
+			m_rect.y = bottomRight.y;
+			m_rect.width = bottomRight.x - topLeft.x;
+			m_rect.height = topLeft.y - bottomRight.y;
 		}
 		Canvas canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
 		RectTransform canvasRect = canvas.GetComponent<RectTransform>();
@@ -256,12 +256,12 @@ public class shareAddClose1 : MonoBehaviour
 	{
 		if (base.enabled && !string.IsNullOrEmpty(m_tempPath))
 		{
-			string text = "";
+			string linkText = "";
 			if (!string.IsNullOrEmpty(UnlockManager.downloadLink))
 			{
-				text = string.Empty + UnlockManager.downloadLink;
+				linkText = string.Empty + UnlockManager.downloadLink;
 			}
-			PluginManager.Instance.sharePlugin.ShareToTwitter("The 1920s Face Paint Party is soooo cool~~~ " + text, m_tempPath);
+			PluginManager.Instance.sharePlugin.ShareToTwitter("The 1920s Face Paint Party is soooo cool~~~ " + linkText, m_tempPath);
 		}
 	}
 
@@ -269,12 +269,12 @@ public class shareAddClose1 : MonoBehaviour
 	{
 		if (base.enabled && !string.IsNullOrEmpty(m_tempPath))
 		{
-			string text = "";
+			string linkText = "";
 			if (!string.IsNullOrEmpty(UnlockManager.downloadLink))
 			{
-				text = string.Empty + UnlockManager.downloadLink;
+				linkText = string.Empty + UnlockManager.downloadLink;
 			}
-			PluginManager.Instance.sharePlugin.ShareToEmail(emailTitle, emailContent + text, m_tempPath);
+			PluginManager.Instance.sharePlugin.ShareToEmail(emailTitle, emailContent + linkText, m_tempPath);
 		}
 	}
 
@@ -298,9 +298,9 @@ public class shareAddClose1 : MonoBehaviour
 				File.WriteAllBytes(path, m_bytes);
 				return path;
 			}
-			string path2 = Application.persistentDataPath + "/screenshot.png";
-			File.WriteAllBytes(path2, m_bytes);
-			return path2;
+			string persistentPath = Application.persistentDataPath + "/screenshot.png";
+			File.WriteAllBytes(persistentPath, m_bytes);
+			return persistentPath;
 		}
 		return null;
 	}
