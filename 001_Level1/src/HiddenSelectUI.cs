@@ -89,9 +89,7 @@ public class HiddenSelectUI : MonoBehaviour
         // on both lists shrinking together.
         var random = Random.Range(0, hiddContentList.Count);
 
-        var targetHidd = targetHiddContentList[random];
-
-        PromptAnimation(targetHidd);
+        PromptAnimation(targetHiddContentList[random]);
 
     }
 
