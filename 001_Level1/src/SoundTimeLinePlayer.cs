@@ -28,8 +28,7 @@ public class SoundTimeLinePlayer : MonoBehaviour{
             if (m_instance == null)
             {
                 GameObject go = new GameObject();
-                var player = go.AddComponent<SoundTimeLinePlayer>();
-                return player;
+                return go.AddComponent<SoundTimeLinePlayer>();
             }
             else
             {
@@ -90,10 +89,8 @@ public class SoundTimeLinePlayer : MonoBehaviour{
                 var subSplit = split.Split(',');
                 // A pair with no comma, including a trailing ';', makes subSplit[1] or float.Parse
                 // throw.
-                float delay = float.Parse (subSplit [0], CultureInfo.InvariantCulture);
-                string path = subSplit [1];
-                e.delay = delay;
-                e.path = path;
+                e.delay = float.Parse (subSplit [0], CultureInfo.InvariantCulture);
+                e.path = subSplit [1];
                 result.Add (e);
             }
         }
