@@ -40,8 +40,7 @@ namespace Level1
             Debug.Log("currentLevelName: " + currentLevelName);
             // Takes only the last character: "Level1" gives 1. A two-digit namespace such as
             // "Level12" would give 2, and a non-digit ending throws FormatException.
-            int level = int.Parse(currentLevelName.Substring(currentLevelName.Length - 1, 1));
-            return level;
+            return int.Parse(currentLevelName.Substring(currentLevelName.Length - 1, 1));
         }
 
         protected override void PreLoadComplete()
