@@ -55,9 +55,9 @@ public class SecondScrollView : MonoBehaviour {
                     });
 
             }).SetDelay(0.3f);
-        var bfirst=GamePageManager.gamePageInstance.baseGameUIController.hideSecondBarAutoShowFirstBar;
-        GamePageManager.gamePageInstance.baseGameUIController.HideSecondBar(bfirst);
-        GamePageManager.gamePageInstance.baseGameUIController.HideBottomSecondBar(bfirst);
+        var autoShowFirstBar=GamePageManager.gamePageInstance.baseGameUIController.hideSecondBarAutoShowFirstBar;
+        GamePageManager.gamePageInstance.baseGameUIController.HideSecondBar(autoShowFirstBar);
+        GamePageManager.gamePageInstance.baseGameUIController.HideBottomSecondBar(autoShowFirstBar);
     }
 
     public void Show(float delay){
