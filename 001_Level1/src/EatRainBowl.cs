@@ -5,7 +5,7 @@ public class EatRainBowl : MonoBehaviour
 {
     private float time;
     public ParticleSystem fire;
-    private int num;
+    private int comboCount;
 
 
     public GameObject rainBow;
@@ -21,8 +21,8 @@ public class EatRainBowl : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0))
         {
-            num++;
-            Debug.Log(num);
+            comboCount++;
+            Debug.Log(comboCount);
         }
 
         // Same combo ladder as EatCotton, but it decays every 0.3 seconds and counts taps even
@@ -31,32 +31,32 @@ public class EatRainBowl : MonoBehaviour
         {
 
             time = 0;
-            num--;
-            if (num <= 0)
+            comboCount--;
+            if (comboCount <= 0)
             {
-                num = 0;
+                comboCount = 0;
                 closeRainBow(rainBow);
             }
-            if (num >= 2 && num <= 4)
+            if (comboCount >= 2 && comboCount <= 4)
             {
                 openRainBow(rainBow);
                 closeRainBow(rainBow1);
             }
-            if (num >= 5 && num <= 7)
+            if (comboCount >= 5 && comboCount <= 7)
             {
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
                 closeRainBow(rainBow2);
 
             }
-            if (num >= 8 && num <= 10)
+            if (comboCount >= 8 && comboCount <= 10)
             {
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
                 openRainBow(rainBow2);
                 closeRainBow(rainBow3);
             }
-            if (num >= 11 && num <= 13)
+            if (comboCount >= 11 && comboCount <= 13)
             {
                 // Play is called again on every tick while the combo stays at 11 or above.
                 fire.Play();
@@ -67,7 +67,7 @@ public class EatRainBowl : MonoBehaviour
                 closeRainBow(rainBow4);
 
             }
-            if (num >= 14)
+            if (comboCount >= 14)
             {
                 fire.Play();
                 openRainBow(rainBow);
@@ -75,7 +75,7 @@ public class EatRainBowl : MonoBehaviour
                 openRainBow(rainBow2);
                 openRainBow(rainBow3);
                 openRainBow(rainBow4);
-                num = 14;
+                comboCount = 14;
             }
         }
     }
