@@ -49,20 +49,20 @@ public class MapPageManager3016 : GamePageManager
 
     }
 
-    int i = 0;
+    int rateusCallCount = 0;
     /// <summary>
     /// The counter lives in memory only, so it restarts at 0 in each session and on each new
     /// instance. The popup shows on the fifth call, after which the counter resets.
     /// </summary>
     public void rateus() {
-        i++;
+        rateusCallCount++;
         viewController.StartCoroutine(viewController.ShowAnim());
         uiController.StartCoroutine(uiController.ShowUI());
 
-        if (i == 5)
+        if (rateusCallCount == 5)
         {
             BasePopUp.Show<RateUsPopUp>("RateUsPopUp", null);
-            i = 0;
+            rateusCallCount = 0;
         }
         RoleManager.Instance.isEnterFromStoryPage = false;
     }
