@@ -36,9 +36,9 @@ public class RateUsPopUp : BasePopUp
         onCloseEvent.AddListener(() =>
         {
             ConfirmPopUpController confirmPopup = BasePopUp.Show<ConfirmPopUpController>("ReteUsSecondPopUp");
-            confirmPopup.Show("Your suggestion and comments will be taken into consideration for our next app.", (bool obj) =>
+            confirmPopup.Show("Your suggestion and comments will be taken into consideration for our next app.", (bool confirmed) =>
             {
-                if (obj)
+                if (confirmed)
                 {
                     UnlockManager.instance.SaveRateused();
                     PluginManager.Instance.internalSDk.rateUs();
