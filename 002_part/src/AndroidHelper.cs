@@ -60,8 +60,7 @@ public class AndroidHelper
     public static AndroidJavaObject getObj()
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject obj = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        return obj;
+        return jc.GetStatic<AndroidJavaObject>("currentActivity");
     }
 
     /// <summary>
@@ -99,8 +98,8 @@ public class AndroidHelper
     {
         if (_analyticsManagerJavaObj == null)
         {
-            AndroidJavaClass notAdsManagerJc = new AndroidJavaClass(_analyticsManagerPkgName);
-            _analyticsManagerJavaObj = notAdsManagerJc.GetStatic<AndroidJavaObject>("instance");
+            AndroidJavaClass analyticsManagerJc = new AndroidJavaClass(_analyticsManagerPkgName);
+            _analyticsManagerJavaObj = analyticsManagerJc.GetStatic<AndroidJavaObject>("instance");
         }
         return _analyticsManagerJavaObj;
     }

@@ -48,8 +48,7 @@ public class PelriLorAdsUnityAdapter {
   public string getAdid(int adType)
   {
     // adType goes across as a Java int, and the native method must return a Java String.
-    string result = AndroidHelper.getAdsManagerAndroidObject().Call<string>(_methodGetAdId, adType);
-    return result;
+    return AndroidHelper.getAdsManagerAndroidObject().Call<string>(_methodGetAdId, adType);
   }
 
   [System.Obsolete("getBannerSize is deprecated and no-op.")]

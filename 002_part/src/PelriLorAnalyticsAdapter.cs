@@ -83,8 +83,7 @@ public class PelriLorAnalyticsAdapter {
   public bool getDebugMode()
   {
     // Call<bool> expects a Java boolean back. Any other return type fails at runtime.
-    bool result = AndroidHelper.getAnalyticsManagerAndroidObject().Call<bool>(_methodGetDebugMode);
-    return result;
+    return AndroidHelper.getAnalyticsManagerAndroidObject().Call<bool>(_methodGetDebugMode);
   }
 
   public void setGameObjName(string name)

@@ -80,8 +80,7 @@ public class PelriLorInternalAdapter {
 
   public bool isRated()
   {
-    bool result = AndroidHelper.getInternalAndroidObject().Call<bool>(_methodIsRated);
-    return result;
+    return AndroidHelper.getInternalAndroidObject().Call<bool>(_methodIsRated);
   }
 
   public void openUrl(string url)
@@ -91,8 +90,7 @@ public class PelriLorInternalAdapter {
 
   public string getSdcardPath()
   {
-    string result = AndroidHelper.getInternalAndroidObject().Call<string>(_methodGetSdPath);
-    return result;
+    return AndroidHelper.getInternalAndroidObject().Call<string>(_methodGetSdPath);
   }
 
   // return image file path.
@@ -170,20 +168,17 @@ public class PelriLorInternalAdapter {
 
   public bool checkNetworkAvailable()
   {
-    bool isAvailable = AndroidHelper.getInternalAndroidObject().Call<bool>(_methodCheckNetworkAvailable);
-    return isAvailable;
+    return AndroidHelper.getInternalAndroidObject().Call<bool>(_methodCheckNetworkAvailable);
   }
 
   public bool isTablet()
   {
-    bool result = AndroidHelper.getInternalAndroidObject().Call<bool>(_methodIsTablet);
-    return result;
+    return AndroidHelper.getInternalAndroidObject().Call<bool>(_methodIsTablet);
   }
 
   public float densityScale()
   {
-    float result = AndroidHelper.getInternalAndroidObject().Call<float>(_methodDensityScale);
-    return result;
+    return AndroidHelper.getInternalAndroidObject().Call<float>(_methodDensityScale);
   }
 
   /// <summary>
