@@ -18,8 +18,7 @@ public class GlobalManager : MonoBehaviour
         {
             if (m_instance == null)
             {
-                GameObject obj = new GameObject("[GlobalManager]");
-                return obj.AddComponent<GlobalManager>();
+                return new GameObject("[GlobalManager]").AddComponent<GlobalManager>();
             }
             return m_instance;
         }

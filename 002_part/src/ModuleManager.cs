@@ -12,8 +12,7 @@ public class ModuleManager : MonoBehaviour
             if (m_instance == null)
             {
                 // Awake runs during AddComponent and records the new component as m_instance.
-                GameObject obj = new GameObject("[ModuleManager]");
-                return obj.AddComponent<ModuleManager>();
+                return new GameObject("[ModuleManager]").AddComponent<ModuleManager>();
             }
             return m_instance;
         }

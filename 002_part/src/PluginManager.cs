@@ -51,9 +51,7 @@ public class PluginManager : MonoBehaviour {
 			// this same object.
 			if (m_instance == null) {
 				GameObject pluginMgrObj = new GameObject ("[PluginManager]");
-				PluginManager mgr = pluginMgrObj.AddComponent<PluginManager> ();
-
-				return mgr;
+				return pluginMgrObj.AddComponent<PluginManager> ();
 			} else {
 				return m_instance;
 			}
