@@ -30,7 +30,7 @@ public class ProgressIndicator : MonoBehaviour {
     private float barWidth;
     private RectTransform markRectTransform;
 
-    private float m_tempAddPercent = 0;
+    private float m_pendingAddPercent = 0;
     private float m_speed = 0.015f;
     private string m_currentProgressKey = "";
     /// <summary>
@@ -58,7 +58,7 @@ public class ProgressIndicator : MonoBehaviour {
     {
         progress.fillAmount = 0;
         text.text = ((int)(progress.fillAmount * 100)) + "%";
-        m_tempAddPercent = 0;
+        m_pendingAddPercent = 0;
         m_currentProgressKey = "";
         if (markRectTransform != null)
             markRectTransform.anchoredPosition = markStartPos;
@@ -101,7 +101,7 @@ public class ProgressIndicator : MonoBehaviour {
         m_currentProgressKey = key;
         progress.fillAmount = percent;
         text.text = ((int)(progress.fillAmount * 100)) + "%";
-        m_tempAddPercent = 0;
+        m_pendingAddPercent = 0;
         if (mark != null)
         {
             markRectTransform.anchoredPosition = markStartPos;
@@ -171,7 +171,7 @@ public class ProgressIndicator : MonoBehaviour {
             }
             else if(percent > progress.fillAmount)
             {
-                m_tempAddPercent = percent - progress.fillAmount;
+                m_pendingAddPercent = percent - progress.fillAmount;
                 progressDic[key] = percent;
             }
         }
@@ -185,7 +185,7 @@ public class ProgressIndicator : MonoBehaviour {
         // Clearing the key stops Update so the tween alone drives the fill.
         m_currentProgressKey = "";
         progress.fillAmount = f_from;
-        DOTween.To(() => { return (float)progress.fillAmount; }, (float fill) => {progress.fillAmount = fill; }, f_to, dt).OnUpdate(() => {
+        DOTween.To(() => { return progress.fillAmount; }, (float fill) => {progress.fillAmount = fill; }, f_to, dt).OnUpdate(() => {
             text.text = ((int)(progress.fillAmount * 100)) + "%";
         }).OnComplete(()=> {
             hideProgress(()=> { resetProgress();});
@@ -219,10 +219,10 @@ public class ProgressIndicator : MonoBehaviour {
             return ;
         // Adds a fixed 0.015 each frame while enough of the pending increase is left; any
         // remainder under 0.015 is never shown.
-        float tempSpeedValue = m_tempAddPercent - m_speed;
-        if (tempSpeedValue >= 0)
+        float pendingAfterStep = m_pendingAddPercent - m_speed;
+        if (pendingAfterStep >= 0)
         {
-            m_tempAddPercent = tempSpeedValue;
+            m_pendingAddPercent = pendingAfterStep;
             progress.fillAmount += m_speed;
             text.text = ((int)(progress.fillAmount * 100)) + "%";
             if (markRectTransform != null)
@@ -254,8 +254,7 @@ public class ProgressIndicator : MonoBehaviour {
             return 0;
         else
         {
-            float tempPercent = progressDic[key];
-            return tempPercent;
+            return progressDic[key];
         }
     }
 }
