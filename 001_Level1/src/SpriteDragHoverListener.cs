@@ -85,9 +85,8 @@ public class SpriteDragHoverListener : MonoBehaviour {
 		if(indicator != null)
 			_specifiedTargetsIndicator.Add(target,indicator);
 	}
-	public void RemoveSpecifiedTarget(GameObject obj, bool destory = true){
-		Collider2D col = obj.GetComponent<Collider2D>();
-		RemoveSpecifiedTarget(col , destory);
+	public void RemoveSpecifiedTarget(GameObject targetGameObject, bool destory = true){
+		RemoveSpecifiedTarget(targetGameObject.GetComponent<Collider2D>() , destory);
 	}
 	public void RemoveSpecifiedTarget(Collider2D target, bool destory = true)
 	{
@@ -121,8 +120,7 @@ public class SpriteDragHoverListener : MonoBehaviour {
 
 	public void HideTargetIndicator(GameObject targetGameObject)
 	{
-		Collider2D col = targetGameObject.GetComponent<Collider2D>();
-		HideTargetIndicator(col);
+		HideTargetIndicator(targetGameObject.GetComponent<Collider2D>());
 	}
 
 	public void HideTargetIndicator(Collider2D target)

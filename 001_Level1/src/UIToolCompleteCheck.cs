@@ -79,8 +79,7 @@ public class UIToolCompleteCheck : MonoBehaviour
 
     private void ShakeAnimation()
     {
-        RectTransform trans = transform.GetComponent<RectTransform>();
-        trans.DOShakeAnchorPos(0.5f, 10f, 20, 40f, false, true);
+        transform.GetComponent<RectTransform>().DOShakeAnchorPos(0.5f, 10f, 20, 40f, false, true);
     }
 
 	private void OnClick(){
@@ -98,10 +97,10 @@ public class UIToolCompleteCheck : MonoBehaviour
 	{
 		float during = 0.4f;
 		float changeScale = 0.2f;
-		Sequence ss = DOTween.Sequence ();
-		ss.Append (transform.DOScale (_baseScale * (1 + changeScale), during / 2));
-		ss.Append (transform.DOScale (_baseScale, during / 2));
-		ss.Play ();
+		Sequence bounce = DOTween.Sequence ();
+		bounce.Append (transform.DOScale (_baseScale * (1 + changeScale), during / 2));
+		bounce.Append (transform.DOScale (_baseScale, during / 2));
+		bounce.Play ();
 	}
 
 	/// <summary>
