@@ -51,7 +51,7 @@ public class jieTu : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-       Texture2D shot = CaptureCamera(captruCamers, new Rect(0, 0, 768, 1136));
+       Texture2D shot = CaptureCamera(captruCamers, m_rect);
         pic.texture = shot;
 
         eatPic.SetActive(true);
@@ -73,10 +73,10 @@ public class jieTu : MonoBehaviour
     {
         //创建一个RenderTexture对象  
         var canvas = GameObject.FindGameObjectWithTag("Canvas").GetComponent<Canvas>();
-        RectTransform rect1 = canvas.GetComponent<RectTransform>();
+        RectTransform canvasRect = canvas.GetComponent<RectTransform>();
         // The render texture follows the canvas sizeDelta; the 768x1136 read rect is clipped to it
         // below.
-        RenderTexture rt = new RenderTexture((int)rect1.sizeDelta.x, (int)rect1.sizeDelta.y, -3);
+        RenderTexture rt = new RenderTexture((int)canvasRect.sizeDelta.x, (int)canvasRect.sizeDelta.y, -3);
         //临时设置相关相机的targetTexture为rt, 并手动渲染相关相机  
         Graphics.SetRenderTarget(rt);
         // rt is cleared to transparent white so areas the camera does not draw read back with
