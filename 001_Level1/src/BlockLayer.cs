@@ -32,17 +32,17 @@ public class BlockLayer : MonoBehaviour {
         // Remove with nothing shown does nothing.
         if (blocks.Count >0)
         {
-            var one = blocks[blocks.Count - 1];
+            var top = blocks[blocks.Count - 1];
             // Popped from the list at once, so a delayed destroy is not popped twice by a later
             // Remove.
             blocks.RemoveAt(blocks.Count - 1);
             if (delay > 0f)
             {
-                Object.Destroy(one.gameObject, delay);
+                Object.Destroy(top.gameObject, delay);
             }
             else
             {
-                Object.Destroy(one.gameObject);
+                Object.Destroy(top.gameObject);
             }
 
         }

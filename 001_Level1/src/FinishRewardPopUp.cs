@@ -70,14 +70,14 @@ public class FinishRewardPopUp : BasePopUp
 
         var nScale = Vector3.one;
 
-        var delay = 1f;
+        var duration = 1f;
 
-        var s = DOTween.Sequence();
+        var pulse = DOTween.Sequence();
         float scaleOut = 0.2f;
         // A pulse of 1.2x and back, each half lasting 0.5s.
-        s.Append(target.DOScale(nScale * (1 + scaleOut), delay / 2f));
-        s.Append(target.DOScale(new Vector3(nScale.x, nScale.y, 1), delay / 2f));
-        s.Play().OnComplete(ShowRewardAnimation);
+        pulse.Append(target.DOScale(nScale * (1 + scaleOut), duration / 2f));
+        pulse.Append(target.DOScale(new Vector3(nScale.x, nScale.y, 1), duration / 2f));
+        pulse.Play().OnComplete(ShowRewardAnimation);
     }
 
     private void ShowRewardAnimation()

@@ -25,21 +25,21 @@ public class MapUIController3016 : MonoBehaviour
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing",1,0.4f);
 
         //加载音效
-        int flag = PlayerPrefs.GetInt("audio", 1);
-        btnSound.GetComponent<Toggle>().isOn = flag == 0 ? true : false;
+        int audio = PlayerPrefs.GetInt("audio", 1);
+        btnSound.GetComponent<Toggle>().isOn = audio == 0 ? true : false;
         // Added after isOn is set, so loading the saved state does not fire OnAudioChange.
         btnSound.GetComponent<Toggle>().onValueChanged.AddListener(OnAudioChange);
 
     }
 
-    private void OnAudioChange( bool flag)
+    private void OnAudioChange( bool muted)
     {
         // Plays before the volume changes, so turning sound off still gives a click.
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
 
-        btnSound.GetComponent<Toggle>().isOn = flag;
-        PlayerPrefs.SetInt("audio", flag ? 0 : 1);
-        AudioListener.volume = flag ? 0 : 1;
+        btnSound.GetComponent<Toggle>().isOn = muted;
+        PlayerPrefs.SetInt("audio", muted ? 0 : 1);
+        AudioListener.volume = muted ? 0 : 1;
         PlayerPrefs.Save();
     }
 

@@ -24,28 +24,28 @@ public class SpoonPos : MonoBehaviour
             // hitting only the "Ray" layer.
             RaycastHit2D hit = Physics2D.Raycast(transform.position, new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y), 10f, 1 << LayerMask.NameToLayer("Ray"));
 
-            float tempx = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
-            float tempy = Camera.main.ScreenToWorldPoint(Input.mousePosition).y;
+            float x = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
+            float y = Camera.main.ScreenToWorldPoint(Input.mousePosition).y;
 
-                if (tempx <= -73f)
+                if (x <= -73f)
                 {
-                    tempx = -73f;
+                    x = -73f;
                 }
-                if (tempx >= 97f)
+                if (x >= 97f)
                 {
-                    tempx = 97f;
-
-                }
-                if (tempy <= -180f)
-                {
-                    tempy = -180f;
-                }
-                if (tempy >= 272f)
-                {
-                    tempy = 272f;
+                    x = 97f;
 
                 }
-                transform.position = new Vector3(tempx, tempy, transform.position.z);
+                if (y <= -180f)
+                {
+                    y = -180f;
+                }
+                if (y >= 272f)
+                {
+                    y = 272f;
+
+                }
+                transform.position = new Vector3(x, y, transform.position.z);
         }
     }
 
