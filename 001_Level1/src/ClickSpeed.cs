@@ -3,14 +3,14 @@ using DG.Tweening;
 using UnityEngine.Events;
 
 /// <summary>
-/// Tap-speed meter: taps add to tapCount, and every 0.3 s one is taken away, so the rainbow tiers show
+/// Tap-speed meter: taps add to combo, and every 0.3 s one is taken away, so the rainbow tiers show
 /// how fast the player keeps tapping.
 /// </summary>
 public class ClickSpeed : MonoBehaviour
 {
     float time;
     public ParticleSystem fire;
-    int tapCount;
+    int combo;
     public GameObject rainBow;
     public GameObject rainBow1;
     public GameObject rainBow2;
@@ -23,43 +23,43 @@ public class ClickSpeed : MonoBehaviour
         time += Time.deltaTime;
         if (Input.GetMouseButtonDown(0))
         {
-            tapCount++;
-            Debug.Log(tapCount);
+            combo++;
+            Debug.Log(combo);
         }
         if (time >= 0.3f)
         {
             time = 0;
-            // With no taps, tapCount drops by one each 0.3 s, so 14 falls to 0 in about 4.2 s.
-            tapCount--;
-            if (tapCount <= 0)
+            // With no taps, combo drops by one each 0.3 s, so 14 falls to 0 in about 4.2 s.
+            combo--;
+            if (combo <= 0)
             {
-                // tapCount clamps at 0 and 14, so bursts beyond 14 taps do not pile up a backlog.
-                tapCount = 0;
+                // combo clamps at 0 and 14, so bursts beyond 14 taps do not pile up a backlog.
+                combo = 0;
                 closeRainBow(rainBow);
             }
-            // tapCount 1 matches no tier, so nothing changes at that level.
-            if (tapCount >= 2 && tapCount <= 4)
+            // combo 1 matches no tier, so nothing changes at that level.
+            if (combo >= 2 && combo <= 4)
             {
                 openRainBow(rainBow);
                 closeRainBow(rainBow1);
                 
             }
-            if (tapCount >= 5 && tapCount <= 7)
+            if (combo >= 5 && combo <= 7)
             {
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
                 closeRainBow(rainBow2);
             }
-            if (tapCount >= 8 && tapCount <= 10)
+            if (combo >= 8 && combo <= 10)
             {
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
                 openRainBow(rainBow2);
                 closeRainBow(rainBow3);
             }
-            if (tapCount >= 11 && tapCount <= 13)
+            if (combo >= 11 && combo <= 13)
             {
-                // Fire plays on every tick once tapCount reaches 11.
+                // Fire plays on every tick once combo reaches 11.
                 fire.Play();
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
@@ -67,7 +67,7 @@ public class ClickSpeed : MonoBehaviour
                 openRainBow(rainBow3);
                 closeRainBow(rainBow4);
             }
-            if (tapCount >= 14)
+            if (combo >= 14)
             {
                 fire.Play();
                 openRainBow(rainBow);
@@ -76,7 +76,7 @@ public class ClickSpeed : MonoBehaviour
                 openRainBow(rainBow3);
                 openRainBow(rainBow4);
 
-                tapCount = 14;
+                combo = 14;
             }
         }
         #endregion

@@ -5,18 +5,18 @@ public class CreatGem : MonoBehaviour {
 
     public Transform parent;
     public GameObject gem;
-    private int clickCount = 0;
+    private int tapsSinceGem = 0;
 
 	// Update is called once per frame
 	void Update () {
         if (Input.GetMouseButtonDown(0))
         {
-            clickCount++;
+            tapsSinceGem++;
             // Every tenth click spawns one gem, and the counter starts over afterwards.
-            if (clickCount==10)
+            if (tapsSinceGem==10)
             {
                 InsGem();
-                clickCount = 0;
+                tapsSinceGem = 0;
             }
         }
     }

@@ -9,18 +9,18 @@ public class CreatGems : MonoBehaviour
 {
     public Transform parent;
     public GameObject gem;
-    int tapCount=0;
+    int tapsSinceGem=0;
 
     // Update is called once per frame
     void Update()
     {
         if (Input.GetMouseButtonDown(0))
         {
-            tapCount++;
-            if (tapCount == 10)
+            tapsSinceGem++;
+            if (tapsSinceGem == 10)
             {
                 InsGem();
-                tapCount = 0;
+                tapsSinceGem = 0;
             }
         }
     }

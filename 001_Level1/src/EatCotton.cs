@@ -24,7 +24,7 @@ public class EatCotton : MonoBehaviour
     private float time;
     public ParticleSystem fire;
     private int combo;
-    private int tapCount = 0;
+    private int tapsSinceGem = 0;
     public GameObject rainBow;
     public GameObject rainBow1;
     public GameObject rainBow2;
@@ -149,13 +149,13 @@ public class EatCotton : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             ClickTool();
-            tapCount += 1;
+            tapsSinceGem += 1;
             combo += 1;
             // Every fifteenth tap plays a random praise voice; a gem spawns only while isAtLevel3
             // is set.
-            if (tapCount == 15)
+            if (tapsSinceGem == 15)
             {
-                tapCount = 0;
+                tapsSinceGem = 0;
                 if (isAtLevel3)
                     InsGem();
                 AudioManager.Instance.PlaySoundEffect("Vo/" + decorationSoundName[Random.Range(0, decorationSoundName.Length)]);

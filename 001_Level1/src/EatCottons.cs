@@ -30,7 +30,7 @@ public class EatCottons : MonoBehaviour
 
     float time;
     public ParticleSystem fire;
-    int tapMeter;
+    int combo;
     public GameObject rainBow;
     public GameObject rainBow1;
     public GameObject rainBow2;
@@ -60,10 +60,10 @@ public class EatCottons : MonoBehaviour
             {
                 return;
             }
-            // tapsSinceGem paces gem spawning while tapMeter feeds the tap-speed meter; they are counted apart
+            // tapsSinceGem paces gem spawning while combo feeds the tap-speed meter; they are counted apart
             // so resetting one leaves the other.
             tapsSinceGem++;
-            tapMeter++;
+            combo++;
             if (tapsSinceGem == 10)
             {
                 tapsSinceGem = 0;
@@ -79,39 +79,39 @@ public class EatCottons : MonoBehaviour
         if (time >= 0.2f)
         {
             time = 0;
-            // With no taps, tapMeter drops by one each 0.2 s, so 14 falls to 0 in about 2.8 s.
-            tapMeter--;
-            if (tapMeter <= 0)
+            // With no taps, combo drops by one each 0.2 s, so 14 falls to 0 in about 2.8 s.
+            combo--;
+            if (combo <= 0)
             {
-                tapMeter = 0;
+                combo = 0;
                 closeRainBow(rainBow);
                 lizi.SetActive(false);
             }
-            else if (tapMeter >= 2 && tapMeter <= 4)
+            else if (combo >= 2 && combo <= 4)
             {
                 openRainBow(rainBow);
                 closeRainBow(rainBow1);
                 lizi.SetActive(false);
             }
-            else if (tapMeter >= 5 && tapMeter <= 7)
+            else if (combo >= 5 && combo <= 7)
             {
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
                 closeRainBow(rainBow2);
                 lizi.SetActive(false);
             }
-            else if (tapMeter >= 8 && tapMeter <= 10)
+            else if (combo >= 8 && combo <= 10)
             {
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
                 openRainBow(rainBow2);
                 closeRainBow(rainBow3);
                 lizi.SetActive(false);
-                // Dropping back into 8..10 re-arms the "Vo/17" cheer for the next time tapMeter reaches
+                // Dropping back into 8..10 re-arms the "Vo/17" cheer for the next time combo reaches
                 // 14.
                 _isPlay17 = true;
             }
-            else if (tapMeter >= 11 && tapMeter <= 13)
+            else if (combo >= 11 && combo <= 13)
             {
                 fire.Play();
                 openRainBow(rainBow);
@@ -121,7 +121,7 @@ public class EatCottons : MonoBehaviour
                 closeRainBow(rainBow4);
                 lizi.SetActive(false);
             }
-            else if (tapMeter >= 14)
+            else if (combo >= 14)
             {
                 fire.Play();
 
@@ -136,17 +136,17 @@ public class EatCottons : MonoBehaviour
                     AudioManager.Instance.PlaySoundEffect("Vo/17", 1, 0);
                     _isPlay17 = false;
                 }
-                tapMeter = 14;
+                combo = 14;
             }
 
-            // The rainbow cheer plays on ticks where tapMeter is 2 or 8 after the decrement, whether
+            // The rainbow cheer plays on ticks where combo is 2 or 8 after the decrement, whether
             // rising or falling.
-            if (tapMeter == 2)
+            if (combo == 2)
             {
                 AudioManager.Instance.PlaySoundEffect("Vo/rainbow", 1, 0);
             }
 
-            if (tapMeter == 8)
+            if (combo == 8)
             {
                 AudioManager.Instance.PlaySoundEffect("Vo/rainbow", 1, 0);
             }
@@ -181,7 +181,7 @@ public class EatCottons : MonoBehaviour
                 }
                 Level2.LevelPageManager.Instance.gameController.Eating(painterCanvas[i]);
                 gameObject.SetActive(false);
-                tapMeter = 0;
+                combo = 0;
                 time = 0;
                 closeRainBow(rainBow);
                 closeRainBow(rainBow1);

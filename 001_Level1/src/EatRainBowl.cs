@@ -5,7 +5,7 @@ public class EatRainBowl : MonoBehaviour
 {
     private float time;
     public ParticleSystem fire;
-    private int comboCount;
+    private int combo;
 
 
     public GameObject rainBow;
@@ -21,8 +21,8 @@ public class EatRainBowl : MonoBehaviour
 
         if (Input.GetMouseButtonDown(0))
         {
-            comboCount++;
-            Debug.Log(comboCount);
+            combo++;
+            Debug.Log(combo);
         }
 
         // Same combo ladder as EatCotton, but it decays every 0.3 seconds and counts taps even
@@ -31,32 +31,32 @@ public class EatRainBowl : MonoBehaviour
         {
 
             time = 0;
-            comboCount--;
-            if (comboCount <= 0)
+            combo--;
+            if (combo <= 0)
             {
-                comboCount = 0;
+                combo = 0;
                 closeRainBow(rainBow);
             }
-            if (comboCount >= 2 && comboCount <= 4)
+            if (combo >= 2 && combo <= 4)
             {
                 openRainBow(rainBow);
                 closeRainBow(rainBow1);
             }
-            if (comboCount >= 5 && comboCount <= 7)
+            if (combo >= 5 && combo <= 7)
             {
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
                 closeRainBow(rainBow2);
 
             }
-            if (comboCount >= 8 && comboCount <= 10)
+            if (combo >= 8 && combo <= 10)
             {
                 openRainBow(rainBow);
                 openRainBow(rainBow1);
                 openRainBow(rainBow2);
                 closeRainBow(rainBow3);
             }
-            if (comboCount >= 11 && comboCount <= 13)
+            if (combo >= 11 && combo <= 13)
             {
                 // Play is called again on every tick while the combo stays at 11 or above.
                 fire.Play();
@@ -67,7 +67,7 @@ public class EatRainBowl : MonoBehaviour
                 closeRainBow(rainBow4);
 
             }
-            if (comboCount >= 14)
+            if (combo >= 14)
             {
                 fire.Play();
                 openRainBow(rainBow);
@@ -75,7 +75,7 @@ public class EatRainBowl : MonoBehaviour
                 openRainBow(rainBow2);
                 openRainBow(rainBow3);
                 openRainBow(rainBow4);
-                comboCount = 14;
+                combo = 14;
             }
         }
     }
