@@ -26,7 +26,7 @@ namespace Level1
 		private List<Transform> C_corns = new List<Transform>();
 		private List<Transform> c_withoutL = new List<Transform>();
 		private bool isInLevel3 = false;
-		private int huskLayersLeft = 3;
+		private int cobsToHusk = 3;
 		//剥玉米
 		private int peeltime = 1;
 		[Space]
@@ -218,12 +218,12 @@ namespace Level1
 		private void Update(){
 			if (c_withoutL.Count != 0) {
 				// The kernel counts 39, 78 and 117 are running totals in Allgrain, one per husked
-				// layer (3 x 39 = 117). The huskLayersLeft guard makes each branch fire once; a layer whose
+				// layer (3 x 39 = 117). The cobsToHusk guard makes each branch fire once; a layer whose
 				// kernel count is not exactly 39 would stall husking, since the equality tests are
 				// never met.
-				if (bowl.Find ("Allgrain").childCount == 39 && huskLayersLeft == 3)
+				if (bowl.Find ("Allgrain").childCount == 39 && cobsToHusk == 3)
 				{
-					huskLayersLeft--;
+					cobsToHusk--;
 					c_withoutL [0].DOLocalMoveX (-1000, 1f).SetDelay (1f);
 					c_withoutL.RemoveAt (0);
 					AudioManager.Instance.PlaySoundEffect ("va/cool1");
@@ -236,18 +236,18 @@ namespace Level1
 					// does not stop a running Husking.
 					StopCoroutine ("Husking");
 					StartCoroutine (Husking (3));
-				} else if (bowl.Find ("Allgrain").childCount == 78 && huskLayersLeft == 2)
+				} else if (bowl.Find ("Allgrain").childCount == 78 && cobsToHusk == 2)
 				{
-					huskLayersLeft--;
+					cobsToHusk--;
 					c_withoutL [0].DOLocalMoveX (-1000, 1f).SetDelay (1f);
 					c_withoutL.RemoveAt (0);
 					AudioManager.Instance.PlaySoundEffect ("va/surprise");
 					C_corns.Clear ();//防止重复调用
 					StopCoroutine ("Husking");
 					StartCoroutine (Husking (2));
-				} else if (bowl.Find ("Allgrain").childCount == 117 && huskLayersLeft == 1)
+				} else if (bowl.Find ("Allgrain").childCount == 117 && cobsToHusk == 1)
 				{
-					huskLayersLeft--;
+					cobsToHusk--;
 					c_withoutL [0].DOLocalMoveX (-1000, 1f).SetDelay (1f);
 					c_withoutL.RemoveAt (0);
 					AudioManager.Instance.PlaySoundEffect ("va/awsome");
@@ -907,7 +907,7 @@ namespace Level1
 						NextBtnReset(() => {
 							
 							if (!PluginManager.Instance.IsAdRemovedByIAP) {
-								PluginManager.Instance.adsPlugin.ShowAd(2722);
+								PluginManager.Instance.adsPlugin.ShowAd(AdPos.game_vibe_details);
 							}
 							Decleration();
 							LevelPageManager.Instance.PlayQuanpingsmallParticleAt(box.position);
