@@ -49,20 +49,20 @@ public class MapPageManager3016 : GamePageManager
 
     }
 
-    int rateusCallCount = 0;
+    int rateusCount = 0;
     /// <summary>
     /// The counter lives in memory only, so it restarts at 0 in each session and on each new
     /// instance. The popup shows on the fifth call, after which the counter resets.
     /// </summary>
     public void rateus() {
-        rateusCallCount++;
+        rateusCount++;
         viewController.StartCoroutine(viewController.ShowAnim());
         uiController.StartCoroutine(uiController.ShowUI());
 
-        if (rateusCallCount == 5)
+        if (rateusCount == 5)
         {
             BasePopUp.Show<RateUsPopUp>("RateUsPopUp", null);
-            rateusCallCount = 0;
+            rateusCount = 0;
         }
         RoleManager.Instance.isEnterFromStoryPage = false;
     }

@@ -23,7 +23,7 @@ public class MapPageViewController3016 : MonoBehaviour
     public GameObject[] horse;
     public GameObject choosePartical;
     private bool _isNext = true;
-    private int rateUsTapCount = 0;
+    private int rateusCount = 0;
 
     void Awake()
     {
@@ -388,12 +388,12 @@ public class MapPageViewController3016 : MonoBehaviour
     }
 
     public void rateus() {
-        rateUsTapCount++;
+        rateusCount++;
         // Every fifth call shows the prompt; the counter persists between calls.
-        if (rateUsTapCount == 5)
+        if (rateusCount == 5)
         {
             BasePopUp.Show<RateUsPopUp>("RateUsPopUp");
-            rateUsTapCount=0;
+            rateusCount=0;
         }
     }
 
