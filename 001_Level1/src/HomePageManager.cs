@@ -132,8 +132,8 @@ public class HomePageManager : GamePageManager {
         ConfirmPopUpController confirmAlert = ConfirmPopUpController.CreateAlert();
         confirmAlert.txtInfo.fontSize += 5;
         // Progress is reset only if the player confirms.
-        confirmAlert.Show("Reset all progress?", obj => {
-            if (obj)
+        confirmAlert.Show("Reset all progress?", confirmed => {
+            if (confirmed)
             {
                 UnlockManager.instance.ResetUnlockRoleIndex();
             }

@@ -64,7 +64,7 @@ public class GlobalManager : MonoBehaviour
     public GameObject audioManager;
     public  int frameRate = 60;
     public bool multiTouchEnabled = false;
-    private float _deltaTime = 10f;
+    private float _timeSinceAdClosed = 10f;
 
   
 
@@ -130,7 +130,7 @@ public class GlobalManager : MonoBehaviour
         if(type != AdType.AdTypeBannerAds)
         {
             //不是banner时重置计时
-            _deltaTime = 0;
+            _timeSinceAdClosed = 0;
         }
     }
 
@@ -140,10 +140,10 @@ public class GlobalManager : MonoBehaviour
     }
 
 	void Update(){
-        _deltaTime += Time.deltaTime;
-        if(_deltaTime > float.MaxValue)
+        _timeSinceAdClosed += Time.deltaTime;
+        if(_timeSinceAdClosed > float.MaxValue)
         {
-            _deltaTime = 10;
+            _timeSinceAdClosed = 10;
         }
 	}
 }
