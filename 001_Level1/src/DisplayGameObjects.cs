@@ -23,7 +23,7 @@ public class DisplayGameObjects : MonoBehaviour {
 			_displayIndex =  displayIndex = index;
 			for (int i = 0; i < transform.childCount; i++) {
 				Transform child = transform.GetChild (i);
-				child.gameObject.SetActive (index == i ? true : false);
+				child.gameObject.SetActive (index == i);
 			}
 		}else{
 			// An out-of-range index hides every child but is kept, so Update does not retry it.

@@ -34,7 +34,7 @@ public class GravityLeanTool : MonoBehaviour {
 
 	void showIndicator()
 	{
-		bool isLeft = endEulerAngles < 0 ? true : false;
+		bool isLeft = endEulerAngles < 0;
 		Messenger.DispatchEvent<Vector3,bool>("EVENT_SHOW_LEAN", transform.position,isLeft);
 	}
 	void hideIndicator()

@@ -54,9 +54,9 @@ public class MapUIController : MonoBehaviour {
 		int audio = PlayerPrefs.GetInt("audio", 1);
 		// Stored audio 1 means sound on, and the toggle is on when muted, so the sense is
 		// inverted.
-		btnSound.GetComponent<Toggle>().isOn = audio == 0;
+		btnSound.isOn = audio == 0;
 		// A listener is added on every ShowUI call, so repeated calls stack handlers.
-		btnSound.GetComponent<Toggle>().onValueChanged.AddListener(OnAudioChange);
+		btnSound.onValueChanged.AddListener(OnAudioChange);
 
 	}
 
@@ -104,7 +104,7 @@ public class MapUIController : MonoBehaviour {
     void OnAudioChange(bool muted)
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        btnSound.GetComponent<Toggle>().isOn = muted;
+        btnSound.isOn = muted;
         // A toggle that is on mutes the sound, which is saved as 0 and applied at once through the
         // global listener volume.
         PlayerPrefs.SetInt("audio", muted ? 0 : 1);

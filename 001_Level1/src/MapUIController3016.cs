@@ -26,9 +26,9 @@ public class MapUIController3016 : MonoBehaviour
 
         //加载音效
         int audio = PlayerPrefs.GetInt("audio", 1);
-        btnSound.GetComponent<Toggle>().isOn = audio == 0 ? true : false;
+        btnSound.isOn = audio == 0;
         // Added after isOn is set, so loading the saved state does not fire OnAudioChange.
-        btnSound.GetComponent<Toggle>().onValueChanged.AddListener(OnAudioChange);
+        btnSound.onValueChanged.AddListener(OnAudioChange);
 
     }
 
@@ -37,7 +37,7 @@ public class MapUIController3016 : MonoBehaviour
         // Plays before the volume changes, so turning sound off still gives a click.
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
 
-        btnSound.GetComponent<Toggle>().isOn = muted;
+        btnSound.isOn = muted;
         PlayerPrefs.SetInt("audio", muted ? 0 : 1);
         AudioListener.volume = muted ? 0 : 1;
         PlayerPrefs.Save();

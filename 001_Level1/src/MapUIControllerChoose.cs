@@ -33,14 +33,14 @@ public class MapUIControllerChoose: MonoBehaviour {
         int audio = PlayerPrefs.GetInt ("audio", 1);
         // isOn is set before the listener is added, so loading the saved state does not play the
         // click, save or change the volume.
-        btnSound.GetComponent<Toggle> ().isOn = audio == 0 ? true : false;
-        btnSound.GetComponent<Toggle> ().onValueChanged.AddListener (this.OnAudioChange);
+        btnSound.isOn = audio == 0;
+        btnSound.onValueChanged.AddListener (this.OnAudioChange);
 
     }
 
     void OnAudioChange (bool muted) {
         AudioManager.Instance.PlaySoundEffect ("UI/button_common");
-        btnSound.GetComponent<Toggle> ().isOn = muted;
+        btnSound.isOn = muted;
         PlayerPrefs.SetInt ("audio", muted ? 0 : 1);
         AudioListener.volume = muted ? 0 : 1;
         PlayerPrefs.Save ();
